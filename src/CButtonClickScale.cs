@@ -1,0 +1,81 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using DG.Tweening;
+
+/// <summary>
+/// A one-time pop-up scale on click. It locks after the first accepted click until ResetDefault is
+/// called.
+/// </summary>
+public class CButtonClickScale : MonoBehaviour,
+                                    IPointerEnterHandler,
+                                    IPointerExitHandler,
+                                    IPointerDownHandler,
+                                    IPointerUpHandler,
+                                    IPointerClickHandler
+{
+    public GameObject m_DoScaleTarget;
+    public Vector3 m_ClickScale = new Vector3(0.8f, 0.8f, 1f);
+    public Vector3 m_EnterScale = new Vector3(1.3f, 1.3f, 1f);
+    public Vector3 m_DefaultScale = Vector3.one;
+
+    protected bool isHandler;
+
+    protected bool isClickLock_;
+
+    /// <summary>
+    /// Without a target, the component scales itself. Before Start runs, the target can still be
+    /// null.
+    /// </summary>
+    private void Start()
+    {
+        if (m_DoScaleTarget == null)
+        {
+            m_DoScaleTarget = this.gameObject;
+        }
+    }
+
+    /// <summary>
+    /// OnEnable runs before Start, so ResetDefault reads m_DoScaleTarget before its fallback is
+    /// set. With no target assigned, this throws.
+    /// </summary>
+    private void OnEnable()
+    {
+        ResetDefault();
+    }
+
+    /// <summary>
+    /// The scale is tweened back on disable.
+    /// </summary>
+    private void OnDisable()
+    {
+        if (m_DoScaleTarget != null)
+        {
+            m_DoScaleTarget.transform.DOScale(m_DefaultScale, 0.2f).SetEase(Ease.OutBack);
+        }
+    }
+
+    public void OnPointerDown(PointerEventData eventData) { }
+
+    public void OnPointerEnter(PointerEventData eventData) { }
+
+    public void OnPointerExit(PointerEventData eventData) { }
+
+    public void OnPointerUp(PointerEventData eventData) { }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        // The same gate as the option buttons: the click is ignored while locked or while option
+        // handling is off.
+        if (isClickLock_ || !CKnowledgeQASubjectSelect.IsOptionHandle) { return; }
+
+        isClickLock_ = true;
+        m_DoScaleTarget.transform.DOScale(m_EnterScale, 0.2f).SetEase(Ease.OutBack);
+    }
+
+    public void ResetDefault()
+    {
+        isHandler = false;
+        isClickLock_ = false;
+        m_DoScaleTarget.transform.localScale = m_DefaultScale;
+    }
+}

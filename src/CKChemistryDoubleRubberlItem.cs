@@ -1,0 +1,7 @@
+using UnityEngine;
+/// <summary>
+/// Adds no behaviour to CKChemistryBaseItem.
+/// </summary>
+public class CKChemistryDoubleRubberlItem : CKChemistryBaseItem
+{
+}

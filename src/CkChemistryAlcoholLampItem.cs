@@ -1,0 +1,10 @@
+using UnityEngine;
+using DG.Tweening;
+
+//酒精灯
+public class CkChemistryAlcoholLampItem : CKChemistryClickBaseItem
+{
+    public CkChemistryAlcoholLampItem()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+public class PanelPlantformName
+{
+    public static string RegisterPanelStr { get { return "RegisterPanel"; } }
+    public static string HomePanelStr { get { return "HomePanel"; } }
+
+    public static string UserPanel_CameraStr { get { return "UserPanel_Camera"; } }
+    public static string PayBatchPanelStr { get { return "PayBatchPanel"; } }
+
+    public static string BookBagPanelStr { get { return "BookBagPanel"; } }
+}
