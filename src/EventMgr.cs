@@ -173,4 +173,14 @@ public class EventMgr : Singleton<EventMgr>
     {
         eventDic.Clear();
     }
+
+    /// <summary>
+    /// Lever experiment event ids; TDRotation listens on 6005 and raises 6006 as bare numbers.
+    /// </summary>
+    public static class EventType
+    {
+        public const int GAMEADJUSTBALANCE = 6005;
+        public const int GAMEROTATION = 6006;
+        public const int GAMCLOCFAIL = 6007;
+    }
 }

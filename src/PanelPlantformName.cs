@@ -7,4 +7,7 @@ public class PanelPlantformName
     public static string PayBatchPanelStr { get { return "PayBatchPanel"; } }
 
     public static string BookBagPanelStr { get { return "BookBagPanel"; } }
+
+    public static string FreeDayTipPanel { get { return "FreeDayTipPanel"; } }
+    public static string SizerPanel { get { return "SizerPanel"; } }
 }

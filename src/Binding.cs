@@ -1,0 +1,7 @@
+/// <summary>
+/// Bind indices of the guide's start page.
+/// </summary>
+public enum Binding
+{
+    Start_Btn_Start,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A script object that Lua implements and C# shows; XLua's generated IFirstBridge calls it.
+/// </summary>
+public interface IFirst
+{
+    void Show();
+}

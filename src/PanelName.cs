@@ -1,0 +1,6 @@
+/// <summary>
+/// Panel names, the same set as PanelPlantformName.
+/// </summary>
+public class PanelName : PanelPlantformName
+{
+}

@@ -1,0 +1,78 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+
+/// <summary>
+/// App-wide actions: leaving the current screen, clearing the download cache, checking a phone
+/// number.
+/// </summary>
+public static class Utils
+{
+    /// <summary>
+    /// Back: leaves an open lesson (it is unloaded and the page it was opened from returns), or
+    /// else goes back one page. The first page stays.
+    /// </summary>
+    public static void Quit()
+    {
+        CGameManager game = CGameManager.instance;
+        UIMgr ui = MonoSingleton<UIMgr>.GetInst();
+        if (game != null && game.m_CKnowledgeManager != null && game.m_CKnowledgeManager.gameObject.activeSelf)
+        {
+            Singleton<EventMgr>.GetInst().EventTrigger(EventCode.KNOWLEDGEPOINTWINDOW_EXIT);
+            if (ui.TopPanel != null && ui.TopPanel.name == "KnowleageWindow")
+            {
+                if (ui.PanelCount > 1)
+                {
+                    ui.BackToLastPanel();
+                    return;
+                }
+                ui.PopAllPanel_interface();
+            }
+            if (ui.PanelCount == 0)
+            {
+                ui.PushPanel(PanelPlantformName.HomePanelStr);
+            }
+            return;
+        }
+        ui.BackToLastPanel();
+    }
+
+    /// <summary>
+    /// Deletes the downloaded lesson bundles; with includeUserData the saved login and guide state
+    /// go too.
+    /// </summary>
+    public static void ClearCache(bool includeUserData)
+    {
+        if (CABManager.instance != null)
+        {
+            CABManager.instance.UnloadAllAssetBundles();
+        }
+        string knowledge = Path.Combine(HttpCode.writeableFilePath, "knowledge");
+        if (Directory.Exists(knowledge))
+        {
+            Directory.Delete(knowledge, true);
+        }
+        if (includeUserData)
+        {
+            CXMLInfoManager.instance.UpdateTokenXMLInfo("");
+            CXMLInfoManager.instance.UpdateGUIXMLInfo("0");
+        }
+    }
+
+    /// <summary>
+    /// Why a phone number can't be used, or null when it is a mainland mobile number (11 digits
+    /// starting with 1).
+    /// </summary>
+    public static string ChecckPhone(string phone)
+    {
+        if (string.IsNullOrEmpty(phone))
+        {
+            return "请输入手机号";
+        }
+        if (!Regex.IsMatch(phone, @"^1[3-9]\d{9}$"))
+        {
+            return "请输入正确的手机号";
+        }
+        return null;
+    }
+}

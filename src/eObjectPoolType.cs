@@ -1,0 +1,7 @@
+/// <summary>
+/// Pool ids, used as the pool's starting size.
+/// </summary>
+public enum eObjectPoolType
+{
+    eShopItemBook,
+}
