@@ -9,8 +9,9 @@ using UnityEngine;
 public static class Utils
 {
     /// <summary>
-    /// Back: leaves an open lesson (it is unloaded and the page it was opened from returns), or
-    /// else goes back one page. The first page stays.
+    /// Back: leaves the lesson being shown (it is unloaded and the page it was opened from
+    /// returns), or else goes back one page. The first page stays; with no page left, the home
+    /// page opens.
     /// </summary>
     public static void Quit()
     {
@@ -19,22 +20,19 @@ public static class Utils
         if (game != null && game.m_CKnowledgeManager != null && game.m_CKnowledgeManager.gameObject.activeSelf)
         {
             Singleton<EventMgr>.GetInst().EventTrigger(EventCode.KNOWLEDGEPOINTWINDOW_EXIT);
-            if (ui.TopPanel != null && ui.TopPanel.name == "KnowleageWindow")
-            {
-                if (ui.PanelCount > 1)
-                {
-                    ui.BackToLastPanel();
-                    return;
-                }
-                ui.PopAllPanel_interface();
-            }
-            if (ui.PanelCount == 0)
-            {
-                ui.PushPanel(PanelPlantformName.HomePanelStr);
-            }
-            return;
         }
-        ui.BackToLastPanel();
+        if (ui.PanelCount == 1 && ui.TopPanel.name == "KnowleageWindow")
+        {
+            ui.PopAllPanel_interface();
+        }
+        if (ui.PanelCount == 0)
+        {
+            ui.PushPanel(PanelPlantformName.HomePanelStr);
+        }
+        else
+        {
+            ui.BackToLastPanel();
+        }
     }
 
     /// <summary>

@@ -1,0 +1,11 @@
+// The stand-in server's endpoint groups; each registers its routes on the server.
+namespace StandIn.Server
+{
+    public static class Endpoints
+    {
+        public static void Register(ApiServer server)
+        {
+            AccountApi.Register(server);
+        }
+    }
+}
