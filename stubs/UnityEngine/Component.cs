@@ -13,6 +13,11 @@ namespace UnityEngine
         internal GameObject m_GameObject;
 
         public GameObject gameObject => m_GameObject;
+        public override string name
+        {
+            get => m_GameObject != null ? m_GameObject.name : base.name;
+            set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; }
+        }
         public Transform transform => m_GameObject?.transform;
         public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
 

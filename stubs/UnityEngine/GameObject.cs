@@ -88,7 +88,7 @@ namespace UnityEngine
         void MakeRectTransform()
         {
             Transform old = transform;
-            var rt = new RectTransform { m_GameObject = this, name = name, m_Parent = old.m_Parent };
+            var rt = new RectTransform { m_GameObject = this, m_Parent = old.m_Parent };
             rt.m_LocalPosition = old.m_LocalPosition;
             rt.m_LocalRotation = old.m_LocalRotation;
             rt.m_LocalScale = old.m_LocalScale;
@@ -101,7 +101,6 @@ namespace UnityEngine
         internal void AttachComponent(Component c)
         {
             c.m_GameObject = this;
-            c.name = name;
             m_Components.Add(c);
         }
 

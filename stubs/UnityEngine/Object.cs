@@ -14,7 +14,10 @@ namespace UnityEngine
         readonly int m_InstanceID = s_NextId++;
         internal bool m_Destroyed;
 
-        public string name { get; set; }
+        string m_Name;
+
+        /// <summary>A component's name is its GameObject's name.</summary>
+        public virtual string name { get => m_Name; set => m_Name = value; }
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => m_InstanceID;
