@@ -27,7 +27,7 @@ public class CKListToggle : MonoBehaviour
     public void InitToggle(ListToggleInfo info)
     {
         m_ListToggleInfo = info;
-        int curVersion = CUserInfoManager.instance.m_CurrKnowledgeVersion;
+        string curVersion = CUserInfoManager.instance.m_CurrKnowledgeVersion;
         m_Text.text = info.m_strContent;
         m_Toggle.isOn = false;
         this.gameObject.SetActive(true);
