@@ -4,7 +4,8 @@
 // range. Dragging moves the content with the pointer on the enabled axes, clamped to the range
 // unless the movement is unrestricted; after a drag the content glides on with its velocity,
 // slowing by decelerationRate per second, when inertia is on. onValueChanged is raised in
-// LateUpdate when the normalized position changed during the frame, as in the engine.
+// LateUpdate when the normalized position changed during the frame, as in the engine. A scrollbar
+// set for an axis follows the position, and moving the scrollbar scrolls.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -21,6 +22,8 @@ namespace UnityEngine.UI
 
         RectTransform m_Content;
         RectTransform m_Viewport;
+        Scrollbar m_HorizontalScrollbar;
+        Scrollbar m_VerticalScrollbar;
         bool m_Horizontal = true;
         bool m_Vertical = true;
         MovementType m_MovementType = MovementType.Elastic;
@@ -33,6 +36,8 @@ namespace UnityEngine.UI
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
+        public Scrollbar horizontalScrollbar { get => m_HorizontalScrollbar; set { m_HorizontalScrollbar = value; Listen(value, 0); } }
+        public Scrollbar verticalScrollbar { get => m_VerticalScrollbar; set { m_VerticalScrollbar = value; Listen(value, 1); } }
         public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
         public bool vertical { get => m_Vertical; set => m_Vertical = value; }
         public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
@@ -76,6 +81,24 @@ namespace UnityEngine.UI
             if (old == value) return;
             MoveContent(axis, Offset(axis, value) - Offset(axis, old));
             m_Normalized[axis] = value;
+            SyncScrollbar(axis);
+        }
+
+        void Listen(Scrollbar bar, int axis)
+        {
+            if (bar != null) bar.onValueChanged.AddListener(v => SetNormalized(axis, v));
+        }
+
+        void SyncScrollbar(int axis)
+        {
+            Scrollbar bar = axis == 0 ? m_HorizontalScrollbar : m_VerticalScrollbar;
+            if (bar != null) bar.Set(m_Normalized[axis], false);
+        }
+
+        protected override void Awake()
+        {
+            Listen(m_HorizontalScrollbar, 0);
+            Listen(m_VerticalScrollbar, 1);
         }
 
         // Moving the scroll offset forward moves the content left (x) or up (y).
@@ -100,6 +123,7 @@ namespace UnityEngine.UI
             m_Moved[axis] += axis == 0 ? old - offset : offset - old;
             float n = offset / range;
             m_Normalized[axis] = axis == 0 ? n : 1 - n;
+            SyncScrollbar(axis);
             return offset == wanted;
         }
 

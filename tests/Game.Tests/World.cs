@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using StandIn;
+using StandIn.Server;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The program as a test runs it: the start's boot over a fresh data folder, the shared stand-in
+/// API server, and the device's input lines.
+/// </summary>
+public static class World
+{
+    static readonly string s_DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+    static ApiServer s_Server;
+
+    public static StringWriter Log { get; private set; } = new StringWriter();
+
+    static World()
+    {
+        Environment.SetEnvironmentVariable("UNITY_DATA_DIR", s_DataDir);
+    }
+
+    /// <summary>The stand-in API server, started once; the code's hosts point at it.</summary>
+    public static ApiServer Server
+    {
+        get
+        {
+            if (s_Server == null)
+            {
+                var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                s_Server = new ApiServer(port) { Log = TextWriter.Synchronized(new StringWriter()) };
+                s_Server.Start();
+                Hosts.Set("*=127.0.0.1:" + port);
+            }
+            return s_Server;
+        }
+    }
+
+    /// <summary>
+    /// Starts the program as the start command does. A restart keeps the device's data folder.
+    /// </summary>
+    public static void Boot(bool restart = false, bool pc = false)
+    {
+        if (!restart && Directory.Exists(s_DataDir))
+        {
+            Directory.Delete(s_DataDir, true);
+        }
+        Log = new StringWriter();
+        Console.SetOut(Log);
+        Device.Output = Log;
+        CUserInfoManager.instance = new CUserInfoManager();
+        Singleton<EventMgr>.GetInst().Clear();
+        Pointer.Reset();
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        GameStart.Boot(pc);
+        Engine.Step();
+    }
+
+    /// <summary>Runs one input line and the frames its gesture takes.</summary>
+    public static void Input(string line)
+    {
+        Device.Execute(line);
+        Engine.RunUntil(() => !Pointer.Busy, 5);
+        Engine.Step();
+    }
+
+    public static void Wait(float seconds) => Engine.Run(seconds);
+
+    /// <summary>Runs frames until the condition holds; false if it did not within the real-time limit.</summary>
+    public static bool Until(Func<bool> condition, float realSeconds = 10) => Engine.RunUntil(condition, realSeconds);
+
+    public static GameObject Find(string path) => Device.Find(path);
+
+    public static bool Shown(string path) => Find(path) != null;
+}
