@@ -12,12 +12,6 @@ public class MyToggle : Toggle
     public bool IsOn
     {
         get { return isOn; }
-        set
-        {
-            ToggleEvent listeners = onValueChanged;
-            onValueChanged = new ToggleEvent();
-            isOn = value;
-            onValueChanged = listeners;
-        }
+        set { SetIsOnWithoutNotify(value); }
     }
 }

@@ -34,6 +34,8 @@ namespace UnityEngine.UI
             }
         }
 
+        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
+
         internal void Set(bool value, bool sendCallback)
         {
             if (m_IsOn == value) return;
