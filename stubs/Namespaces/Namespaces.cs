@@ -1,5 +1,5 @@
 // Namespaces that some first-commit files import but take nothing from: the editor tools' GenUtils
-// and GenBasic, the Cosmos UI and event libraries, and the debug window's vcexunity. A namespace
+// and GenBasic, the Cosmos UI and event libraries, the debug window's vcexunity, and GarroTro. A namespace
 // exists in an assembly only through a type, so each holds one internal marker type.
 namespace GenUtils
 {
@@ -22,6 +22,11 @@ namespace Cosmos.Data.SmartEvent
 }
 
 namespace vcexunity
+{
+    static class NamespaceMarker { }
+}
+
+namespace GarroTro
 {
     static class NamespaceMarker { }
 }
