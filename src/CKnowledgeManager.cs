@@ -488,7 +488,7 @@ public class CKnowledgeManager:MonoBehaviour
 						if (tryLoadAB) {
 							// Bundle names are read from Base.others[0].initABAssets as a JSON
 							// string, and tryLoadAB false skips this step.
-							JsonData jdBase = VExtend.JGetRef(VExtend.JGetRef(VExtend.JGetRef(kconf, "Base"), "others"), 0);
+							JsonData jdBase = VExtend.JGetRef<JsonData>(VExtend.JGetRef<JsonData>(VExtend.JGetRef<JsonData>(kconf, "Base"), "others"), 0);
 							string strABs = VExtend.JGetString (jdBase, "initABAssets"); // 0因为就放到others[0]里面
 							abLoader.InitLoadInfos (VExtend.ToJsonData(strABs));
 							abLoader.Init (goExtend.transform);
@@ -570,7 +570,7 @@ public class CKnowledgeManager:MonoBehaviour
 		LoadAB abLoader = goExtend.AddComponent<LoadAB> ();
 		goExtend.AddComponent<Main> ().Init (kconf, vhotfixAll, vhotfix, bookAll, book, delegate() {
 			VLog.LogError("热更成功！！");
-			JsonData jdBase = VExtend.JGetRef(VExtend.JGetRef(VExtend.JGetRef(kconf, "Base"), "others"), 0);
+			JsonData jdBase = VExtend.JGetRef<JsonData>(VExtend.JGetRef<JsonData>(VExtend.JGetRef<JsonData>(kconf, "Base"), "others"), 0);
 			string strABs = VExtend.JGetString (jdBase, "initABAssets"); // 0因为就放到others[0]里面
 			abLoader.InitLoadInfos (VExtend.ToJsonData(strABs));
 			abLoader.Init (goExtend.transform);
