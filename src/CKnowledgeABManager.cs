@@ -21,11 +21,6 @@ public class CKnowledgeABManager
     /// </summary>
     private const int LOADING_CLOSE = 6000;
     /// <summary>
-    /// Raised as a bare number by CKnowledgeModelManager once for each model bundle, loaded or
-    /// failed.
-    /// </summary>
-    private const int MODEL_AB_LOADED = 3007;
-    /// <summary>
     /// Seconds without any loading progress after which the open is given up.
     /// </summary>
     private const float LOADING_TIMEOUT = 60f;
@@ -44,11 +39,6 @@ public class CKnowledgeABManager
     private float m_ReportedProgress;
     private bool m_IsLoading;
     private float m_LoadingTime;
-
-    private CKnowledgeABManager()
-    {
-        Singleton<EventMgr>.GetInst().AddEventListener(MODEL_AB_LOADED, UpdateABOnLoaded);
-    }
 
     /// <summary>
     /// Hands the bundle at <paramref name="url"/> to <paramref name="callback"/>; the bundle is

@@ -1,6 +1,6 @@
 /// <summary>
 /// App-level event ids on EventMgr. Several are raised elsewhere under other names or as bare
-/// numbers (202, 203, 304, 3001, 3002, 3003), so the values must stay as they are.
+/// numbers (202, 203, 304, 3001, 3002, 3003, 3007), so the values must stay as they are.
 /// </summary>
 public static class EventCode
 {
@@ -13,7 +13,7 @@ public static class EventCode
     public const int KNOWLEDGEPOINTWINDOW_EXIT = 3003;
     public const int CKNOWLEDGEPOINTWINDOW_EXIT = 3004;
     public const int INITKNOWLEDGEPOINTLOADING = 3005;
-    public const int LOADINGKNOWLEDGEPOINTVALUE = 3006;
+    public const int LOADINGKNOWLEDGEPOINTVALUE = 3007;
     public const int LOADINGKNOWLEDGEPOINTPROGRESS = 3008;
     public const int KNOWLEAGE_POINT_ERROR = 3011;
     public const int KNOWLEDGE_AB_LOAD_TIMEOUT = 3012;
