@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public static class GameStart
 {
-    public static readonly string[] SceneRoots = { "GameManager", "Managers" };
+    public static readonly string[] SceneRoots = { "GameManager" };
 
     public static void Main(string[] args)
     {
