@@ -15,6 +15,10 @@ public interface ITargetMove
 //标准可点击物体类型
 public enum eChemistryItemType
 {
+    /// <summary>
+    /// No item; the experiment events use it for "nothing on this side".
+    /// </summary>
+    None,
     LiuLiCao,
     YongCha,
     KongJingHe,
@@ -26,7 +30,24 @@ public enum eChemistryItemType
     ChuBaoKongJingHe,
     ChuBaoSeaTurtlePhoto,
     ShengJiaoGongSheYong,
-    YouJiaoJuQi
+    YouJiaoJuQi,
+    // 二氧化碳制取实验的仪器
+    火柴盒,
+    酒精灯,
+    木片,
+    大理石试剂瓶,
+    镊子,
+    稀盐酸试剂瓶,
+    稀盐酸试剂瓶帽,
+    玻璃缸,
+    双孔橡胶塞,
+    长颈漏斗,
+    短玻璃导管,
+    橡胶管,
+    长玻璃导管,
+    弹簧夹,
+    烧杯,
+    集气瓶
 }
 //可点击物体的基类
 public class CKChemistryBaseItem : MonoBehaviour,ITargetMove

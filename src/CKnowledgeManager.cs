@@ -2099,6 +2099,11 @@ public class CKnowledgeManager:MonoBehaviour
 	public void InitKnowledgeManagerForPhysics(JsonData data)
 	{
 		ClearKnowledgeTarget ();
+		// The physics manager is made for the first physics lesson and kept for later ones.
+		if (PhysicsKnowledgeManager.instance == null)
+		{
+			InitPhysicsKnowledgeManager ();
+		}
 		LoadPhysicsJson(data);
 	}
 
