@@ -59,7 +59,7 @@ public static class World
         Pointer.Reset();
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         GameStart.Boot(pc);
-        Engine.Step();
+        for (int i = 0; i < 3; i++) Engine.Step();
     }
 
     /// <summary>Runs one input line and the frames its gesture takes.</summary>
