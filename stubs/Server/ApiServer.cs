@@ -1,11 +1,13 @@
 // The stand-in of the app's web API: an HttpListener on 127.0.0.1 that answers the endpoints the
 // app calls, each as {code, message, data}, from the data file beside it (data.json) and from
-// state it keeps in memory (SMS codes, tokens, carts, orders, ...). Requests are JSON objects
+// state it keeps in memory (SMS codes, tokens, carts, orders, ...); an area's data may sit in its
+// own file beside it (data.<area>.json), whose top-level keys join data.json's. Requests are JSON objects
 // posted to the endpoint's path; the login token comes in the "Token" header. Any other GET is a
 // file from the files/ folder (pictures, sounds, bundles, hotfix sets), by its path.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.Json;
@@ -59,7 +61,12 @@ namespace StandIn.Server
             string dir = AppContext.BaseDirectory;
             dataFile = dataFile ?? Path.Combine(dir, "data.json");
             m_FilesDir = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataFile)), "files");
-            Data = JsonNode.Parse(File.ReadAllText(dataFile), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }).AsObject();
+            var options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
+            Data = JsonNode.Parse(File.ReadAllText(dataFile), null, options).AsObject();
+            string stem = Path.GetFileNameWithoutExtension(dataFile);
+            foreach (string part in Directory.GetFiles(Path.GetDirectoryName(Path.GetFullPath(dataFile)), stem + ".*.json"))
+                foreach (var pair in JsonNode.Parse(File.ReadAllText(part), null, options).AsObject().ToList())
+                    Data[pair.Key] = pair.Value?.DeepClone();
             Port = port;
             Endpoints.Register(this);
         }
