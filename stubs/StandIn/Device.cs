@@ -116,9 +116,26 @@ namespace StandIn
             return parts.ToArray();
         }
 
+        /// <summary>The input line being run, as it was typed.</summary>
+        public static string Line { get; private set; } = "";
+
+        /// <summary>The raw text of the line being run after its first words (quotes kept).</summary>
+        public static string RestOfLine(int words)
+        {
+            string rest = Line.TrimStart();
+            for (int i = 0; i < words && rest.Length > 0; i++)
+            {
+                int end = 0;
+                while (end < rest.Length && !char.IsWhiteSpace(rest[end])) end++;
+                rest = rest.Substring(end).TrimStart();
+            }
+            return rest;
+        }
+
         /// <summary>Runs one input line now.</summary>
         public static void Execute(string line)
         {
+            Line = line;
             string[] args = Split(line.Trim());
             if (args.Length == 0 || args[0].StartsWith("#")) return;
             if (!Commands.TryGetValue(args[0], out Action<string[]> cmd))

@@ -8,10 +8,10 @@
 // The page's own calls into the program come from the device's input, the command
 //   js NAME [JSON]
 // which calls the function NAME that an active browser registered (RegisterFunction) with its
-// argument list: JSON is the argument array, or a single argument when it is not an array; since
-// the device's line reader drops double quotes, single quotes stand for them when the text holds
-// no double quote (`js OpenKPoint {'kid':'12','token':'t'}`); text that is not JSON is passed as
-// one string argument. No argument gives an empty list.
+// argument list: JSON (the rest of the line as typed) is the argument array, or a single argument
+// when it is not an array; single quotes may stand for double ones when the text holds no double
+// quote (`js OpenKPoint {'kid':'12','token':'t'}`); text that is not JSON is passed as one string
+// argument. No argument gives an empty list.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -156,7 +156,7 @@ namespace ZenFulcrum.EmbeddedBrowser
                 .SelectMany(g => g.GetComponents<Browser>())
                 .FirstOrDefault(b => b.enabled && b.m_Functions.ContainsKey(name));
             if (browser == null) throw new InvalidOperationException("js: no active browser has registered " + name);
-            JSONNode args = Arguments(string.Join(" ", a.Skip(2)));
+            JSONNode args = Arguments(Device.RestOfLine(2));
             JSCallback fn = browser.m_Functions[name];
             Engine.Guard(() => fn(args));
         }
