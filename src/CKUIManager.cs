@@ -6,7 +6,8 @@ using UnityEngine;
 /// The lesson's UI canvas. It makes the lesson's 2D objects (texts, images, videos, buttons, the
 /// science guide, QA gap and explain panels, model carousels, drag containers and the special
 /// chemistry experiment) from their prefabs under <see cref="m_UIParent"/>, and keeps every UI
-/// object of the lesson in <see cref="m_UITargets"/> until <see cref="ClearUI"/>.
+/// object of the lesson in <see cref="m_UITargets"/> until <see cref="ClearUI"/>. Texts, images,
+/// videos and buttons are named after their id in the lesson data.
 /// </summary>
 public class CKUIManager : MonoBehaviour
 {
@@ -42,7 +43,7 @@ public class CKUIManager : MonoBehaviour
 
     public GameObject CreateText(string path, CKTextInfo info)
     {
-        GameObject go = Create(path);
+        GameObject go = Create(path, info.m_id);
         if (go != null)
         {
             go.GetComponent<CKText>().InitText(info);
@@ -52,7 +53,7 @@ public class CKUIManager : MonoBehaviour
 
     public GameObject CreateImage(string path, CKImageInfo info)
     {
-        GameObject go = Create(path);
+        GameObject go = Create(path, info.m_id);
         if (go != null)
         {
             go.GetComponent<CKImage>().InitImage(info);
@@ -62,7 +63,7 @@ public class CKUIManager : MonoBehaviour
 
     public GameObject CreateVideo(string path, CKVideoInfo info)
     {
-        GameObject go = Create(path);
+        GameObject go = Create(path, info.m_id);
         if (go != null)
         {
             go.GetComponent<CKVideo>().InitVideoPlayer(info);
@@ -72,7 +73,7 @@ public class CKUIManager : MonoBehaviour
 
     public GameObject CreateButton(string path, CKButtonInfo info)
     {
-        GameObject go = Create(path);
+        GameObject go = Create(path, info.m_id);
         if (go != null)
         {
             go.GetComponent<CKButton>().InitButton(info);
@@ -145,6 +146,20 @@ public class CKUIManager : MonoBehaviour
         if (go != null)
         {
             go.GetComponent<CKSpecialChemistryManager>().Init(guideInfo, panelInfos, summaryUrl, discussInfo);
+        }
+        return go;
+    }
+
+    /// <summary>
+    /// Like <see cref="Create(string)"/>, named after the lesson object's id (as the cameras and
+    /// models are), so that each one can be told apart.
+    /// </summary>
+    private GameObject Create(string path, int id)
+    {
+        GameObject go = Create(path);
+        if (go != null)
+        {
+            go.name = id.ToString();
         }
         return go;
     }

@@ -1,6 +1,8 @@
 /// <summary>
 /// Book-bag, login and lesson-window event ids on EventMgr; the lesson-window ids are the bare
-/// numbers that CKnowledgeQAMgr and KnowleageWindowScience use.
+/// numbers that CKnowledgeQAMgr and KnowleageWindowScience use. KnowleageWindow's prev/next closes
+/// the open knowledge point (EVENT_CLOSE_BROWSER) and opens the next (EVENT_ENTER_KNOWLEAGE), as
+/// KnowleageWindowScience does with 3003 and 3001.
 /// </summary>
 public static class EventTypes
 {
@@ -12,7 +14,7 @@ public static class EventTypes
     public const int EVENT_OPEN_PHONEPANEL = EventCode.APP_PREPARE_FINISH;
     public const int EVENT_ENTER_KNOWLEAGE = EventCode.KNOWLEDGEPOINTWINDOW_OPEN;
     public const int EVENT_START_KNOWPOINT_VOICE = GameEvent.K_CHANGE_AUDIOTYPE;
-    public const int EVENT_CLOSE_BROWSER = 3017;
+    public const int EVENT_CLOSE_BROWSER = EventCode.KNOWLEDGEPOINTWINDOW_EXIT;
     public const int EVENT_KNOWLEGDE_PANEL_SHOW_PREVPANELBTN = 3050;
     public const int EVENT_KNOWLEGDE_PANEL_SHOW_NEXTPANELBTN = 3051;
     public const int EVENT_KNOWLEGDE_PANEL_ON_PREVPANELBTN_CLICK = 3052;

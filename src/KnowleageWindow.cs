@@ -137,12 +137,12 @@ public class KnowleageWindow : BasePanel
     }
 
     /// <summary>
-    /// Assumes the button has a Text child; if it has none, GetComponentInChildren returns null and
-    /// the assignment throws.
+    /// Assumes the button has a Text child (found while the button is hidden too); if it has none,
+    /// GetComponentInChildren returns null and the assignment throws.
     /// </summary>
     private void SetPrevPanelBtnName(string n)
     {
-        btnPrevPanel.GetComponentInChildren<Text>().text = n;
+        btnPrevPanel.GetComponentInChildren<Text>(true).text = n;
     }
 
     private void ShowNextPanelBtn(bool b)
@@ -157,7 +157,7 @@ public class KnowleageWindow : BasePanel
 
     private void SetNextPanelBtnName(string n)
     {
-        btnNextPanel.GetComponentInChildren<Text>().text = n;
+        btnNextPanel.GetComponentInChildren<Text>(true).text = n;
     }
 
     protected override void Start()

@@ -1,7 +1,8 @@
 // The stand-in of Unity's player loop. It holds the scene's root objects and runs, frame by frame:
-// posted work (web replies, device input), Start, Update, Invoke, coroutines, LateUpdate, end-of-
-// frame coroutines and the destroy queue, then advances Time by a fixed step. Awake / OnEnable /
-// OnDisable / OnDestroy are called as objects are added, activated, deactivated and destroyed.
+// posted work (web replies, device input), Start, Update, Start of the scripts enabled during
+// Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines and the destroy queue, then
+// advances Time by a fixed step. Awake / OnEnable / OnDisable / OnDestroy are called as objects
+// are added, activated, deactivated and destroyed.
 // Exceptions thrown by scripts are logged and the loop goes on, as in the engine.
 using System;
 using System.Collections;
@@ -45,10 +46,11 @@ namespace StandIn
 
         public static bool IsMainThread => Thread.CurrentThread == s_MainThread;
 
-        /// <summary>Drops every object and all loop state: a fresh, empty scene at time zero.</summary>
+        /// <summary>Drops every object, loaded bundle and all loop state: a fresh, empty scene at time zero.</summary>
         public static void Reset()
         {
             foreach (GameObject go in s_Roots.ToList()) DestroyNow(go);
+            AssetBundle.UnloadAllAssetBundles(true);
             s_Roots.Clear();
             s_Behaviours.Clear();
             s_DestroyQueue.Clear();
@@ -353,6 +355,16 @@ namespace StandIn
 
         static bool Running(MonoBehaviour mb) => !mb.m_Destroyed && mb.m_Enabled && mb.m_OnEnableCalled && mb.gameObject.activeInHierarchy;
 
+        static void RunStarts()
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToList())
+                if (!mb.m_Started && Running(mb))
+                {
+                    mb.m_Started = true;
+                    Call(mb, "Start");
+                }
+        }
+
         /// <summary>Runs one frame.</summary>
         public static void Step()
         {
@@ -360,16 +372,14 @@ namespace StandIn
             Pointer.Tick();
             foreach (Action sys in s_EarlySystems.ToList()) Guard(sys);
 
-            foreach (MonoBehaviour mb in s_Behaviours.ToList())
-                if (!mb.m_Started && Running(mb))
-                {
-                    mb.m_Started = true;
-                    Call(mb, "Start");
-                }
+            RunStarts();
 
             foreach (MonoBehaviour mb in s_Behaviours.ToList())
                 if (mb.m_Started && Running(mb)) Call(mb, "Update");
 
+            // Scripts enabled during Update start in the same frame, before its coroutines and
+            // LateUpdate (the engine's delayed Start).
+            RunStarts();
             RunInvokes();
             RunCoroutines(false);
             foreach (Action sys in s_Systems.ToList()) Guard(sys);
