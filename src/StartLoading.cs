@@ -81,7 +81,10 @@ public class StartLoading : MonoSingleton<StartLoading>
         CUserInfoManager.instance.m_CurrBID = int.Parse(bookid);
     }
 
-    void CheckUserInfo()
+    /// <summary>
+    /// Logs in with the token saved on the device: the guide calls it at start when one was loaded.
+    /// </summary>
+    public void CheckUserInfo()
     {
         Singleton<PostMgr>.GetInst().GetUserInfo(ResolverUserInfoData);
     }

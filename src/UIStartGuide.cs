@@ -223,7 +223,15 @@ public class UIStartGuide : BasePanel, IPointerUpHandler, IPointerDownHandler
             {
                 if (!CGameManager.instance.isH5)
                 {
-                    MonoSingleton<UIMgr>.GetInst().OpenTopOrMidUI("LoginPlane", UILAYER.MID);
+                    // A saved token is checked instead; a refused one opens LoginPlane there.
+                    if (string.IsNullOrEmpty(CUserInfoManager.instance.m_UserInfo.m_Token))
+                    {
+                        MonoSingleton<UIMgr>.GetInst().OpenTopOrMidUI("LoginPlane", UILAYER.MID);
+                    }
+                    else
+                    {
+                        MonoSingleton<StartLoading>.GetInst().CheckUserInfo();
+                    }
                 }
                 MonoSingleton<UIMgr>.GetInst().CloseTopOrMidUI("GuideScrollView", UILAYER.MID);
             }

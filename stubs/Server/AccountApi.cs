@@ -1,8 +1,12 @@
 // Account endpoints of the stand-in server: SMS codes (printed, not sent), login by phone and
 // code, activation codes (some bound to a phone), the user's details and their chosen grade.
+// A token names its user and is signed, so a token saved by the app still holds after the server
+// restarts, as long as its user is in the data.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace StandIn.Server
@@ -12,11 +16,14 @@ namespace StandIn.Server
         public readonly Dictionary<string, (string Code, DateTime Sent)> SmsCodes = new Dictionary<string, (string, DateTime)>();
         public readonly Dictionary<string, JsonObject> Tokens = new Dictionary<string, JsonObject>();
         public readonly Random Random = new Random();
+        /// <summary>The id the next new user gets; ids are never given twice in a run.</summary>
+        public int NextUserId;
     }
 
     public static class AccountApi
     {
         static readonly TimeSpan CodeLife = TimeSpan.FromMinutes(5);
+        static readonly byte[] TokenKey = Encoding.UTF8.GetBytes("stand-in server token key");
 
         public static void Register(ApiServer s)
         {
@@ -34,14 +41,24 @@ namespace StandIn.Server
             }));
         }
 
-        static AccountState State(Request r) => r.Server.GetState<AccountState>("account");
+        internal static AccountState State(Request r) => r.Server.GetState<AccountState>("account");
 
-        static JsonArray Users(Request r) => r.Server.Data["users"].AsArray();
+        internal static JsonArray Users(Request r) => r.Server.Data["users"].AsArray();
+
+        static string Sign(string text) =>
+            Convert.ToHexString(HMACSHA256.HashData(TokenKey, Encoding.UTF8.GetBytes(text))).Substring(0, 16).ToLowerInvariant();
 
         /// <summary>The user the request's token belongs to, or null.</summary>
         public static JsonObject User(Request r)
         {
-            State(r).Tokens.TryGetValue(r.Token ?? "", out JsonObject user);
+            string token = r.Token ?? "";
+            if (State(r).Tokens.TryGetValue(token, out JsonObject user)) return user;
+            // A token this server did not give out in this run: "<user id>.<nonce>.<signature>".
+            int dot = token.LastIndexOf('.');
+            if (dot < 0 || Sign(token.Substring(0, dot)) != token.Substring(dot + 1)) return null;
+            string id = token.Substring(0, token.IndexOf('.'));
+            user = Users(r).OfType<JsonObject>().FirstOrDefault(u => u["Id"]?.ToString() == id);
+            if (user != null) State(r).Tokens[token] = user;
             return user;
         }
 
@@ -70,7 +87,7 @@ namespace StandIn.Server
             return Reply.Ok((int)r.Server.Data["smsCountdown"], "验证码已发送");
         }
 
-        static bool CodeMatches(Request r, string phone, string code)
+        internal static bool CodeMatches(Request r, string phone, string code)
         {
             return State(r).SmsCodes.TryGetValue(phone ?? "", out var sent) && sent.Code == code && DateTime.Now - sent.Sent < CodeLife;
         }
@@ -81,9 +98,11 @@ namespace StandIn.Server
             JsonObject user = users.OfType<JsonObject>().FirstOrDefault(u => (string)u["Phone"] == phone);
             if (user == null)
             {
+                AccountState state = State(r);
+                if (state.NextUserId == 0) state.NextUserId = users.OfType<JsonObject>().Select(u => (int)u["Id"]).DefaultIfEmpty(0).Max() + 1;
                 user = new JsonObject
                 {
-                    ["Id"] = users.Count + 1,
+                    ["Id"] = state.NextUserId++,
                     ["Phone"] = phone,
                     ["NickName"] = "用户" + phone.Substring(Math.Max(0, phone.Length - 4)),
                     ["GradeId"] = "null",
@@ -98,7 +117,8 @@ namespace StandIn.Server
 
         static string NewToken(Request r, JsonObject user)
         {
-            string token = Guid.NewGuid().ToString("N");
+            string body = user["Id"] + "." + Guid.NewGuid().ToString("N").Substring(0, 12);
+            string token = body + "." + Sign(body);
             State(r).Tokens[token] = user;
             return token;
         }

@@ -6,6 +6,7 @@ namespace StandIn.Server
         public static void Register(ApiServer server)
         {
             AccountApi.Register(server);
+            UserApi.Register(server);
         }
     }
 }

@@ -4,6 +4,7 @@
 //   type PATH TEXT      enter TEXT into the input field at PATH and end the edit
 //   drag PATH PATH      drag from the first object and drop on the second
 //   key NAME            press a key (Escape, D, ...) for one frame
+//   android PATH METHOD [ARG]  the native Android host's UnitySendMessage to the object at PATH
 //   net on|off          the device's network reachability
 //   wait SECONDS        let the given seconds of game time pass
 //   show                print the active objects with their texts
@@ -37,6 +38,7 @@ namespace StandIn
             Commands["type"] = a => Pointer.Type(Require(a, 1), a.Length > 2 ? string.Join(" ", a.Skip(2)) : "");
             Commands["drag"] = a => Pointer.Drag(Require(a, 1), Require(a, 2));
             Commands["key"] = a => Pointer.Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
+            Commands["android"] = a => Require(a, 1).SendMessage(a[2], a.Length > 3 ? string.Join(" ", a.Skip(3)) : null);
             Commands["net"] = a => Application.internetReachability = a.Length > 1 && a[1] == "off"
                 ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
             Commands["wait"] = a => s_WaitUntil = Time.time + float.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture);

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -425,16 +426,26 @@ namespace UnityEngine
             return outS.ToArray();
         }
 
+        // DctCos[x * 8 + u] = cos((2x + 1) u pi / 16).
+        static readonly double[] DctCos = Enumerable.Range(0, 64).Select(i => Math.Cos((2 * (i / 8) + 1) * (i % 8) * Math.PI / 16)).ToArray();
+
         static void EncodeBlock(BitWriter bw, float[] b, byte[] q, ref int pred, (int[] code, int[] size) dc, (int[] code, int[] size) ac)
         {
             var coef = new int[64];
+            // The 2-D DCT done as rows then columns: rows[y * 8 + u] = sum over x of b(x, y) cos(x, u).
+            var rows = new double[64];
+            for (int y = 0; y < 8; y++)
+                for (int u = 0; u < 8; u++)
+                {
+                    double sum = 0;
+                    for (int x = 0; x < 8; x++) sum += b[y * 8 + x] * DctCos[x * 8 + u];
+                    rows[y * 8 + u] = sum;
+                }
             for (int v = 0; v < 8; v++)
                 for (int u = 0; u < 8; u++)
                 {
                     double sum = 0;
-                    for (int y = 0; y < 8; y++)
-                        for (int x = 0; x < 8; x++)
-                            sum += b[y * 8 + x] * Math.Cos((2 * x + 1) * u * Math.PI / 16) * Math.Cos((2 * y + 1) * v * Math.PI / 16);
+                    for (int y = 0; y < 8; y++) sum += rows[y * 8 + u] * DctCos[y * 8 + v];
                     double cu = u == 0 ? 1 / Math.Sqrt(2) : 1, cv = v == 0 ? 1 / Math.Sqrt(2) : 1;
                     coef[v * 8 + u] = (int)Math.Round(0.25 * cu * cv * sum / q[v * 8 + u]);
                 }

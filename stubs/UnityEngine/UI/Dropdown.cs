@@ -1,13 +1,16 @@
 // Stand-in for UnityEngine.UI.Dropdown: the options list and the chosen index. Setting value keeps
 // it within the options, shows the chosen option in captionText / captionImage and raises
-// onValueChanged when it changes. No option list is drawn, so a click does not open one.
+// onValueChanged when it changes. A click opens the option list as the engine names it: a child
+// "Dropdown List" with one toggle "Item N: TEXT" per option (the chosen one on); choosing an item
+// sets value and closes the list, and a second click on the dropdown closes it too.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Dropdown : Selectable
+    public class Dropdown : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class OptionData
@@ -79,5 +82,42 @@ namespace UnityEngine.UI
         }
 
         protected override void Start() => RefreshShownValue();
+
+        [NonSerialized] GameObject m_List;
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+            if (m_List != null) Hide();
+            else Show();
+        }
+
+        public void Show()
+        {
+            if (m_List != null) return;
+            m_List = new GameObject("Dropdown List", false, true);
+            m_List.transform.SetParent(transform, false);
+            for (int i = 0; i < m_Options.Count; i++)
+            {
+                int index = i;
+                var item = new GameObject("Item " + i + ": " + m_Options[i].text, false, true);
+                item.transform.SetParent(m_List.transform, false);
+                Toggle toggle = item.AddComponent<Toggle>();
+                toggle.SetIsOnWithoutNotify(i == m_Value);
+                item.AddComponent<Text>().text = m_Options[i].text;
+                toggle.onValueChanged.AddListener(on =>
+                {
+                    value = index;
+                    Hide();
+                });
+            }
+        }
+
+        public void Hide()
+        {
+            if (m_List == null) return;
+            Destroy(m_List);
+            m_List = null;
+        }
     }
 }
