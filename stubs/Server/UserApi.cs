@@ -1,5 +1,5 @@
 // User-centre endpoints of the stand-in server: deleting the account, binding a phone with its SMS
-// code, the user type, the online-time marks, and the region tree (data.account.json "districts":
+// code, the user type, and the region tree (data.account.json "districts":
 // parent id -> its children {id, name}; "100000" holds the provinces).
 using System.Linq;
 using System.Text.Json.Nodes;
