@@ -63,6 +63,7 @@ public class CKnowledgePointWindowPhysics : MonoBehaviour
     {
         // Overrides the 0 set in Awake, so the first Next lands on index 0.
         curEveIndex = -1;
+        InitUIForPhysics();
         preBtn.onClick.AddListener(() =>
         {
             PreBtnClick();

@@ -191,6 +191,9 @@ public class PhyUIDrag : CUIDrag, IEndDragHandler, IBeginDragHandler
             }
         }
         Destroy(gameObject);
+        // The end of this drag must not count the slot again: the weights are still its children
+        // until the end of the frame.
+        isDestry = false;
         Singleton<EventMgr>.GetInst().EventTrigger(EventMgr.EventType.GAMEADJUSTBALANCE);
     }
 }

@@ -454,6 +454,13 @@ public class PhysicsKnowledgeManager : MonoBehaviour
         {
             m_Window.SetBlackBoardText(text);
         }
+        // The default view comes before the first step, so the Next that follows it (after the
+        // loading screen, which may raise it more than once) always lands on the first step.
+        if (id == 0)
+        {
+            m_StepIndex = -1;
+            m_Window.curEveIndex = -1;
+        }
         int index = m_StepIds.IndexOf(id);
         if (index >= 0)
         {

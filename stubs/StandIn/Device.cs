@@ -2,7 +2,8 @@
 // reads lines (from standard input when the program runs) and turns them into input:
 //   click PATH          press and release on the object at PATH (UI handlers, or a 3D pick)
 //   type PATH TEXT      enter TEXT into the input field at PATH and end the edit
-//   drag PATH PATH      drag from the first object and drop on the second
+//   drag PATH PATH      drag from the first object and drop on the second (which may be hidden
+//                       by its full path, for a drop target that shows once the drag begins)
 //   key NAME            press a key (Escape, D, ...) for one frame
 //   net on|off          the device's network reachability
 //   wait SECONDS        let the given seconds of game time pass
@@ -35,7 +36,7 @@ namespace StandIn
         {
             Commands["click"] = a => Pointer.Click(Require(a, 1));
             Commands["type"] = a => Pointer.Type(Require(a, 1), a.Length > 2 ? string.Join(" ", a.Skip(2)) : "");
-            Commands["drag"] = a => Pointer.Drag(Require(a, 1), Require(a, 2));
+            Commands["drag"] = a => Pointer.Drag(Require(a, 1), Require(a, 2, true));
             Commands["key"] = a => Pointer.Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
             Commands["net"] = a => Application.internetReachability = a.Length > 1 && a[1] == "off"
                 ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -57,10 +58,10 @@ namespace StandIn
             return go;
         }
 
-        static GameObject Require(string[] args, int index)
+        static GameObject Require(string[] args, int index, bool orHidden = false)
         {
             if (args.Length <= index) throw new ArgumentException(args[0] + ": a path is missing");
-            GameObject go = Find(args[index]);
+            GameObject go = Find(args[index]) ?? (orHidden ? Engine.AllSceneObjects().FirstOrDefault(g => PathOf(g) == args[index]) : null);
             if (go == null) throw new ArgumentException(args[0] + ": no active object at " + args[index]);
             return go;
         }
