@@ -207,8 +207,9 @@ public class OrderItem : MonoBehaviour
         }
     }
     /// <summary>
-    /// Binds an order to a reused (pooled) card. The old coroutine, book rows and delete-strip
-    /// offset are all reset first, because the object may have been shown before.
+    /// Binds an order to a reused (pooled) card. The old coroutine, book rows, delete-strip offset
+    /// and the delete button an expanded card hid are all reset first, because the object may have
+    /// been shown before.
     /// </summary>
     public void Init(OrderInfo info, System.Action<OrderItem> action, System.Action refreshLayout)
     {
@@ -219,6 +220,8 @@ public class OrderItem : MonoBehaviour
         Clear();
         m_OrderDes1.gameObject.SetActive(true);
         m_OrderDes2.gameObject.SetActive(false);
+        OrderDelete.SetActive(true);
+        start = true;
         m_DeleteFill.transform.localPosition = new Vector2(0, m_DeleteFill.transform.localPosition.y);
         m_DeleteFill.GetComponent<RectTransform>().sizeDelta = new Vector2(m_DeleteFill.GetComponent<RectTransform>().sizeDelta.x, 300);
         m_OrderItemFill.GetComponent<RectTransform>().sizeDelta = new Vector2(m_DeleteFill.GetComponent<RectTransform>().sizeDelta.x, 300);

@@ -33,9 +33,12 @@ namespace StandIn.Server
         public int Code;
         public string Message;
         public JsonNode Data;
+        /// <summary>A plain-text answer instead of the JSON reply (an outside service's format).</summary>
+        public string PlainText;
 
         public static Reply Ok(JsonNode data = null, string message = "成功") => new Reply { Code = 0, Message = message, Data = data };
         public static Reply Fail(string message, int code = 1) => new Reply { Code = code, Message = message };
+        public static Reply Text(string text) => new Reply { PlainText = text };
 
         public string ToJson() => new JsonObject { ["code"] = Code, ["message"] = Message, ["data"] = Data }.ToJsonString(
             new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
@@ -120,7 +123,8 @@ namespace StandIn.Server
                     var req = new Request { Path = path, Body = body, Token = ctx.Request.Headers["Token"] ?? "", Server = this };
                     Reply reply;
                     lock (m_Lock) reply = handler(req);
-                    Send(ctx, 200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(reply.ToJson()));
+                    if (reply.PlainText != null) Send(ctx, 200, "text/plain; charset=utf-8", Encoding.UTF8.GetBytes(reply.PlainText));
+                    else Send(ctx, 200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(reply.ToJson()));
                     return;
                 }
                 string file = Path.GetFullPath(Path.Combine(m_FilesDir, path));

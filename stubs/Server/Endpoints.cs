@@ -6,6 +6,8 @@ namespace StandIn.Server
         public static void Register(ApiServer server)
         {
             AccountApi.Register(server);
+            BookApi.Register(server);
+            ShopApi.Register(server);
         }
     }
 }

@@ -8,7 +8,8 @@
 //   wait SECONDS        let the given seconds of game time pass
 //   show                print the active objects with their texts
 //   quit                end the program
-// PATH is an object's path in the hierarchy (or a unique name); quote it when it holds spaces.
+// PATH is an object's path in the hierarchy (or a unique name), PATH#N the N-th object it names;
+// quote it when it holds spaces.
 // Other modules of the stand-in add commands to Commands (the browser adds `js`).
 using System;
 using System.Collections.Concurrent;
@@ -44,17 +45,23 @@ namespace StandIn
             Commands["quit"] = a => Application.Quit();
         }
 
-        /// <summary>Finds the active object a command names: a hierarchy path, or a unique name.</summary>
+        /// <summary>
+        /// Finds the active object a command names: a hierarchy path, or a unique name; "PATH#N" is
+        /// the N-th (from 1) of the active objects that PATH names, for lists of same-named objects.
+        /// </summary>
         public static GameObject Find(string path)
         {
+            System.Text.RegularExpressions.Match nth = System.Text.RegularExpressions.Regex.Match(path, @"^(.+)#(\d+)$");
+            if (nth.Success) return Matches(nth.Groups[1].Value).ElementAtOrDefault(int.Parse(nth.Groups[2].Value) - 1);
             GameObject go = GameObject.Find(path);
-            if (go == null)
-            {
-                string last = path.Split('/').Last();
-                var matches = Engine.AllSceneObjects().Where(g => g.activeInHierarchy && (PathOf(g).EndsWith("/" + path) || PathOf(g) == path || (path.IndexOf('/') < 0 && g.name == last))).ToList();
-                if (matches.Count > 0) go = matches[0];
-            }
+            if (go == null) go = Matches(path).FirstOrDefault();
             return go;
+        }
+
+        static List<GameObject> Matches(string path)
+        {
+            string last = path.Split('/').Last();
+            return Engine.AllSceneObjects().Where(g => g.activeInHierarchy && (PathOf(g).EndsWith("/" + path) || PathOf(g) == path || (path.IndexOf('/') < 0 && g.name == last))).ToList();
         }
 
         static GameObject Require(string[] args, int index)

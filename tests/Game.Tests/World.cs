@@ -55,6 +55,7 @@ public static class World
         Console.SetOut(Log);
         Device.Output = Log;
         CUserInfoManager.instance = new CUserInfoManager();
+        CKnowledgeABManager.instance = new CKnowledgeABManager();
         Singleton<EventMgr>.GetInst().Clear();
         Pointer.Reset();
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
