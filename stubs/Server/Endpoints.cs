@@ -8,6 +8,8 @@ namespace StandIn.Server
             AccountApi.Register(server);
             UserApi.Register(server);
             LessonApi.Register(server);
+            BookApi.Register(server);
+            ShopApi.Register(server);
         }
     }
 }
