@@ -47,7 +47,11 @@ public enum eChemistryItemType
     长玻璃导管,
     弹簧夹,
     烧杯,
-    集气瓶
+    集气瓶,
+    铁架台,
+    锥形瓶,
+    导管组件,
+    玻璃片
 }
 //可点击物体的基类
 public class CKChemistryBaseItem : MonoBehaviour,ITargetMove
