@@ -1844,7 +1844,9 @@ public class CKnowledgeManager:MonoBehaviour
 
 		if(m_KnowledgeTargrts.ContainsKey(cameraId))
 		{
-			m_KnowledgeTargrts[cameraId].SetActive(true);
+			// Shown through the camera's own switch, as the event maps show one, so that the
+			// loading screen (waiting for event 112) learns the lesson camera is up.
+			m_KnowledgeTargrts[cameraId].GetComponent<CKCamera>().OcResponse(true);
 			InitCameraPos(cameraId);
 		}
 		foreach (CKCameraInfo ci in cameraDic.Values) {
@@ -1877,7 +1879,7 @@ public class CKnowledgeManager:MonoBehaviour
 			{
 				if(m_KnowledgeTargrts.ContainsKey(decoData.cameraIdList[index]))
 				{
-					m_KnowledgeTargrts[decoData.cameraIdList[index]].SetActive(true);
+					m_KnowledgeTargrts[decoData.cameraIdList[index]].GetComponent<CKCamera>().OcResponse(true);
 					if (isReset) {
 						InitCameraPos (decoData.cameraIdList [index]);
 					}
