@@ -1255,6 +1255,8 @@ public class CKnowledgeManager:MonoBehaviour
 			CKnowledgeQAMgr.instance.SetQAPanelInfo("panell_ist_a",baseJson["panell_ist_a"]);
 			CKnowledgeQAMgr.instance.SetQAPanelInfo("panel_list_b",baseJson["panel_list_b"]);
 			CKnowledgeQAMgr.instance.SetQAPanelInfo("panel_list_cartoon",baseJson["panel_list_cartoon"]);
+			CKnowledgeQAMgr.instance.SetQAPanelInfo("panel_list_gap",baseJson["panel_list_gap"]);
+			CKnowledgeQAMgr.instance.SetQAPanelInfo("panel_list_explain",baseJson["panel_list_explain"]);
 			ResolverPanelListGap(baseJson["panel_list_gap"]);
 			ResolverPanelListExplain(baseJson["panel_list_explain"]);
 		}
