@@ -10,6 +10,7 @@ namespace StandIn.Server
             LessonApi.Register(server);
             BookApi.Register(server);
             ShopApi.Register(server);
+            QaApi.Register(server);
         }
     }
 }
