@@ -122,11 +122,12 @@ public class LoadingPanel : BasePanel
             }
             string[] temp = strValue.Split('|');
             // Expects "current|max" with numbers that float.Parse accepts; other text throws. A
-            // max of 0 or less is ignored to avoid dividing by zero.
+            // max of 0 or less (nothing, or under 1K, to download) counts as done.
             float fSizeCur = float.Parse(temp[0].Trim());
             float fSizeMax = float.Parse(temp[1].Trim());
             if (fSizeMax <= 0)
             {
+                UpdateProgress(1, true);
                 return;
             }
             if (fSizeCur > fSizeMax)

@@ -78,6 +78,9 @@ public class SpecialSienceCarManager : MonoBehaviour
         {
             m_BtnRestart.onClick.AddListener(RestartAll);
         }
+        // The game is the lesson's view: the loading screen may close once its bar is full, as it
+        // does when a lesson camera is shown.
+        Singleton<EventMgr>.GetInst().EventTrigger(FireEventType.UpdateCameraScale);
     }
 
     private void OnDestroy()

@@ -100,6 +100,8 @@ public class UIDropAndScience : MonoBehaviour,IDragHandler,IBeginDragHandler, IE
         // int.Parse throws when objectId is not a number.
         imageId = int.Parse(dropImageInfo.objectId);
         imgUrl = dropImageInfo.imgUrl;
+        // The picture can arrive before Start runs (the lesson UI is hidden while it loads).
+        imgSprite = transform.GetChild(1).GetComponent<Image>();
         // An empty URL leaves the current sprite in place.
         if (imgUrl == "")
         {

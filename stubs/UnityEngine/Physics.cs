@@ -203,7 +203,8 @@ namespace UnityEngine
 
         static void StepTriggers()
         {
-            List<Collider> live = LiveColliders();
+            // A collider scaled to nothing has no shape, so it touches nothing.
+            List<Collider> live = LiveColliders().Where(c => c.bounds.size != Vector3.zero).ToList();
             if (live.Count == 0 && s_Touching.Count == 0) return;
             Bounds[] bounds = live.Select(c => c.bounds).ToArray();
             Rigidbody[] bodies = live.Select(c => c.attachedRigidbody).ToArray();
