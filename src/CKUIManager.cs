@@ -101,6 +101,8 @@ public class CKUIManager : MonoBehaviour
         if (go != null)
         {
             go.GetComponent<CKnowledgeQAPanelGap>().SetPanelInfo(info);
+            // A QA page is shown by the QA manager when its turn comes.
+            go.SetActive(false);
         }
         return go;
     }
@@ -111,6 +113,8 @@ public class CKUIManager : MonoBehaviour
         if (go != null)
         {
             go.GetComponent<CKnowledgeQAPanelDescBase>().SetPanelInfo(info);
+            // A QA page is shown by the QA manager when its turn comes.
+            go.SetActive(false);
         }
         return go;
     }
