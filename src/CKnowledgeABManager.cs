@@ -110,6 +110,9 @@ public class CKnowledgeABManager
         m_UrlProgress.Clear();
         m_LoadingTime = 0;
         m_IsLoading = true;
+        // A lesson that closes the loading screen itself (the hotfix lessons' Lua) has loaded.
+        Singleton<EventMgr>.GetInst().RemoveEventListener(LOADING_CLOSE, OnEnterComplete);
+        Singleton<EventMgr>.GetInst().AddEventListener(LOADING_CLOSE, OnEnterComplete);
     }
 
     /// <summary>

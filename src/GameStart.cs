@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using StandIn;
 using UnityEngine;
 
@@ -10,6 +12,11 @@ public static class GameStart
 {
     public static readonly string[] SceneRoots = { "GameManager" };
 
+    /// <summary>
+    /// The PC teaching client's scene adds the browser portal and the video player.
+    /// </summary>
+    public static readonly string[] PcSceneRoots = { "Main_H5_win", "VideoPlayer" };
+
     public static void Main(string[] args)
     {
         Boot(System.Array.IndexOf(args, "--pc") >= 0);
@@ -19,11 +26,18 @@ public static class GameStart
     public static void Boot(bool pc)
     {
         Engine.Reset();
-        foreach (string name in SceneRoots)
+        var roots = new Dictionary<string, GameObject>();
+        foreach (string name in pc ? SceneRoots.Concat(PcSceneRoots) : SceneRoots)
         {
             GameObject root = Object.Instantiate(Resources.Load<GameObject>("Scene/" + name));
             root.name = name;
+            roots[name] = root;
         }
         CGameManager.instance.isH5 = pc;
+        if (pc)
+        {
+            // The scene's reference from the portal to the video player in the other root.
+            roots["Main_H5_win"].GetComponent<Main_H5_win>().videoCtrl_ = roots["VideoPlayer"].GetComponentInChildren<VCRX>(true);
+        }
     }
 }

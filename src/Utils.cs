@@ -11,7 +11,7 @@ public static class Utils
     /// <summary>
     /// Back: leaves the lesson being shown (it is unloaded and the page it was opened from
     /// returns), or else goes back one page. The first page stays; with no page left, the home
-    /// page opens.
+    /// page opens (in the phone app; the PC build shows its portal instead).
     /// </summary>
     public static void Quit()
     {
@@ -27,7 +27,11 @@ public static class Utils
         }
         if (ui.PanelCount == 0)
         {
-            ui.PushPanel(PanelPlantformName.HomePanelStr);
+            // The PC (H5) build has no pages of its own: its portal returns on the lesson's exit.
+            if (game == null || !game.isH5)
+            {
+                ui.PushPanel(PanelPlantformName.HomePanelStr);
+            }
         }
         else
         {

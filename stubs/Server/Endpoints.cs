@@ -7,6 +7,7 @@ namespace StandIn.Server
         {
             AccountApi.Register(server);
             LessonApi.Register(server);
+            GameApi.Register(server);
         }
     }
 }

@@ -169,7 +169,8 @@ namespace StandIn
 
         /// <summary>
         /// The program's run: reads input lines from standard input and runs the player loop at the
-        /// pace of real time until Application.Quit (or the end of the input, once it is all done).
+        /// pace of real time until Application.Quit (or the end of the input, once it is all done),
+        /// then destroys the scene.
         /// </summary>
         public static void Run()
         {
@@ -192,6 +193,8 @@ namespace StandIn
                 if (sleep > 0) Thread.Sleep((int)sleep);
                 else if (sleep < -1000) next = clock.Elapsed.TotalMilliseconds;
             }
+            // As the player does when it quits, the scene's objects are destroyed (OnDestroy runs).
+            Engine.Reset();
         }
     }
 }

@@ -5,7 +5,10 @@
 // Values read from Lua convert to the asked C# type: a Lua function to a LuaFunction or to any
 // delegate type (the delegate calls the function), a table to a LuaTable or to an interface that a
 // generated bridge (a LuaBase subclass with `static __Create(int, LuaEnv)`) implements.
-// Lua errors surface as LuaException with the Lua message and traceback. One thread only, as in xLua.
+// As in xLua, the global CS reaches the C# types by their full names (CS.UnityEngine.GameObject,
+// CS.VNetMgr.Instance), resolved on first use through NLua's luanet.import_type, and typeof(CS.T)
+// gives the System.Type. Strings cross in UTF-8. Lua errors surface as LuaException with the Lua
+// message and traceback. One thread only, as in xLua.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -54,6 +57,7 @@ namespace XLua
         {
             m_Lua = new NLua.Lua();
             KeraLua.Lua s = State;
+            s.Encoding = System.Text.Encoding.UTF8;
             Load("return debug.traceback(tostring((...)), 2)", "error handler");
             errorFuncRef = s.Ref(LuaRegistry.Index);
             Load("local t, k = ... return t[k]", GetHelper);
@@ -62,6 +66,41 @@ namespace XLua
             s.SetField((int)LuaRegistry.Index, SetHelper);
             s.RawGetInteger(LuaRegistry.Index, (long)LuaRegistryIndex.Globals);
             Global = new LuaTable(s.Ref(LuaRegistry.Index), this);
+            ((NLua.LuaFunction)m_Lua.DoString(CSTable, "CS")[0]).Call((Func<string, string>)AssemblyOfType);
+        }
+
+        // Makes CS: a namespace table whose missing keys become types (imported) or sub-namespaces.
+        const string CSTable = @"
+            return function(assemblyOf)
+                local import_type, load_assembly = luanet.import_type, luanet.load_assembly
+                local function space(prefix)
+                    return setmetatable({}, { __index = function(t, k)
+                        local name = prefix and (prefix .. '.' .. k) or k
+                        local assembly = assemblyOf(name)
+                        local v
+                        if assembly then
+                            load_assembly(assembly)
+                            v = import_type(name)
+                        else
+                            v = space(name)
+                        end
+                        rawset(t, k, v)
+                        return v
+                    end })
+                end
+                CS = space(nil)
+                typeof = luanet.ctype
+            end";
+
+        // The name of the loaded assembly that defines the type of this full name, or null.
+        static string AssemblyOfType(string fullName)
+        {
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (a.IsDynamic) continue;
+                if (a.GetType(fullName, false) != null) return a.GetName().Name;
+            }
+            return null;
         }
 
         internal KeraLua.Lua State

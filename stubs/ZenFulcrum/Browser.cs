@@ -11,7 +11,11 @@
 // argument list: JSON (the rest of the line as typed) is the argument array, or a single argument
 // when it is not an array; single quotes may stand for double ones when the text holds no double
 // quote (`js OpenKPoint {'kid':'12','token':'t'}`); text that is not JSON is passed as one string
-// argument. No argument gives an empty list.
+// argument. No argument gives an empty list. What the page answers to a script the program runs
+// (EvalJS) comes from the device's input too, the command
+//   jsreturn SCRIPT [JSON]
+// after which the page answers that exact script text with JSON (same rules as for `js`; no JSON
+// answers null) on every browser of the scene; a script without an answer resolves with null.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,6 +44,7 @@ namespace ZenFulcrum.EmbeddedBrowser
         public readonly List<string> EvaluatedScripts = new List<string>();
 
         readonly Dictionary<string, JSCallback> m_Functions = new Dictionary<string, JSCallback>();
+        readonly Dictionary<string, JSONNode> m_Answers = new Dictionary<string, JSONNode>();
         readonly List<KeyValuePair<float, Action>> m_Replacers = new List<KeyValuePair<float, Action>>();
         readonly CookieManager m_Cookies = new CookieManager();
         [NonSerialized] bool m_LoadPending;
@@ -55,6 +60,7 @@ namespace ZenFulcrum.EmbeddedBrowser
         static Browser()
         {
             Device.Commands["js"] = RunCommand;
+            Device.Commands["jsreturn"] = SetAnswer;
         }
 
         public string Url
@@ -129,7 +135,8 @@ namespace ZenFulcrum.EmbeddedBrowser
         {
             EvaluatedScripts.Add(script);
             var promise = new Promise<JSONNode>();
-            Engine.Post(() => promise.Resolve(JSONNode.NullNode));
+            JSONNode answer = m_Answers.TryGetValue(script, out JSONNode a) ? a : JSONNode.NullNode;
+            Engine.Post(() => promise.Resolve(answer));
             return promise;
         }
 
@@ -161,13 +168,27 @@ namespace ZenFulcrum.EmbeddedBrowser
             Engine.Guard(() => fn(args));
         }
 
+        static void SetAnswer(string[] a)
+        {
+            if (a.Length < 2) throw new ArgumentException("jsreturn: usage: jsreturn SCRIPT [JSON]");
+            string text = Device.RestOfLine(2);
+            JSONNode answer = string.IsNullOrWhiteSpace(text) ? JSONNode.NullNode : Value(text);
+            foreach (Browser browser in Engine.AllSceneObjects().SelectMany(g => g.GetComponents<Browser>()))
+                browser.m_Answers[a[1]] = answer;
+        }
+
+        // JSON as the page would write it (single quotes may stand for double ones), else the text.
+        static JSONNode Value(string text)
+        {
+            string json = text.IndexOf('"') < 0 ? text.Replace('\'', '"') : text;
+            try { return JSONNode.Parse(json); }
+            catch (System.Text.Json.JsonException) { return JSONNode.FromString(text); }
+        }
+
         static JSONNode Arguments(string text)
         {
             if (string.IsNullOrWhiteSpace(text)) return JSONNode.FromItems(new JSONNode[0]);
-            string json = text.IndexOf('"') < 0 ? text.Replace('\'', '"') : text;
-            JSONNode parsed;
-            try { parsed = JSONNode.Parse(json); }
-            catch (System.Text.Json.JsonException) { parsed = JSONNode.FromString(text); }
+            JSONNode parsed = Value(text);
             return parsed.IsArray ? parsed : JSONNode.FromItems(new[] { parsed });
         }
     }

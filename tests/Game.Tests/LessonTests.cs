@@ -390,12 +390,12 @@ public class LessonTests
             lesson["ComplexLevel"] = type;
             return lesson;
         }
-        lessons["901"] = Lesson("");
+        lessons["990"] = Lesson("");
         lessons["909"] = Lesson("9");
         Start();
 
-        Open(901);
-        Assert.True(World.Until(() => Server.LessonRequests.Last() == 901 && !World.Shown(Loading)));
+        Open(990);
+        Assert.True(World.Until(() => Server.LessonRequests.Last() == 990 && !World.Shown(Loading)));
         Assert.False(World.Shown(Window));
         Assert.True(World.Shown(Home));
 

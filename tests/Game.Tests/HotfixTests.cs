@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+using LitJson;
+using StandIn.Server;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The hotfix engine and the geography hotfix lesson (kid 901 in data.lessons.geography.json, its
+/// files in the server's files/hotfix/): manifests, downloads under the persistent path, bundles,
+/// the lesson's Lua, the game's scores, and the local lesson test.
+/// </summary>
+public class HotfixTests
+{
+    const string Home = "GameManager/UIRoot/Bot/HomePanel";
+    const string Loading = "GameManager/UIRoot/Top2/LoadingPanel";
+    const string Lesson = "GameManager/Main/GeoMain(Clone)";
+    const string Game = Lesson + "/Canvas";
+    const string Host = "http://static.edu-content.example/hotfix/";
+    const string AllManifest = "Hotfix/ios/vhotfix_all.json";
+    const string LessonManifest = "Books/geo_8_1/Hotfix/ios/vhotfix_geo_8_1_01.json";
+
+    /// <summary>Where the engine saves a manifest: the served path without the platform folder.</summary>
+    static string Saved(string manifest) => manifest.Replace("/ios/", "/");
+
+    static string Persistent(string path) => Path.Combine(Application.persistentDataPath, path);
+
+    /// <summary>A file of the served hotfix set; the persistent tree mirrors its layout.</summary>
+    static byte[] Served(string path) => File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "files/hotfix", path));
+
+    static string Json(byte[] data) => JsonMapper.ToObject(Encoding.UTF8.GetString(data)).ToJson();
+
+    /// <summary>JSON written with single quotes.</summary>
+    static JsonData J(string json) => JsonMapper.ToObject(json.Replace('\'', '"'));
+
+    /// <summary>Each module's files, e.g. "AssetBundles:b LuaScripts:x.lua".</summary>
+    static string Files(Dictionary<string, List<string>> mods) =>
+        string.Join(" ", mods.OrderBy(m => m.Key).Select(m => m.Key + ":" + string.Join(",", m.Value)));
+
+    static string Text(string path) => World.Find(path).GetComponent<Text>().text;
+
+    /// <summary>The URLs the hotfix engine fetched since the log's mark, in the order it asked.</summary>
+    static string[] Fetched(int mark) => World.Log.ToString().Substring(mark).Split('\n')
+        .Where(l => l.Contains("url--")).Select(l => l.Substring(l.IndexOf("url--") + 5).Trim()).ToArray();
+
+    static int Mark() => World.Log.GetStringBuilder().Length;
+
+    /// <summary>Boots to the home page, as a guest or as the test user (小明).</summary>
+    static void Start(bool loggedIn)
+    {
+        Assert.NotNull(World.Server);
+        World.Boot();
+        if (loggedIn)
+        {
+            var user = (JsonObject)World.Server.Data["users"].AsArray().First(u => (string)u["Phone"] == "13800000001");
+            string token = Guid.NewGuid().ToString("N");
+            World.Server.GetState<AccountState>("account").Tokens[token] = user;
+            CUserInfoManager.instance.m_UserInfo.m_Token = token;
+            Singleton<EventMgr>.GetInst().EventTrigger<bool>(EventCode.APP_PREPARE_FINISH, true);
+        }
+        else
+        {
+            Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.APP_GOTOLOGIN, 0);
+            World.Input("click GameManager/UIRoot/Mid/LoginPlane/Skip");
+        }
+        Assert.True(World.Until(() => World.Shown(Home)));
+    }
+
+    /// <summary>Opens a knowledge point as a search result does.</summary>
+    static void Open(int kid)
+    {
+        CUserInfoManager.instance.m_CurrKID = kid;
+        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, kid);
+    }
+
+    /// <summary>Opens the geography lesson and waits through its intro to the game.</summary>
+    static void OpenGeography()
+    {
+        Open(901);
+        Assert.True(World.Until(() => World.Shown(Lesson) && !World.Shown(Loading)));
+        Assert.True(World.Until(() => World.Shown(Game)));
+    }
+
+    /// <summary>Puts a file under the persistent path, as an earlier update would have left it.</summary>
+    static void Put(string path, byte[] data)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(Persistent(path)));
+        File.WriteAllBytes(Persistent(path), data);
+    }
+
+    static void Put(string path, string text) => Put(path, Encoding.UTF8.GetBytes(text));
+
+    [Fact]
+    public void TheGeographyLessonDownloadsItsFilesLoadsItsBundlesAndRunsItsLua()
+    {
+        Start(loggedIn: false);
+        OpenGeography();
+
+        foreach (string file in new[] { "AssetBundles/all/ios/common.unity3d", "LuaScripts/common/UI.lua",
+            "Books/geo_8_1/AssetBundles/geo_8_1_01/ios/geo_8_1_01.unity3d", "LuaScripts/geo_8_1_01/GeoMain.lua",
+            "LuaScripts/geo_8_1_01/Card.lua", "LuaScripts/geo_8_1_01/Game.lua" })
+        {
+            Assert.Equal(Served(file), File.ReadAllBytes(Persistent(file)));
+        }
+        foreach (string manifest in new[] { AllManifest, LessonManifest })
+        {
+            Assert.Equal(Json(Served(manifest)), Json(File.ReadAllBytes(Persistent(Saved(manifest)))));
+        }
+
+        Assert.True(World.Shown("GameManager/Main/LessonCamera(Clone)"));
+        Assert.False(World.Shown("GameManager/Main Camera"));
+        Assert.False(World.Shown(Lesson + "/Intro"));
+        Assert.Equal("得分：0", Text(Game + "/Score"));
+
+        World.Input("click " + Game + "/Submit");
+        Assert.True(World.Until(() => Text(Game + "/Tip") == "成绩保存失败，请先登录"));
+    }
+
+    [Fact]
+    public void AnOlderCopyGetsOnlyItsChangedAndNewFilesLosesRemovedOnesAndASecondOpenDownloadsNothing()
+    {
+        Start(loggedIn: false);
+        // The device holds the shared set as served and an older copy of the lesson: GeoMain.lua
+        // has changed since, Card.lua is new, Old.lua is gone.
+        Put(Saved(AllManifest), Served(AllManifest));
+        foreach (string file in new[] { "AssetBundles/all/ios/common.unity3d", "LuaScripts/common/UI.lua", "LuaScripts/PC/Teach.lua",
+            "Books/geo_8_1/AssetBundles/geo_8_1_01/ios/geo_8_1_01.unity3d", "LuaScripts/geo_8_1_01/Game.lua" })
+        {
+            Put(file, Served(file));
+        }
+        JsonData old = JsonMapper.ToObject(Json(Served(LessonManifest)));
+        old["LuaScripts"].Remove("geo_8_1_01/Card.lua");
+        old["LuaScripts"]["geo_8_1_01/GeoMain.lua"][0] = "00000000000000000000000000000000";
+        old["LuaScripts"]["geo_8_1_01/Old.lua"] = J("['11111111111111111111111111111111', 6]");
+        Put(Saved(LessonManifest), old.ToJson());
+        Put("LuaScripts/geo_8_1_01/GeoMain.lua", "-- 旧版");
+        Put("LuaScripts/geo_8_1_01/Old.lua", "-- 旧版");
+        int mark = Mark();
+
+        OpenGeography();
+        Assert.Equal(new[] { Host + AllManifest, Host + LessonManifest, Host + "LuaScripts/geo_8_1_01/GeoMain.lua", Host + "LuaScripts/geo_8_1_01/Card.lua" },
+            Fetched(mark));
+        Assert.Equal(Served("LuaScripts/geo_8_1_01/GeoMain.lua"), File.ReadAllBytes(Persistent("LuaScripts/geo_8_1_01/GeoMain.lua")));
+        Assert.Equal(Served("LuaScripts/geo_8_1_01/Card.lua"), File.ReadAllBytes(Persistent("LuaScripts/geo_8_1_01/Card.lua")));
+        Assert.False(File.Exists(Persistent("LuaScripts/geo_8_1_01/Old.lua")));
+        Assert.Equal(Json(Served(LessonManifest)), Json(File.ReadAllBytes(Persistent(Saved(LessonManifest)))));
+
+        World.Input("click " + Game + "/Back");
+        Assert.True(World.Until(() => World.Shown(Home) && !World.Shown(Lesson)));
+        mark = Mark();
+        OpenGeography();
+        Assert.Equal(new[] { Host + AllManifest, Host + LessonManifest }, Fetched(mark));
+
+        // The lesson closed its loading screen, so it is not given up as a stalled load.
+        World.Wait(65);
+        Assert.True(World.Shown(Game));
+    }
+
+    [Fact]
+    public void AManifestPathOutsideItsFolderIsNeitherWrittenNorDeleted()
+    {
+        Start(loggedIn: false);
+        // An older manifest of the lesson names a file beside the Lua folder as removed since.
+        Put("victim.txt", "留着");
+        Put("Books/geo_8_1/Hotfix/vhotfix_geo_8_1_02.json", J("{'kpoint':'geo_8_1_02','geo_8_1/AssetBundles':{},"
+            + "'LuaScripts':{'../victim.txt':['11111111111111111111111111111111',6]}}").ToJson());
+
+        Open(902);
+        Assert.True(World.Until(() => File.ReadAllText(Persistent("Books/geo_8_1/Hotfix/vhotfix_geo_8_1_02.json")).Contains("escape")));
+
+        string log = World.Log.ToString();
+        Assert.Contains("Invalid hotfix file path ../victim.txt", log);
+        Assert.Contains("Invalid hotfix file path ../escape.lua", log);
+        Assert.True(File.Exists(Persistent("victim.txt")));
+        Assert.False(File.Exists(Persistent("escape.lua")));
+    }
+
+    [Fact]
+    public void TheLessonsGameSavesTheScoreAndShowsEachPlayersBestInTheRanks()
+    {
+        Start(loggedIn: true);
+        World.Server.GetState<GameState>("game").Scores.Add(("13900000002", "小红", "geo_8_1_01", 30));
+        World.Server.GetState<GameState>("game").Scores.Add(("13900000002", "小红", "geo_8_1_01", 10));
+        OpenGeography();
+
+        World.Input("drag " + Game + "/Cards/Harbin " + Game + "/North");
+        Assert.Equal("得分：10", Text(Game + "/Score"));
+        World.Input("drag " + Game + "/Cards/Haikou " + Game + "/North");
+        Assert.Equal("再想想：它不在北方地区", Text(Game + "/Tip"));
+        Assert.Equal(World.Find(Game + "/Cards/Beijing").transform.position.x, World.Find(Game + "/Cards/Haikou").transform.position.x);
+        World.Input("drag " + Game + "/Cards/Haikou " + Game + "/South");
+        Assert.Equal("得分：20", Text(Game + "/Score"));
+
+        World.Input("click " + Game + "/Submit");
+        Assert.True(World.Until(() => Text(Game + "/Ranks") != ""));
+        Assert.Equal("成绩已保存", Text(Game + "/Tip"));
+        Assert.Equal("1. 小红 30分\n2. 小明 20分", Text(Game + "/Ranks"));
+        Assert.Contains(("13800000001", "小明", "geo_8_1_01", 20), World.Server.GetState<GameState>("game").Scores);
+
+        World.Input("click " + Game + "/Back");
+        Assert.True(World.Until(() => World.Shown(Home)));
+        Assert.False(World.Shown("GameManager/Main"));
+        Assert.True(World.Shown("GameManager/Main Camera"));
+        Assert.True(World.Until(() => World.Server.GetState<LessonState>("lesson").Reading.Contains(("13800000001", "end", 901))));
+    }
+
+    [Fact]
+    public void ManifestsDiffByFileAndMd5AndAKPointsOwnEntriesWinAMerge()
+    {
+        World.Boot();
+        JsonData old = J("{'kpoint':'k','AssetBundles':{'a':['1',1],'b':['2',2]},'LuaScripts':{'x.lua':['3',3]}}");
+        JsonData now = J("{'kpoint':'k','AssetBundles':{'a':['1',1],'b':['9',20],'c':['4',40]},'LuaScripts':{},'geo/AssetBundles':{'d':['5',50]}}");
+
+        Assert.Equal("AssetBundles:c geo/AssetBundles:d LuaScripts:", Files(Main.CalAddedFiles(old, now)));
+        Assert.Equal("AssetBundles: LuaScripts:x.lua", Files(Main.CalRemovedFiles(old, now)));
+        Assert.Equal("AssetBundles:b geo/AssetBundles: LuaScripts:", Files(Main.CalModifiedFiles(old, now)));
+
+        // What is still to download: the changed and new files of each saved manifest, by size.
+        Put("Hotfix/vhotfix_k.json", old.ToJson());
+        JsonData book = J("{'kpoint':'k2','geo/AssetBundles':{'d':['5',50]},'LuaScripts':{'y.lua':['6',6]}}");
+        Assert.Equal((20 + 40 + 50) + (50 + 6), Main.NeedDownloadBytes(now, book, "", "geo"));
+
+        JsonData kpoint = J("{'kpoint':'k','LuaScripts':{'a.lua':['1',1]}}");
+        JsonData merged = Main.MergeHotfix(kpoint, J("{'kpoint':'all','LuaScripts':{'a.lua':['9',9],'b.lua':['2',2]},'AssetBundles':{'c':['3',3]}}"));
+        Assert.Equal(J("{'kpoint':'k','LuaScripts':{'a.lua':['1',1],'b.lua':['2',2]},'AssetBundles':{'c':['3',3]}}").ToJson(), merged.ToJson());
+        Assert.Equal(J("{'kpoint':'k','LuaScripts':{'a.lua':['1',1]}}").ToJson(), kpoint.ToJson());
+    }
+
+    /// <summary>Puts a file into the editor's local database beside the project.</summary>
+    static void PutLocal(string path, string text)
+    {
+        string file = Path.Combine(LocalDBMgr.LocalDBPath, path);
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, text);
+    }
+
+    static string Row(string text)
+    {
+        byte[] data = Encoding.UTF8.GetBytes(text);
+        return "['" + GenHotfixConf.CalMD5HashString(data) + "'," + data.Length + "]";
+    }
+
+    [Fact]
+    public void TheLocalLessonTestUpdatesFromTheLocalDatabaseAndLoadsTheLesson()
+    {
+        World.Boot();
+        string lua = "function Start() self.transform:Find('Text'):GetComponent(typeof(CS.UnityEngine.UI.Text)).text = '本地课件' end";
+        string bundle = J("{'name':'k3.unity3d','assets':{'K3':{'name':'K3','components':[{'type':'VLuaBehaviour','fields':{'luaScript_':'k3/Main'}}],"
+            + "'children':[{'name':'Text','components':[{'type':'Text'}]}]}}}").ToJson();
+        PutLocal("LuaScripts/k3/Main.lua", lua);
+        PutLocal("AssetBundles/k3/android/k3.unity3d", bundle);
+        PutLocal("Hotfix/android/vhotfix_all.json", J("{'kpoint':'all','AssetBundles':{},'LuaScripts':{}}").ToJson());
+        PutLocal("Hotfix/android/vhotfix_k3.json", J("{'kpoint':'k3','AssetBundles':{'k3/android/k3.unity3d':" + Row(bundle) + "},'LuaScripts':{'k3/Main.lua':" + Row(lua) + "}}").ToJson());
+        JsonData conf = J("{'Base':{'info':[{'kpoint':'k3'}],'others':[{}]}}");
+        conf["Base"]["others"][0]["initABAssets"] = J("[['k3/android/k3.unity3d',['K3'],'']]").ToJson();
+        PutLocal("KnowledgePointConfs/k3.json", conf.ToJson());
+
+        var go = new GameObject("LocalTest");
+        go.AddComponent<LoadAB>();
+        Main main = go.AddComponent<Main>();
+        main.isLocalTest_ = true;
+        main.localPlatform_ = RuntimePlatform.Android;
+        main.localKPoint_ = "k3";
+
+        Assert.True(World.Until(() => World.Shown("LocalTest/K3(Clone)/Text") && Text("LocalTest/K3(Clone)/Text") == "本地课件"));
+        Assert.Equal(lua, File.ReadAllText(Persistent("LuaScripts/k3/Main.lua")));
+        Assert.Equal(bundle, File.ReadAllText(Persistent("AssetBundles/k3/android/k3.unity3d")));
+        Assert.True(File.Exists(Persistent("Hotfix/vhotfix_k3.json")) && File.Exists(Persistent("Hotfix/vhotfix_all.json")));
+    }
+}
