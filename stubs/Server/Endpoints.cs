@@ -11,6 +11,7 @@ namespace StandIn.Server
             BookApi.Register(server);
             ShopApi.Register(server);
             QaApi.Register(server);
+            GameApi.Register(server);
         }
     }
 }
