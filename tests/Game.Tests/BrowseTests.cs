@@ -431,9 +431,9 @@ public class BrowseTests
         OpenBook("化学（九年级下册）");
         Assert.Equal("购买课本（¥: 36元）", BrowseSteps.TextAt(Catalog + "/Bottom/Buy/Text"));
         Assert.Equal("化学", BrowseSteps.TextAt(Catalog + "/All/Content/Head/Banner/Book1"));
-        Assert.Equal(new[] { "第八单元 金属和金属材料", "第九单元 溶液" },
+        Assert.Equal(new[] { "第六单元 碳和碳的氧化物", "第八单元 金属和金属材料", "第九单元 溶液" },
             BrowseSteps.Texts(BrowseSteps.All(Catalog + "/All/Content/Catalog/Chapters/Content", "ChapterTitle"), "Text"));
-        Assert.Equal(new[] { "课题1 金属材料", "课题2 金属的化学性质", "课题1 溶液的形成" }, BrowseSteps.Texts(LessonRows(), "Head/Name"));
+        Assert.Equal(new[] { "课题2 二氧化碳制取的研究", "课题1 金属材料", "课题2 金属的化学性质", "课题1 溶液的形成" }, BrowseSteps.Texts(LessonRows(), "Head/Name"));
 
         BrowseSteps.Click(BrowseSteps.WithText(LessonRows(), "课题2 金属的化学性质").transform.Find("Head").gameObject);
         Assert.Equal("当前知识点非免费知识点\n请购买后观看", BrowseSteps.TextAt(BrowseSteps.Top + "CommonTips/Tips2/Text"));
