@@ -850,39 +850,46 @@ public class CKnowledgeManager:MonoBehaviour
 				continue;
 			}
 
-			CKImageInfo ckimageinfos = new CKImageInfo();
-			ckimageinfos.m_id = int.Parse (CurrInfo ["id"].ToString ());
-			
-			JsonData mDicMapList = CurrInfo["dic"];
-			int UINum = mDicMapList.Count;
-			
-			for(int j = 0; j < UINum; j++)
-			{
-				JsonData InfoItem = mDicMapList[j];
-				CKUIBase ckmImageInfo = new CKUIBase ();
-				
-				//序号
-				int mapKey = int.Parse(InfoItem["key"].ToString());
-				//图片
-				string imgstr = InfoItem["val"].ToString();
-				
-				ckmImageInfo.m_UIPos = JsonToVector2(InfoItem["pos"]);
-				ckmImageInfo.m_UIsizeDelta = JsonToVector2(InfoItem["size"]);
-				
-				if( !ckimageinfos.m_DicImagesMap.ContainsKey(mapKey))
-					ckimageinfos.m_DicImagesMap.Add(mapKey,imgstr);
-				if( !ckimageinfos.m_DicUIBaseMap.ContainsKey(mapKey))
-					ckimageinfos.m_DicUIBaseMap.Add(mapKey,ckmImageInfo);
-				
-			}
-			
-			
+			CKImageInfo ckimageinfos = ReadImageInfo(CurrInfo);
 			GameObject PartScreenObj = m_KUIManager.CreateImage (path, ckimageinfos);
 			m_KnowledgeTargrts.Add(ckimageinfos.m_id, PartScreenObj);
 		}
 		if (callback != null) {
 			callback();
 		}
+	}
+
+	/// <summary>
+	/// The image of one "imageinfo" entry; the physics lessons read theirs the same way.
+	/// </summary>
+	public CKImageInfo ReadImageInfo(JsonData CurrInfo)
+	{
+		CKImageInfo ckimageinfos = new CKImageInfo();
+		ckimageinfos.m_id = int.Parse (CurrInfo ["id"].ToString ());
+		
+		JsonData mDicMapList = CurrInfo["dic"];
+		int UINum = mDicMapList.Count;
+		
+		for(int j = 0; j < UINum; j++)
+		{
+			JsonData InfoItem = mDicMapList[j];
+			CKUIBase ckmImageInfo = new CKUIBase ();
+			
+			//序号
+			int mapKey = int.Parse(InfoItem["key"].ToString());
+			//图片
+			string imgstr = InfoItem["val"].ToString();
+			
+			ckmImageInfo.m_UIPos = JsonToVector2(InfoItem["pos"]);
+			ckmImageInfo.m_UIsizeDelta = JsonToVector2(InfoItem["size"]);
+			
+			if( !ckimageinfos.m_DicImagesMap.ContainsKey(mapKey))
+				ckimageinfos.m_DicImagesMap.Add(mapKey,imgstr);
+			if( !ckimageinfos.m_DicUIBaseMap.ContainsKey(mapKey))
+				ckimageinfos.m_DicUIBaseMap.Add(mapKey,ckmImageInfo);
+			
+		}
+		return ckimageinfos;
 	}
 	
 	/// <summary>
@@ -904,42 +911,50 @@ public class CKnowledgeManager:MonoBehaviour
 				DebugHelper.LogError("ResolverVideo Path is Null!");
 				continue;
 			}
-			CKVideoInfo ckVideo = new CKVideoInfo();
-			ckVideo.m_id = int.Parse (CurrVideo ["id"].ToString ());
-			if (CurrVideo.Keys.Contains ("url")) {
-				ckVideo.m_strVideoABURL = Singleton<PostMgr>.GetInst().GetPlatformModelUrl(CurrVideo, "url");
-				// Raises one "base done" unit, and the loaded bundle then raises one "sub ok".
-				// This keeps the loading counter balanced for the video.
-				if(ckVideo.m_strVideoABURL.Length > 0) {
-					// AB包下载完成，正在出来视频
-					Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWBASEDONE, 1 );
-					CKnowledgeABManager.instance.GetAssetBundle(ckVideo.m_strVideoABURL,
-						CUserInfoManager.instance.m_CurrKnowledgeVersion, ab => {
-							Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWSUBOK );
-						});
-				}
-			}
-			JsonData mDicMapList = CurrVideo["dic"];
-			int UINum = mDicMapList.Count;
-			for(int j = 0; j < UINum;j++){
-				JsonData jvideoItem = mDicMapList[j];
-				int key = int.Parse(jvideoItem["key"].ToString());
-				string val = jvideoItem["val"].ToString();
-				// Unlike the text and image resolvers, a repeated block key here throws.
-				ckVideo.m_DicVideosMap.Add(key,val);
-				
-				CKUIBase ckVideoBase = new CKUIBase ();
-				ckVideoBase.m_UIPos = JsonToVector2(jvideoItem["pos"]);
-				ckVideoBase.m_UIsizeDelta = JsonToVector2(jvideoItem["size"]);
-				ckVideo.m_DicUIBasesMap.Add(key,ckVideoBase); 
-			}
-			
-			
+			CKVideoInfo ckVideo = ReadVideoInfo(CurrVideo);
 			GameObject PartVideoObj = m_KUIManager.CreateVideo (path,ckVideo);
 			m_KnowledgeTargrts.Add(ckVideo.m_id, PartVideoObj);
 		}
 		if (callback!= null)
 			callback();
+	}
+
+	/// <summary>
+	/// The video of one "videoinfo" entry, its bundle fetched as it is read; the physics lessons
+	/// read theirs the same way.
+	/// </summary>
+	public CKVideoInfo ReadVideoInfo(JsonData CurrVideo)
+	{
+		CKVideoInfo ckVideo = new CKVideoInfo();
+		ckVideo.m_id = int.Parse (CurrVideo ["id"].ToString ());
+		if (CurrVideo.Keys.Contains ("url")) {
+			ckVideo.m_strVideoABURL = Singleton<PostMgr>.GetInst().GetPlatformModelUrl(CurrVideo, "url");
+			// Raises one "base done" unit, and the loaded bundle then raises one "sub ok".
+			// This keeps the loading counter balanced for the video.
+			if(ckVideo.m_strVideoABURL.Length > 0) {
+				// AB包下载完成，正在出来视频
+				Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWBASEDONE, 1 );
+				CKnowledgeABManager.instance.GetAssetBundle(ckVideo.m_strVideoABURL,
+					CUserInfoManager.instance.m_CurrKnowledgeVersion, ab => {
+						Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWSUBOK );
+					});
+			}
+		}
+		JsonData mDicMapList = CurrVideo["dic"];
+		int UINum = mDicMapList.Count;
+		for(int j = 0; j < UINum;j++){
+			JsonData jvideoItem = mDicMapList[j];
+			int key = int.Parse(jvideoItem["key"].ToString());
+			string val = jvideoItem["val"].ToString();
+			// Unlike the text and image resolvers, a repeated block key here throws.
+			ckVideo.m_DicVideosMap.Add(key,val);
+			
+			CKUIBase ckVideoBase = new CKUIBase ();
+			ckVideoBase.m_UIPos = JsonToVector2(jvideoItem["pos"]);
+			ckVideoBase.m_UIsizeDelta = JsonToVector2(jvideoItem["size"]);
+			ckVideo.m_DicUIBasesMap.Add(key,ckVideoBase); 
+		}
+		return ckVideo;
 	}
 	
 	/// <summary>
@@ -958,31 +973,37 @@ public class CKnowledgeManager:MonoBehaviour
 				DebugHelper.LogError("ResolverButton Path is Null!");
 				continue;
 			}
-			CKButtonInfo btn = new CKButtonInfo();
-			
-			btn.m_nEventID = int.Parse(buttoninfo["eventid"].ToString());
-			btn.m_id = int.Parse(buttoninfo["id"].ToString());
-			btn.m_strTips = (buttoninfo["text"]).ToString();
-			btn.m_strImageURL = (buttoninfo["bg"]).ToString();
-			// Highlighted and pressed sprites are optional, and only keys that are present are
-			// copied.
-			if (buttoninfo["highlightedurl"] != null) {
-				btn.m_HighlightedSpriteUrl =(buttoninfo["highlightedurl"]).ToString();
-			}
-			if (buttoninfo["pressedurl"] != null) {
-				btn.m_PressedSpriteUrl =(buttoninfo["pressedurl"]).ToString();
-			}
-			btn.m_UIPos = JsonToVector2(buttoninfo["pos"]);
-			btn.m_UIsizeDelta = JsonToVector2(buttoninfo["size"]);
-			
-
-			
+			CKButtonInfo btn = ReadButtonInfo(buttoninfo);
 			GameObject PartThirdButtonObj = m_KUIManager.CreateButton (path, btn);
 			m_KnowledgeTargrts.Add(btn.m_id, PartThirdButtonObj);
 		}
 
 		if (callback!= null)
 			callback();
+	}
+
+	/// <summary>
+	/// The button of one "buttoninfo" entry; the physics lessons read theirs the same way.
+	/// </summary>
+	public CKButtonInfo ReadButtonInfo(JsonData buttoninfo)
+	{
+		CKButtonInfo btn = new CKButtonInfo();
+		
+		btn.m_nEventID = int.Parse(buttoninfo["eventid"].ToString());
+		btn.m_id = int.Parse(buttoninfo["id"].ToString());
+		btn.m_strTips = (buttoninfo["text"]).ToString();
+		btn.m_strImageURL = (buttoninfo["bg"]).ToString();
+		// Highlighted and pressed sprites are optional, and only keys that are present are
+		// copied.
+		if (buttoninfo["highlightedurl"] != null) {
+			btn.m_HighlightedSpriteUrl =(buttoninfo["highlightedurl"]).ToString();
+		}
+		if (buttoninfo["pressedurl"] != null) {
+			btn.m_PressedSpriteUrl =(buttoninfo["pressedurl"]).ToString();
+		}
+		btn.m_UIPos = JsonToVector2(buttoninfo["pos"]);
+		btn.m_UIsizeDelta = JsonToVector2(buttoninfo["size"]);
+		return btn;
 	}
 
 	//解析交互信息
@@ -1025,32 +1046,7 @@ public class CKnowledgeManager:MonoBehaviour
 		int count = js.Count;
 		for (int i = 0; i < count; i++) {
 			
-			JsonData cameraCurr = js [i];
-			
-			CKCameraInfo ci = new CKCameraInfo ();
-			
-			
-			ci.m_DefaultPosition = JsonToVector3 (cameraCurr ["pos"]);
-			ci.m_DefaultRotation = JsonToVector3 (cameraCurr ["rot"]);
-			ci.m_DefaultScale = JsonToVector3 (cameraCurr ["scale"]);
-			ci.m_CenterPos = JsonToVector3 (cameraCurr ["centerpos"]);
-			ci.m_id = int.Parse (cameraCurr ["id"].ToString ());
-			ci.m_CamerPostURL = (cameraCurr ["url"]).ToString ();
-			ci.m_CamerPostName = (cameraCurr ["name"]).ToString ();
-			ci.path = (cameraCurr ["path"]).ToString ();
-			JsonData rect = cameraCurr ["rect"];
-			ci.m_CameraRectX = float.Parse((rect ["x"]).ToString ());
-			ci.m_CameraRectY = float.Parse((rect ["y"]).ToString ());
-			ci.m_CameraRectW = float.Parse((rect ["w"]).ToString ());
-			ci.m_CameraRectH = float.Parse((rect ["h"]).ToString ());
-
-            // "otherInfo" is a JSON string embedded in the config and is parsed only when
-            // non-empty.
-            string strotherInfo = VExtend.JGetString(cameraCurr, "otherInfo");
-            if (!string.IsNullOrEmpty(strotherInfo))
-            {
-                ci.otherConf = VExtend.ToJsonData(strotherInfo);
-            }
+			CKCameraInfo ci = ReadCameraInfo (js [i]);
 
 			m_CKCameraManager.InitCKCamera (ci, delegate(GameObject target) {
 				if(!m_KnowledgeTargrts.ContainsKey(ci.m_id))
@@ -1063,6 +1059,38 @@ public class CKnowledgeManager:MonoBehaviour
 		if (callback != null) {
 			callback();
 		}
+	}
+
+	/// <summary>
+	/// The camera of one "camerainfo" entry; the physics lessons read theirs the same way.
+	/// </summary>
+	public CKCameraInfo ReadCameraInfo(JsonData cameraCurr)
+	{
+		CKCameraInfo ci = new CKCameraInfo ();
+		
+		
+		ci.m_DefaultPosition = JsonToVector3 (cameraCurr ["pos"]);
+		ci.m_DefaultRotation = JsonToVector3 (cameraCurr ["rot"]);
+		ci.m_DefaultScale = JsonToVector3 (cameraCurr ["scale"]);
+		ci.m_CenterPos = JsonToVector3 (cameraCurr ["centerpos"]);
+		ci.m_id = int.Parse (cameraCurr ["id"].ToString ());
+		ci.m_CamerPostURL = (cameraCurr ["url"]).ToString ();
+		ci.m_CamerPostName = (cameraCurr ["name"]).ToString ();
+		ci.path = (cameraCurr ["path"]).ToString ();
+		JsonData rect = cameraCurr ["rect"];
+		ci.m_CameraRectX = float.Parse((rect ["x"]).ToString ());
+		ci.m_CameraRectY = float.Parse((rect ["y"]).ToString ());
+		ci.m_CameraRectW = float.Parse((rect ["w"]).ToString ());
+		ci.m_CameraRectH = float.Parse((rect ["h"]).ToString ());
+
+        // "otherInfo" is a JSON string embedded in the config and is parsed only when
+        // non-empty.
+        string strotherInfo = VExtend.JGetString(cameraCurr, "otherInfo");
+        if (!string.IsNullOrEmpty(strotherInfo))
+        {
+            ci.otherConf = VExtend.ToJsonData(strotherInfo);
+        }
+		return ci;
 	}
 
 	/// <summary>
@@ -1138,61 +1166,7 @@ public class CKnowledgeManager:MonoBehaviour
 		}
 		for(int i = 0; i < num_model; i++)
 		{
-			JsonData ModelCurr = model[i];
-
-			CKModelInfo mi = new CKModelInfo();
-			mi.m_DefaultPosition = JsonToVector3(ModelCurr["pos"]);
-			mi.m_DefaultRotation = JsonToVector3(ModelCurr["rot"]);
-			mi.m_DefaultScale = JsonToVector3(ModelCurr["scale"]);
-			mi.m_id = int.Parse(((ModelCurr ["id"].ToString ())));
-
-
-			if (model[i].Contains ("type"))
-			{
-				LitJson.JsonData cur_3d_model = model[i]["type"];
-				int num = cur_3d_model.Count;
-				for(int j = 0; j < num; j++)
-				{
-
-					// Entries with an empty key, or an empty pos, get no per-key transform. A
-					// repeated key throws.
-					if(((cur_3d_model[j]["key"]).ToString().Length > 0))
-					{
-						int key = int.Parse((cur_3d_model[j]["key"]).ToString());
-						CK3DBASE tmp_3DBASE = new CK3DBASE ();
-						if(((cur_3d_model[j]["pos"]).ToString().Length > 0))
-						{
-							tmp_3DBASE.m_DefaultPosition = JsonToVector3(cur_3d_model[j]["pos"]);
-							tmp_3DBASE.m_DefaultRotation = JsonToVector3(cur_3d_model[j]["rot"]);
-							tmp_3DBASE.m_DefaultScale = JsonToVector3(cur_3d_model[j]["scale"]);
-							mi.m_Dic3DBASEMap.Add(key,tmp_3DBASE);
-						}
-					}
-				}
-			}
-			LitJson.JsonData CurrInfo = ModelCurr["clips"];			
-			int count = CurrInfo.Count;		
-			for(int i2 = 0; i2 < count; i2++)
-			{
-				LitJson.JsonData item = CurrInfo[i2];		
-				// Clips with an empty key or value are skipped. A repeated key throws.
-				if((item["key"].ToString().Length > 0))
-				{
-					int key = int.Parse((item["key"]).ToString());
-					if(item["val"].ToString().Length > 0)
-					{
-						string val = (item["val"]).ToString();
-						mi.m_ModelAnimationClips.Add(key,val);
-                    }
-				}
-				
-			}
-
-			string url = (ModelCurr["path"]).ToString();
-			mi.m_ModelUrl = Singleton<PostMgr>.GetInst().GetPlatformModelUrl(ModelCurr, "url");
-			mi.m_ABName = (ModelCurr["name"]).ToString();
-			mi.path = url;
-			mi.m_strVersion = CUserInfoManager.instance.m_CurrKnowledgeVersion;
+			CKModelInfo mi = ReadModelInfo(model[i]);
 			m_KnowledgeModelManager.CreateModel(mi, delegate(GameObject target) {
 				if(!m_KnowledgeTargrts.ContainsKey(mi.m_id))
 				{
@@ -1203,6 +1177,67 @@ public class CKnowledgeManager:MonoBehaviour
 		if (callback != null) {
 			callback();
 		}
+	}
+
+	/// <summary>
+	/// The model of one "modelinfo" entry; the physics lessons read theirs the same way.
+	/// </summary>
+	public CKModelInfo ReadModelInfo(JsonData ModelCurr)
+	{
+		CKModelInfo mi = new CKModelInfo();
+		mi.m_DefaultPosition = JsonToVector3(ModelCurr["pos"]);
+		mi.m_DefaultRotation = JsonToVector3(ModelCurr["rot"]);
+		mi.m_DefaultScale = JsonToVector3(ModelCurr["scale"]);
+		mi.m_id = int.Parse(((ModelCurr ["id"].ToString ())));
+
+
+		if (ModelCurr.Contains ("type"))
+		{
+			LitJson.JsonData cur_3d_model = ModelCurr["type"];
+			int num = cur_3d_model.Count;
+			for(int j = 0; j < num; j++)
+			{
+
+				// Entries with an empty key, or an empty pos, get no per-key transform. A
+				// repeated key throws.
+				if(((cur_3d_model[j]["key"]).ToString().Length > 0))
+				{
+					int key = int.Parse((cur_3d_model[j]["key"]).ToString());
+					CK3DBASE tmp_3DBASE = new CK3DBASE ();
+					if(((cur_3d_model[j]["pos"]).ToString().Length > 0))
+					{
+						tmp_3DBASE.m_DefaultPosition = JsonToVector3(cur_3d_model[j]["pos"]);
+						tmp_3DBASE.m_DefaultRotation = JsonToVector3(cur_3d_model[j]["rot"]);
+						tmp_3DBASE.m_DefaultScale = JsonToVector3(cur_3d_model[j]["scale"]);
+						mi.m_Dic3DBASEMap.Add(key,tmp_3DBASE);
+					}
+				}
+			}
+		}
+		LitJson.JsonData CurrInfo = ModelCurr["clips"];			
+		int count = CurrInfo.Count;		
+		for(int i2 = 0; i2 < count; i2++)
+		{
+			LitJson.JsonData item = CurrInfo[i2];		
+			// Clips with an empty key or value are skipped. A repeated key throws.
+			if((item["key"].ToString().Length > 0))
+			{
+				int key = int.Parse((item["key"]).ToString());
+				if(item["val"].ToString().Length > 0)
+				{
+					string val = (item["val"]).ToString();
+					mi.m_ModelAnimationClips.Add(key,val);
+                }
+			}
+			
+		}
+
+		string url = (ModelCurr["path"]).ToString();
+		mi.m_ModelUrl = Singleton<PostMgr>.GetInst().GetPlatformModelUrl(ModelCurr, "url");
+		mi.m_ABName = (ModelCurr["name"]).ToString();
+		mi.path = url;
+		mi.m_strVersion = CUserInfoManager.instance.m_CurrKnowledgeVersion;
+		return mi;
 	}
 
 	/// <summary>

@@ -85,29 +85,7 @@ public class PhysicsKnowledgeManager : MonoBehaviour
         int count = js.Count;
         for (int i = 0; i < count; i++)
         {
-            JsonData cameraCurr = js[i];
-
-            CKCameraInfo ci = new CKCameraInfo();
-            ci.m_DefaultPosition = CStringExt.JsonToVector3(cameraCurr["pos"]);
-            ci.m_DefaultRotation = CStringExt.JsonToVector3(cameraCurr["rot"]);
-            ci.m_DefaultScale = CStringExt.JsonToVector3(cameraCurr["scale"]);
-            ci.m_CenterPos = CStringExt.JsonToVector3(cameraCurr["centerpos"]);
-            ci.m_id = int.Parse(cameraCurr["id"].ToString());
-            ci.m_CamerPostURL = cameraCurr["url"].ToString();
-            ci.m_CamerPostName = cameraCurr["name"].ToString();
-            ci.path = cameraCurr["path"].ToString();
-            JsonData rect = cameraCurr["rect"];
-            ci.m_CameraRectX = float.Parse(rect["x"].ToString());
-            ci.m_CameraRectY = float.Parse(rect["y"].ToString());
-            ci.m_CameraRectW = float.Parse(rect["w"].ToString());
-            ci.m_CameraRectH = float.Parse(rect["h"].ToString());
-
-            string strotherInfo = VExtend.JGetString(cameraCurr, "otherInfo");
-            if (!string.IsNullOrEmpty(strotherInfo))
-            {
-                ci.otherConf = VExtend.ToJsonData(strotherInfo);
-            }
-
+            CKCameraInfo ci = m_KnowledgeManager.ReadCameraInfo(js[i]);
             m_KnowledgeManager.m_CKCameraManager.InitCKCameraForPhysics(ci, target =>
             {
                 target.name = ci.m_id.ToString();
@@ -133,29 +111,9 @@ public class PhysicsKnowledgeManager : MonoBehaviour
                 continue;
             }
 
-            CKImageInfo ckimageinfos = new CKImageInfo();
-            ckimageinfos.m_id = int.Parse(CurrInfo["id"].ToString());
-            int firstKey = 0;
-
-            JsonData mDicMapList = CurrInfo["dic"];
-            int UINum = mDicMapList.Count;
-            for (int j = 0; j < UINum; j++)
-            {
-                JsonData InfoItem = mDicMapList[j];
-                int mapKey = int.Parse(InfoItem["key"].ToString());
-                if (j == 0)
-                {
-                    firstKey = mapKey;
-                }
-
-                CKUIBase ckmImageInfo = new CKUIBase();
-                ckmImageInfo.m_UIPos = CStringExt.JsonToVector2(InfoItem["pos"]);
-                ckmImageInfo.m_UIsizeDelta = CStringExt.JsonToVector2(InfoItem["size"]);
-                if (!ckimageinfos.m_DicImagesMap.ContainsKey(mapKey))
-                    ckimageinfos.m_DicImagesMap.Add(mapKey, InfoItem["val"].ToString());
-                if (!ckimageinfos.m_DicUIBaseMap.ContainsKey(mapKey))
-                    ckimageinfos.m_DicUIBaseMap.Add(mapKey, ckmImageInfo);
-            }
+            CKImageInfo ckimageinfos = m_KnowledgeManager.ReadImageInfo(CurrInfo);
+            JsonData blocks = CurrInfo["dic"];
+            int firstKey = blocks.Count > 0 ? int.Parse(blocks[0]["key"].ToString()) : 0;
 
             GameObject imageObj = CreateUI(path);
             if (imageObj == null)
@@ -183,35 +141,7 @@ public class PhysicsKnowledgeManager : MonoBehaviour
                 DebugHelper.LogError("ResolverVideoForPhysics Path is Null!");
                 continue;
             }
-            CKVideoInfo ckVideo = new CKVideoInfo();
-            ckVideo.m_id = int.Parse(CurrVideo["id"].ToString());
-            if (CurrVideo.Keys.Contains("url"))
-            {
-                ckVideo.m_strVideoABURL = Singleton<PostMgr>.GetInst().GetPlatformModelUrl(CurrVideo, "url");
-                if (ckVideo.m_strVideoABURL.Length > 0)
-                {
-                    Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWBASEDONE, 1);
-                    CKnowledgeABManager.instance.GetAssetBundle(ckVideo.m_strVideoABURL,
-                        CUserInfoManager.instance.m_CurrKnowledgeVersion, ab =>
-                        {
-                            Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWSUBOK);
-                        });
-                }
-            }
-            JsonData mDicMapList = CurrVideo["dic"];
-            int UINum = mDicMapList.Count;
-            for (int j = 0; j < UINum; j++)
-            {
-                JsonData jvideoItem = mDicMapList[j];
-                int key = int.Parse(jvideoItem["key"].ToString());
-                ckVideo.m_DicVideosMap.Add(key, jvideoItem["val"].ToString());
-
-                CKUIBase ckVideoBase = new CKUIBase();
-                ckVideoBase.m_UIPos = CStringExt.JsonToVector2(jvideoItem["pos"]);
-                ckVideoBase.m_UIsizeDelta = CStringExt.JsonToVector2(jvideoItem["size"]);
-                ckVideo.m_DicUIBasesMap.Add(key, ckVideoBase);
-            }
-
+            CKVideoInfo ckVideo = m_KnowledgeManager.ReadVideoInfo(CurrVideo);
             GameObject videoObj = m_KnowledgeManager.m_KUIManager.CreateVideo(path, ckVideo);
             saveObject(ckVideo.m_id, videoObj);
         }
@@ -281,13 +211,7 @@ public class PhysicsKnowledgeManager : MonoBehaviour
                 DebugHelper.LogError("ResolverButtonForPhysics Path is Null!");
                 continue;
             }
-            CKButtonInfo btn = new CKButtonInfo();
-            btn.m_nEventID = int.Parse(buttoninfo["eventid"].ToString());
-            btn.m_id = int.Parse(buttoninfo["id"].ToString());
-            btn.m_strTips = buttoninfo["text"].ToString();
-            btn.m_strImageURL = buttoninfo["bg"].ToString();
-            btn.m_UIPos = CStringExt.JsonToVector2(buttoninfo["pos"]);
-            btn.m_UIsizeDelta = CStringExt.JsonToVector2(buttoninfo["size"]);
+            CKButtonInfo btn = m_KnowledgeManager.ReadButtonInfo(buttoninfo);
 
             GameObject buttonObj = CreateUI(path);
             if (buttonObj == null)
@@ -317,46 +241,7 @@ public class PhysicsKnowledgeManager : MonoBehaviour
         }
         for (int i = 0; i < num_model; i++)
         {
-            JsonData ModelCurr = model[i];
-
-            CKModelInfo mi = new CKModelInfo();
-            mi.m_DefaultPosition = CStringExt.JsonToVector3(ModelCurr["pos"]);
-            mi.m_DefaultRotation = CStringExt.JsonToVector3(ModelCurr["rot"]);
-            mi.m_DefaultScale = CStringExt.JsonToVector3(ModelCurr["scale"]);
-            mi.m_id = int.Parse(ModelCurr["id"].ToString());
-
-            if (ModelCurr.Contains("type"))
-            {
-                JsonData cur_3d_model = ModelCurr["type"];
-                int num = cur_3d_model.Count;
-                for (int j = 0; j < num; j++)
-                {
-                    if (cur_3d_model[j]["key"].ToString().Length > 0 && cur_3d_model[j]["pos"].ToString().Length > 0)
-                    {
-                        int key = int.Parse(cur_3d_model[j]["key"].ToString());
-                        CK3DBASE tmp_3DBASE = new CK3DBASE();
-                        tmp_3DBASE.m_DefaultPosition = CStringExt.JsonToVector3(cur_3d_model[j]["pos"]);
-                        tmp_3DBASE.m_DefaultRotation = CStringExt.JsonToVector3(cur_3d_model[j]["rot"]);
-                        tmp_3DBASE.m_DefaultScale = CStringExt.JsonToVector3(cur_3d_model[j]["scale"]);
-                        mi.m_Dic3DBASEMap.Add(key, tmp_3DBASE);
-                    }
-                }
-            }
-            JsonData clips = ModelCurr["clips"];
-            int count = clips.Count;
-            for (int j = 0; j < count; j++)
-            {
-                JsonData item = clips[j];
-                if (item["key"].ToString().Length > 0 && item["val"].ToString().Length > 0)
-                {
-                    mi.m_ModelAnimationClips.Add(int.Parse(item["key"].ToString()), item["val"].ToString());
-                }
-            }
-
-            mi.m_ModelUrl = Singleton<PostMgr>.GetInst().GetPlatformModelUrl(ModelCurr, "url");
-            mi.m_ABName = ModelCurr["name"].ToString();
-            mi.path = ModelCurr["path"].ToString();
-            mi.m_strVersion = CUserInfoManager.instance.m_CurrKnowledgeVersion;
+            CKModelInfo mi = m_KnowledgeManager.ReadModelInfo(model[i]);
             m_KnowledgeManager.m_KnowledgeModelManager.CreateModelForPhysics(mi, target =>
             {
                 m_ModelTargets[target] = mi;
