@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -93,19 +92,7 @@ public class SpecialSienceUIDrop : MonoBehaviour, IBeginDragHandler, IDragHandle
     /// </summary>
     public GameObject GetOverUI(GameObject canvas)
     {
-        PointerEventData eventData = new PointerEventData(EventSystem.current);
-        eventData.pressPosition = Input.mousePosition;
-        eventData.position = Input.mousePosition;
-        List<RaycastResult> results = new List<RaycastResult>();
-        EventSystem.current.RaycastAll(eventData, results);
-        foreach (RaycastResult result in results)
-        {
-            if (result.gameObject.transform.IsChildOf(canvas.transform))
-            {
-                return result.gameObject;
-            }
-        }
-        return null;
+        return new CGeoRayClassifyMethod().GetOverUI(canvas);
     }
 
     /// <summary>

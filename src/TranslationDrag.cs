@@ -32,7 +32,7 @@ public class TranslationDrag : MonoBehaviour, ICcModel
 
     public void DoUpdata()
     {
-        if (CanMove())
+        if (CanDrive(m_Camera, m_FovControl, CRecvMsg2Web.PanelType.Move))
         {
             transform.Translate(new Vector3(-Input.GetAxis("Mouse X"), -Input.GetAxis("Mouse Y"), 0) * moveSpeed, Space.Self);
         }
@@ -45,26 +45,27 @@ public class TranslationDrag : MonoBehaviour, ICcModel
     #endregion
 
     /// <summary>
-    /// The left button is held, the lesson is in move mode, the double-click zoom is not running
-    /// and the pointer is inside this camera's view.
+    /// The left button is held, the lesson is in the given camera mode (move here, rotate for
+    /// WatchTagetMove), the double-click zoom is not running and the pointer is inside the camera's
+    /// view.
     /// </summary>
-    private bool CanMove()
+    internal static bool CanDrive(Camera camera, FovControl fovControl, int mode)
     {
         if (!Input.GetMouseButton(0))
         {
             return false;
         }
-        if (CKnowledgeManager.instance == null || CKnowledgeManager.instance.ckCameraActionType != CRecvMsg2Web.PanelType.Move)
+        if (CKnowledgeManager.instance == null || CKnowledgeManager.instance.ckCameraActionType != mode)
         {
             return false;
         }
-        if (m_FovControl != null && m_FovControl.Busy)
+        if (fovControl != null && fovControl.Busy)
         {
             return false;
         }
-        if (m_Camera != null)
+        if (camera != null)
         {
-            Vector3 viewport = m_Camera.ScreenToViewportPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0));
+            Vector3 viewport = camera.ScreenToViewportPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0));
             if (viewport.x < 0 || viewport.x > 1 || viewport.y < 0 || viewport.y > 1)
             {
                 return false;

@@ -97,7 +97,7 @@ public class WatchTagetMove : MonoBehaviour, ICcModel, IWatchTaget
             SetDistance(watchPoint, CustomDistance);
         }
 
-        if (CanRotate())
+        if (TranslationDrag.CanDrive(m_Camera, m_FovControl, CRecvMsg2Web.PanelType.Rotaion))
         {
             transform.RotateAround(watchPoint, Vector3.up, Input.GetAxis("Mouse X") * rotateSpeed);
             if (!IsLockY)
@@ -136,34 +136,5 @@ public class WatchTagetMove : MonoBehaviour, ICcModel, IWatchTaget
         {
             transform.position = watchPoint + offset.normalized * distance;
         }
-    }
-
-    /// <summary>
-    /// The left button is held, the lesson is in rotate mode, the double-click zoom is not running
-    /// and the pointer is inside this camera's view.
-    /// </summary>
-    private bool CanRotate()
-    {
-        if (!Input.GetMouseButton(0))
-        {
-            return false;
-        }
-        if (CKnowledgeManager.instance == null || CKnowledgeManager.instance.ckCameraActionType != CRecvMsg2Web.PanelType.Rotaion)
-        {
-            return false;
-        }
-        if (m_FovControl != null && m_FovControl.Busy)
-        {
-            return false;
-        }
-        if (m_Camera != null)
-        {
-            Vector3 viewport = m_Camera.ScreenToViewportPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0));
-            if (viewport.x < 0 || viewport.x > 1 || viewport.y < 0 || viewport.y > 1)
-            {
-                return false;
-            }
-        }
-        return true;
     }
 }
