@@ -68,8 +68,7 @@ public static class BrowseSteps
                 ["GradeId"] = "null", ["GradeName"] = "", ["FreeDay"] = 7, ["IsFree"] = true };
             users.Add(user);
         }
-        string token = Guid.NewGuid().ToString("N");
-        World.Server.GetState<AccountState>("account").Tokens[token] = user;
+        string token = World.Token(phone);
         CUserInfoManager.instance.m_UserInfo.m_Token = token;
         CUserInfoManager.instance.m_UserInfo.StrPhoneNumber = phone;
         return token;

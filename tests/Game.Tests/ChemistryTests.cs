@@ -34,14 +34,9 @@ public class ChemistryTests
     /// </summary>
     static void Open(bool voice = true)
     {
-        _ = World.Server;
-        World.Boot();
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.APP_GOTOLOGIN, 0);
-        World.Input("click GameManager/UIRoot/Mid/LoginPlane/Skip");
-        Assert.True(World.Until(() => World.Shown(Home)));
+        World.BootToHome();
         CUserInfoManager.instance.IsOpenVoice = voice;
-        CUserInfoManager.instance.m_CurrKID = 501;
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, 501);
+        World.OpenKnowledgePoint(501);
         Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading) && World.Shown(Ui + "/Cartoon")));
     }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Text.Json.Nodes;
 using LitJson;
 using StandIn.Server;
 using UnityEngine;
@@ -50,38 +49,10 @@ public class HotfixTests
 
     static int Mark() => World.Log.GetStringBuilder().Length;
 
-    /// <summary>Boots to the home page, as a guest or as the test user (小明).</summary>
-    static void Start(bool loggedIn)
-    {
-        Assert.NotNull(World.Server);
-        World.Boot();
-        if (loggedIn)
-        {
-            var user = (JsonObject)World.Server.Data["users"].AsArray().First(u => (string)u["Phone"] == "13800000001");
-            string token = Guid.NewGuid().ToString("N");
-            World.Server.GetState<AccountState>("account").Tokens[token] = user;
-            CUserInfoManager.instance.m_UserInfo.m_Token = token;
-            Singleton<EventMgr>.GetInst().EventTrigger<bool>(EventCode.APP_PREPARE_FINISH, true);
-        }
-        else
-        {
-            Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.APP_GOTOLOGIN, 0);
-            World.Input("click GameManager/UIRoot/Mid/LoginPlane/Skip");
-        }
-        Assert.True(World.Until(() => World.Shown(Home)));
-    }
-
-    /// <summary>Opens a knowledge point as a search result does.</summary>
-    static void Open(int kid)
-    {
-        CUserInfoManager.instance.m_CurrKID = kid;
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, kid);
-    }
-
     /// <summary>Opens the geography lesson and waits through its intro to the game.</summary>
     static void OpenGeography()
     {
-        Open(901);
+        World.OpenKnowledgePoint(901);
         Assert.True(World.Until(() => World.Shown(Lesson) && !World.Shown(Loading)));
         Assert.True(World.Until(() => World.Shown(Game)));
     }
@@ -98,7 +69,7 @@ public class HotfixTests
     [Fact]
     public void TheGeographyLessonDownloadsItsFilesLoadsItsBundlesAndRunsItsLua()
     {
-        Start(loggedIn: false);
+        World.BootToHome();
         OpenGeography();
 
         foreach (string file in new[] { "AssetBundles/all/ios/common.unity3d", "LuaScripts/common/UI.lua",
@@ -124,7 +95,7 @@ public class HotfixTests
     [Fact]
     public void AnOlderCopyGetsOnlyItsChangedAndNewFilesLosesRemovedOnesAndASecondOpenDownloadsNothing()
     {
-        Start(loggedIn: false);
+        World.BootToHome();
         // The device holds the shared set as served and an older copy of the lesson: GeoMain.lua
         // has changed since, Card.lua is new, Old.lua is gone.
         Put(Saved(AllManifest), Served(AllManifest));
@@ -164,13 +135,13 @@ public class HotfixTests
     [Fact]
     public void AManifestPathOutsideItsFolderIsNeitherWrittenNorDeleted()
     {
-        Start(loggedIn: false);
+        World.BootToHome();
         // An older manifest of the lesson names a file beside the Lua folder as removed since.
         Put("victim.txt", "留着");
         Put("Books/geo_8_1/Hotfix/vhotfix_geo_8_1_02.json", J("{'kpoint':'geo_8_1_02','geo_8_1/AssetBundles':{},"
             + "'LuaScripts':{'../victim.txt':['11111111111111111111111111111111',6]}}").ToJson());
 
-        Open(902);
+        World.OpenKnowledgePoint(902);
         Assert.True(World.Until(() => File.ReadAllText(Persistent("Books/geo_8_1/Hotfix/vhotfix_geo_8_1_02.json")).Contains("escape")));
 
         string log = World.Log.ToString();
@@ -183,7 +154,7 @@ public class HotfixTests
     [Fact]
     public void TheLessonsGameSavesTheScoreAndShowsEachPlayersBestInTheRanks()
     {
-        Start(loggedIn: true);
+        World.BootToHome("13800000001");
         World.Server.GetState<GameState>("game").Scores.Add(("13900000002", "小红", "geo_8_1_01", 30));
         World.Server.GetState<GameState>("game").Scores.Add(("13900000002", "小红", "geo_8_1_01", 10));
         OpenGeography();

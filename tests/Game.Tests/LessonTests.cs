@@ -91,30 +91,15 @@ public class LessonTests
     static void Start(bool loggedIn = false)
     {
         ServeBook();
-        World.Boot();
-        if (loggedIn)
-        {
-            var user = (JsonObject)World.Server.Data["users"].AsArray().First(u => (string)u["Phone"] == Phone);
-            string token = Guid.NewGuid().ToString("N");
-            World.Server.GetState<AccountState>("account").Tokens[token] = user;
-            CUserInfoManager.instance.m_UserInfo.m_Token = token;
-            Singleton<EventMgr>.GetInst().EventTrigger<bool>(EventCode.APP_PREPARE_FINISH, true);
-        }
-        else
-        {
-            Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.APP_GOTOLOGIN, 0);
-            World.Input("click GameManager/UIRoot/Mid/LoginPlane/Skip");
-        }
-        Assert.True(World.Until(() => World.Shown(Home)));
+        World.BootToHome(loggedIn ? Phone : null);
     }
 
     /// <summary>Opens a knowledge point of the test book as a free search result does.</summary>
     static void Open(int kid)
     {
-        CUserInfoManager.instance.m_CurrKID = kid;
         CUserInfoManager.instance.m_CurrBID = BookId;
         CUserInfoManager.instance.m_RecordEnterKnowledgeType = eRecordEnterKnowledgeType.eSearch;
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, kid);
+        World.OpenKnowledgePoint(kid);
         DataRecordPoint.GetInst().StartRecord(eDataRecordPageType.知识点界面, "搜索进入知识点_" + kid, kid, true);
     }
 

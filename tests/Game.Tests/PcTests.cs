@@ -98,19 +98,11 @@ public class PcTests
         }
     }
 
-    static string Token()
-    {
-        var user = (JsonObject)World.Server.Data["users"].AsArray().First(u => (string)u["Phone"] == "13800000001");
-        string token = Guid.NewGuid().ToString("N");
-        World.Server.GetState<AccountState>("account").Tokens[token] = user;
-        return token;
-    }
-
     [Fact]
     public void ThePortalOpensAKnowledgePointAndTheTeachBarLeavesIt()
     {
         Start();
-        string token = Token();
+        string token = World.Token("13800000001");
         World.Input("js ToggleTeachUI {'toggle':'true','pageStr':'秦岭—淮河一线'}");
         World.Input("js OpenKPoint {'token':'" + token + "','client':'pc-01','kid':'901','bookid':'9001'}");
         Assert.False(World.Shown(Portal));

@@ -35,13 +35,8 @@ public class PhysicsTests
     /// <summary>Opens the lesson as a guest, as a search result does, and waits for the loading.</summary>
     static void Open()
     {
-        Assert.NotNull(World.Server);
-        World.Boot();
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.APP_GOTOLOGIN, 0);
-        World.Input("click GameManager/UIRoot/Mid/LoginPlane/Skip");
-        Assert.True(World.Until(() => World.Shown(Home)));
-        CUserInfoManager.instance.m_CurrKID = 301;
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, 301);
+        World.BootToHome();
+        World.OpenKnowledgePoint(301);
         Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading)));
         World.Wait(0.2f);
     }

@@ -46,18 +46,10 @@ public class QaTests
     /// <summary>Logs in, opens lesson 101 as a search result does and waits for it.</summary>
     static void OpenLesson()
     {
-        _ = World.Server;
-        World.Boot();
-        var user = (JsonObject)World.Server.Data["users"].AsArray().First(u => (string)u["Phone"] == Phone);
-        string token = Guid.NewGuid().ToString("N");
-        World.Server.GetState<AccountState>("account").Tokens[token] = user;
-        CUserInfoManager.instance.m_UserInfo.m_Token = token;
-        Singleton<EventMgr>.GetInst().EventTrigger<bool>(EventCode.APP_PREPARE_FINISH, true);
-        Assert.True(World.Until(() => World.Shown(Home)));
+        World.BootToHome(Phone);
         LessonState lesson = World.Server.GetState<LessonState>("lesson");
         int reading = lesson.Reading.Count;
-        CUserInfoManager.instance.m_CurrKID = 101;
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, 101);
+        World.OpenKnowledgePoint(101);
         Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading) && lesson.Reading.Count > reading));
         World.Wait(0.2f);
         Answers.Clear();

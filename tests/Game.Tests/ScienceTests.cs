@@ -42,13 +42,8 @@ public class ScienceTests
     /// <summary>Boots to the home page as a guest and opens a knowledge point as a search result does.</summary>
     static void Open(int kid)
     {
-        Assert.NotNull(World.Server);
-        World.Boot();
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.APP_GOTOLOGIN, 0);
-        World.Input("click GameManager/UIRoot/Mid/LoginPlane/Skip");
-        Assert.True(World.Until(() => World.Shown(Home)));
-        CUserInfoManager.instance.m_CurrKID = kid;
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, kid);
+        World.BootToHome();
+        World.OpenKnowledgePoint(kid);
     }
 
     static void OpenScience()
@@ -120,7 +115,7 @@ public class ScienceTests
         World.Input("click " + Window + "/Top/Quit");
         Assert.True(World.Until(() => World.Shown(Home)));
         Assert.False(World.Shown("GameManager/UIRoot/Mid/CKnowledgePointWindowScience"));
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, 601);
+        World.OpenKnowledgePoint(601);
         Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading)));
         World.Wait(0.2f);
         Assert.True(Visible(80) && GuideVoice.clip != null);
@@ -377,7 +372,7 @@ public class ScienceTests
         World.Input("click " + Window + "/Top/Quit");
         Assert.True(World.Until(() => World.Shown(Home)));
         Assert.False(World.Shown(Car));
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, 801);
+        World.OpenKnowledgePoint(801);
         Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading)));
         Assert.True(World.Shown(Car));
         Assert.Single(Regex.Matches(World.Log.ToString(), "url--.*car.unity3d"));

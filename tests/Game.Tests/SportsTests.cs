@@ -41,22 +41,12 @@ public class SportsTests
 
     static string Blackboard => Text(Sports + "/Blackboard/Text");
 
-    static void Start()
-    {
-        _ = World.Server;
-        World.Boot();
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.APP_GOTOLOGIN, 0);
-        World.Input("click GameManager/UIRoot/Mid/LoginPlane/Skip");
-        Assert.True(World.Until(() => World.Shown(Home)));
-    }
-
     /// <summary>Opens a knowledge point as a catalogue point does and waits until it is loaded.</summary>
     static void Open(int kid, string name)
     {
-        CUserInfoManager.instance.m_CurrKID = kid;
         CUserInfoManager.instance.m_CurrKnowledgeName = name;
         CUserInfoManager.instance.m_RecordEnterKnowledgeType = eRecordEnterKnowledgeType.eSearch;
-        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, kid);
+        World.OpenKnowledgePoint(kid);
         Assert.True(World.Until(() => World.Shown(Loading)));
         Assert.True(World.Until(() => !World.Shown(Loading)));
         World.Wait(0.2f);
@@ -67,7 +57,7 @@ public class SportsTests
     [Fact]
     public void TheGymnasticsLessonPlaysPausesScrubsAndHoldsTheLastPose()
     {
-        Start();
+        World.BootToHome();
         Open(401, "第九套广播体操");
         Assert.True(World.Shown(Window) && World.Shown(Sports));
         Assert.Contains("共九节", Blackboard);
@@ -118,7 +108,7 @@ public class SportsTests
     [Fact]
     public void ADecomposedSegmentPlaysWithItsTextCamerasAndLabelsWhoseBulbOpensItsContent()
     {
-        Start();
+        World.BootToHome();
         Open(401, "第九套广播体操");
         Click(Bottom + "/DecoStart");
         Assert.True(World.Shown(Bottom + "/DecoEnd") && World.Shown(Bottom + "/Clock"));
@@ -171,7 +161,7 @@ public class SportsTests
             foreach (var (routine, frame) in new[] { ("fflx", 1029 / 8103f), ("wdqc", 1061 / 8029f), ("djt", 1195 / 7528f) })
             {
                 lesson["WebGltfUrl"] = routine;
-                Start();
+                World.BootToHome();
                 Open(401, "广播体操");
                 Click(Bottom + "/DecoStart");
                 World.Wait(1.5f);
@@ -191,7 +181,7 @@ public class SportsTests
             // A routine name the window does not know: a segment plays its own sound from the
             // start.
             lesson["WebGltfUrl"] = "xyz";
-            Start();
+            World.BootToHome();
             Open(401, "广播体操");
             Click(Bottom + "/DecoStart");
             World.Wait(1.5f);
@@ -209,7 +199,7 @@ public class SportsTests
     [Fact]
     public void ASegmentsOnlyLessonStepsThroughItsSegmentsWithTheirNarration()
     {
-        Start();
+        World.BootToHome();
         Open(403, "前滚翻");
         Assert.True(World.Shown(Bottom + "/SpecialPre") && World.Shown(Bottom + "/SpecialNext") && World.Shown(Bottom + "/Play"));
         Assert.False(World.Shown(Bottom + "/DecoStart") || World.Shown(Bottom + "/HideLabel") || World.Shown(Bottom + "/ShowLabel"));
@@ -245,7 +235,7 @@ public class SportsTests
     [Fact]
     public void TheSportExamLessonOpensInPortraitWithItsPagesModesAndTexts()
     {
-        Start();
+        World.BootToHome();
         Open(402, "立定跳远");
         Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
         Assert.False(World.Shown(Window) || World.Shown(Home));
@@ -317,7 +307,7 @@ public class SportsTests
     [Fact]
     public void AnExamLabelsBulbOpensItsContentOrRaisesItsEvent()
     {
-        Start();
+        World.BootToHome();
         Open(402, "立定跳远");
         Click(MainPage + "/Item1/Entry");
         Click(Controller + "/Bottom/Mode");

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using StandIn;
 using StandIn.Server;
 using UnityEngine;
@@ -79,4 +81,42 @@ public static class World
     public static GameObject Find(string path) => Device.Find(path);
 
     public static bool Shown(string path) => Find(path) != null;
+
+    /// <summary>
+    /// Boots to the home page: as a guest through the login page's Skip, or, given a phone, as that
+    /// user of the server's data with the session a login leaves (a token the server knows, then
+    /// event 202 with true).
+    /// </summary>
+    public static void BootToHome(string phone = null)
+    {
+        _ = Server;
+        Boot();
+        if (phone == null)
+        {
+            Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.APP_GOTOLOGIN, 0);
+            Input("click GameManager/UIRoot/Mid/LoginPlane/Skip");
+        }
+        else
+        {
+            CUserInfoManager.instance.m_UserInfo.m_Token = Token(phone);
+            Singleton<EventMgr>.GetInst().EventTrigger<bool>(EventCode.APP_PREPARE_FINISH, true);
+        }
+        Assert.True(Until(() => Shown("GameManager/UIRoot/Bot/HomePanel")));
+    }
+
+    /// <summary>A fresh token the server knows for the user of its data with this phone.</summary>
+    public static string Token(string phone)
+    {
+        var user = (JsonObject)Server.Data["users"].AsArray().First(u => (string)u["Phone"] == phone);
+        string token = Guid.NewGuid().ToString("N");
+        Server.GetState<AccountState>("account").Tokens[token] = user;
+        return token;
+    }
+
+    /// <summary>Opens a knowledge point as a search result does: it becomes the current one and its window opens.</summary>
+    public static void OpenKnowledgePoint(int kid)
+    {
+        CUserInfoManager.instance.m_CurrKID = kid;
+        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, kid);
+    }
 }
