@@ -12,16 +12,11 @@ public class ApplePurchaseManager
     public bool m_CanPay = true;
     public int m_PurchaseId;
     public string m_ApplePurchaseData = string.Empty;
-    /// <summary>
-    /// The store's receipt of the last purchase that went through.
-    /// </summary>
-    public string m_Receipt = string.Empty;
 
     public void OnPurchaseClicked(string productId)
     {
         AppStore.InitiatePurchase(productId, receipt =>
         {
-            m_Receipt = receipt;
             m_CanPay = true;
             MonoSingleton<CommonTips>.GetInst().ShowTips("购买成功", true);
         }, reason =>

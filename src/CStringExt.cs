@@ -71,24 +71,17 @@ public static class CStringExt
         return Array.IndexOf(array, value) >= 0;
     }
 
-    private static float Axis(JsonData data, string key)
-    {
-        float value;
-        float.TryParse(data.TryParse(key), NumberStyles.Float, CultureInfo.InvariantCulture, out value);
-        return value;
-    }
-
     /// <summary>
     /// {"x":..,"y":..} as a vector; a missing or bad axis stays 0, a null node gives zero.
     /// </summary>
     public static Vector2 JsonToVector2(this JsonData data)
     {
-        return data == null ? Vector2.zero : new Vector2(Axis(data, "x"), Axis(data, "y"));
+        return data == null ? Vector2.zero : new Vector2(Float(data, "x"), Float(data, "y"));
     }
 
     public static Vector3 JsonToVector3(this JsonData data)
     {
-        return data == null ? Vector3.zero : new Vector3(Axis(data, "x"), Axis(data, "y"), Axis(data, "z"));
+        return data == null ? Vector3.zero : new Vector3(Float(data, "x"), Float(data, "y"), Float(data, "z"));
     }
 
     private static int Int(JsonData data, string key)

@@ -19,7 +19,6 @@ public class SRectPage : MonoBehaviour
     public int currentPage;
     public Action<int> OnPageChange;
 
-    private float targetPosition;
     private bool isMoving;
 
     protected virtual void Start()
@@ -59,9 +58,7 @@ public class SRectPage : MonoBehaviour
         {
             pages[i] = pageCount > 1 ? (float)i / (pageCount - 1) : 0f;
         }
-        currentPage = 0;
-        isMoving = false;
-        rect.horizontalNormalizedPosition = 0f;
+        OnReset();
     }
 
     public void ScrollToPage(int page)
@@ -71,7 +68,6 @@ public class SRectPage : MonoBehaviour
             return;
         }
         currentPage = Mathf.Clamp(page, 0, pages.Length - 1);
-        targetPosition = pages[currentPage];
         isMoving = true;
     }
 
@@ -82,14 +78,15 @@ public class SRectPage : MonoBehaviour
             return;
         }
         float position = rect.horizontalNormalizedPosition;
-        if (Mathf.Abs(position - targetPosition) < 0.001f)
+        float target = pages[currentPage];
+        if (Mathf.Abs(position - target) < 0.001f)
         {
-            rect.horizontalNormalizedPosition = targetPosition;
+            rect.horizontalNormalizedPosition = target;
             isMoving = false;
         }
         else
         {
-            rect.horizontalNormalizedPosition = Mathf.Lerp(position, targetPosition, SnapSpeed * Time.deltaTime);
+            rect.horizontalNormalizedPosition = Mathf.Lerp(position, target, SnapSpeed * Time.deltaTime);
         }
     }
 

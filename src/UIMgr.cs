@@ -68,9 +68,7 @@ public class UIMgr : MonoSingleton<UIMgr>
             Debug.LogError("UIMgr: no panel prefab " + PanelFolder + name);
             return null;
         }
-        GameObject go = Instantiate(prefab, parent);
-        go.name = name;
-        return go;
+        return UIHelper.AddChild(prefab, parent.gameObject);
     }
 
     private BasePanel GetPanel(string name, Transform parent)
@@ -262,13 +260,11 @@ public class UIMgr : MonoSingleton<UIMgr>
 
     private void ShowTab(bool show)
     {
-        BasePanel tab;
-        bool shown = m_Panels.TryGetValue(TabPanelName, out tab) && tab != null && tab.gameObject.activeSelf;
         if (show)
         {
             OpenDontDestroyPanel(TabPanelName, false);
         }
-        else if (shown)
+        else
         {
             CloseDontDestroyPanel(TabPanelName);
         }

@@ -40,8 +40,7 @@ public static class Utils
     }
 
     /// <summary>
-    /// Deletes the downloaded lesson bundles; with includeUserData the saved login and guide state
-    /// go too.
+    /// Deletes the downloaded lesson bundles.
     /// </summary>
     public static void ClearCache(bool includeUserData)
     {
@@ -53,11 +52,6 @@ public static class Utils
         if (Directory.Exists(knowledge))
         {
             Directory.Delete(knowledge, true);
-        }
-        if (includeUserData)
-        {
-            CXMLInfoManager.instance.UpdateTokenXMLInfo("");
-            CXMLInfoManager.instance.UpdateGUIXMLInfo("0");
         }
     }
 

@@ -13,7 +13,6 @@ public class VCRX : MonoBehaviour
     public GameObject screen_;
 
     private string url_;
-    private bool isPlaying_;
 
     public string Url
     {
@@ -22,7 +21,7 @@ public class VCRX : MonoBehaviour
 
     public bool IsPlaying
     {
-        get { return isPlaying_; }
+        get { return screen_.activeSelf; }
     }
 
     /// <summary>
@@ -37,7 +36,6 @@ public class VCRX : MonoBehaviour
         }
         else
         {
-            isPlaying_ = false;
             screen_.SetActive(false);
         }
         gameObject.SetActive(toggle);
@@ -50,6 +48,5 @@ public class VCRX : MonoBehaviour
     {
         url_ = url;
         screen_.SetActive(true);
-        isPlaying_ = true;
     }
 }
