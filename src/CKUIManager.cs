@@ -172,7 +172,7 @@ public class CKUIManager : MonoBehaviour
     /// Copies the prefab at Resources/<paramref name="path"/> under the UI parent and records it;
     /// a missing prefab gives null.
     /// </summary>
-    private GameObject Create(string path)
+    public GameObject Create(string path)
     {
         GameObject prefab = Resources.Load<GameObject>(path);
         if (prefab == null)

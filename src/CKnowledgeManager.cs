@@ -658,7 +658,7 @@ public class CKnowledgeManager:MonoBehaviour
 	/// the default event. An entry with no ids is skipped. A repeated event id throws from
 	/// Dictionary.Add.
 	/// </summary>
-	private void ResolverOpenState(JsonData Info,Action callback = null)
+	public void ResolverOpenState(JsonData Info,Action callback = null)
 	{
 		int count = Info.Count;
 		for (int i = 0; i < count; i++) {
@@ -1153,17 +1153,7 @@ public class CKnowledgeManager:MonoBehaviour
 	private void ResolverModel(JsonData model , Action callback = null)
 	{
 		int num_model = model.Count;
-		// With N models the display expects N units. With none it gets one unit that is at once
-		// marked done, so loading can still finish.
-		if(num_model > 0)
-		{
-			Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWBASEDONE, num_model);
-		}
-		else
-		{
-			Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWBASEDONE, 1);
-			Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWSUBOK);
-		}
+		ReportModelLoadUnits(num_model);
 		for(int i = 0; i < num_model; i++)
 		{
 			CKModelInfo mi = ReadModelInfo(model[i]);
@@ -1176,6 +1166,25 @@ public class CKnowledgeManager:MonoBehaviour
 		}
 		if (callback != null) {
 			callback();
+		}
+	}
+
+	/// <summary>
+	/// Tells the loading display how many models to expect; the physics lessons report theirs the
+	/// same way.
+	/// </summary>
+	public void ReportModelLoadUnits(int num_model)
+	{
+		// With N models the display expects N units. With none it gets one unit that is at once
+		// marked done, so loading can still finish.
+		if(num_model > 0)
+		{
+			Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWBASEDONE, num_model);
+		}
+		else
+		{
+			Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWBASEDONE, 1);
+			Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWSUBOK);
 		}
 	}
 
@@ -1415,30 +1424,13 @@ public class CKnowledgeManager:MonoBehaviour
 			for(int j = 0; j < UINum; j++)
 			{
 				JsonData InfoItem = mDicMapList[j];
-				JsonData mMapItem = InfoItem ["dic"];
-				int tnum = mMapItem.Count;
-				List<CRichTextTarget> listTips = new List<CRichTextTarget> ();
-
 				//文本富文本栏
-				for(int k = 0;k < tnum;k++){
-					JsonData jMapItem = mMapItem[k];
-					CRichTextTarget ct = new CRichTextTarget();
-
-					ct.m_isB = bool.Parse(jMapItem["b"].ToString());
-					ct.m_isI = bool.Parse(jMapItem["i"].ToString());
-					if(jMapItem["size"].ToString().Length > 0)
-					{
-						int.TryParse(jMapItem["size"].ToString(),out ct.m_nSize );
-					}
-					if(jMapItem["color"].ToString().Length > 0)
-					{
-						ct.m_strColor = jMapItem["color"].ToString();
-					}
-					ct.m_strText = jMapItem["val"].ToString();
-					// Only the last run's text is kept, and only the first block per id is stored,
-					// so a multi-run text shows its final run.
-					text = ct.m_strText;
-					listTips.Add(ct);
+				List<CRichTextTarget> listTips = ReadRichTextRuns(InfoItem ["dic"]);
+				// Only the last run's text is kept, and only the first block per id is stored,
+				// so a multi-run text shows its final run.
+				if(listTips.Count > 0)
+				{
+					text = listTips[listTips.Count - 1].m_strText;
 				}
 				//文本大小及位置
 				CKUIBase cktextbase = new CKUIBase();
@@ -1457,6 +1449,33 @@ public class CKnowledgeManager:MonoBehaviour
 		if (callback != null) {
 			callback();
 		}
+	}
+
+	/// <summary>
+	/// The styled runs of one text block; the physics lessons read theirs the same way.
+	/// </summary>
+	public List<CRichTextTarget> ReadRichTextRuns(JsonData runs)
+	{
+		int tnum = runs.Count;
+		List<CRichTextTarget> listTips = new List<CRichTextTarget> ();
+		for(int k = 0;k < tnum;k++){
+			JsonData jMapItem = runs[k];
+			CRichTextTarget ct = new CRichTextTarget();
+
+			ct.m_isB = bool.Parse(jMapItem["b"].ToString());
+			ct.m_isI = bool.Parse(jMapItem["i"].ToString());
+			if(jMapItem["size"].ToString().Length > 0)
+			{
+				int.TryParse(jMapItem["size"].ToString(),out ct.m_nSize );
+			}
+			if(jMapItem["color"].ToString().Length > 0)
+			{
+				ct.m_strColor = jMapItem["color"].ToString();
+			}
+			ct.m_strText = jMapItem["val"].ToString();
+			listTips.Add(ct);
+		}
+		return listTips;
 	}
 
 	//解析模型信息

@@ -115,7 +115,7 @@ public class PhysicsKnowledgeManager : MonoBehaviour
             JsonData blocks = CurrInfo["dic"];
             int firstKey = blocks.Count > 0 ? int.Parse(blocks[0]["key"].ToString()) : 0;
 
-            GameObject imageObj = CreateUI(path);
+            GameObject imageObj = m_KnowledgeManager.m_KUIManager.Create(path);
             if (imageObj == null)
             {
                 continue;
@@ -165,26 +165,7 @@ public class PhysicsKnowledgeManager : MonoBehaviour
             for (int j = 0; j < UINum; j++)
             {
                 JsonData InfoItem = mDicMapList[j];
-                JsonData mMapItem = InfoItem["dic"];
-                int tnum = mMapItem.Count;
-                List<CRichTextTarget> listTips = new List<CRichTextTarget>();
-                for (int k = 0; k < tnum; k++)
-                {
-                    JsonData jMapItem = mMapItem[k];
-                    CRichTextTarget ct = new CRichTextTarget();
-                    ct.m_isB = bool.Parse(jMapItem["b"].ToString());
-                    ct.m_isI = bool.Parse(jMapItem["i"].ToString());
-                    if (jMapItem["size"].ToString().Length > 0)
-                    {
-                        int.TryParse(jMapItem["size"].ToString(), out ct.m_nSize);
-                    }
-                    if (jMapItem["color"].ToString().Length > 0)
-                    {
-                        ct.m_strColor = jMapItem["color"].ToString();
-                    }
-                    ct.m_strText = jMapItem["val"].ToString();
-                    listTips.Add(ct);
-                }
+                List<CRichTextTarget> listTips = m_KnowledgeManager.ReadRichTextRuns(InfoItem["dic"]);
 
                 int mapKey;
                 int.TryParse(InfoItem["key"].ToString(), out mapKey);
@@ -213,7 +194,7 @@ public class PhysicsKnowledgeManager : MonoBehaviour
             }
             CKButtonInfo btn = m_KnowledgeManager.ReadButtonInfo(buttoninfo);
 
-            GameObject buttonObj = CreateUI(path);
+            GameObject buttonObj = m_KnowledgeManager.m_KUIManager.Create(path);
             if (buttonObj == null)
             {
                 continue;
@@ -230,15 +211,7 @@ public class PhysicsKnowledgeManager : MonoBehaviour
     public void ResolverModelForPhysics(JsonData model, Action<int, GameObject> saveObject)
     {
         int num_model = model.Count;
-        if (num_model > 0)
-        {
-            Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWBASEDONE, num_model);
-        }
-        else
-        {
-            Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWBASEDONE, 1);
-            Singleton<EventMgr>.GetInst().EventTrigger(GameEvent.CON_UPDATEKNOWSUBOK);
-        }
+        m_KnowledgeManager.ReportModelLoadUnits(num_model);
         for (int i = 0; i < num_model; i++)
         {
             CKModelInfo mi = m_KnowledgeManager.ReadModelInfo(model[i]);
@@ -287,32 +260,17 @@ public class PhysicsKnowledgeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Fills CKnowledgeManager's open lists like the common loader, and takes every event id in
+    /// Fills CKnowledgeManager's open lists with the common loader, and takes every event id in
     /// them, except the default 0, as a step of the lesson.
     /// </summary>
     public void ResolverOpenStateForPhysics(JsonData Info)
     {
+        m_KnowledgeManager.ResolverOpenState(Info);
         int count = Info.Count;
         for (int i = 0; i < count; i++)
         {
-            JsonData EventInfo = Info[i];
-
-            List<int> targets = new List<int>();
             int EventID;
-            int.TryParse(EventInfo["enventid"].ToString(), out EventID);
-            JsonData targets_Json = EventInfo["objectids"];
-            int num = targets_Json.Count;
-            if (num > 0)
-            {
-                for (int j = 0; j < num; j++)
-                {
-                    int target;
-                    int.TryParse(targets_Json[j].ToString(), out target);
-                    targets.Add(target);
-                }
-                m_KnowledgeManager.OpenTargets.Add(EventID, targets);
-            }
-
+            int.TryParse(Info[i]["enventid"].ToString(), out EventID);
             if (EventID != 0 && !m_StepIds.Contains(EventID))
             {
                 m_StepIds.Add(EventID);
@@ -484,19 +442,5 @@ public class PhysicsKnowledgeManager : MonoBehaviour
             }
         }
         return false;
-    }
-
-    /// <summary>
-    /// A lesson UI object from a Resources prefab, under the lesson's UI root and cleared with it.
-    /// </summary>
-    private GameObject CreateUI(string path)
-    {
-        GameObject prefab = Resources.Load(path, typeof(GameObject)) as GameObject;
-        GameObject go = UIHelper.AddUIChild(prefab, m_KnowledgeManager.m_KUIManager.m_UIParent);
-        if (go != null)
-        {
-            m_KnowledgeManager.m_KUIManager.m_UITargets.Add(go);
-        }
-        return go;
     }
 }

@@ -104,10 +104,8 @@ public class ScienceKnowledgeManager : MonoBehaviour
         {
             return;
         }
-        CKUIManager uiManager = CKnowledgeManager.instance.m_KUIManager;
-        GameObject list = UIHelper.AddUIChild(Resources.Load(DropListPath, typeof(GameObject)) as GameObject, uiManager.m_UIParent);
+        GameObject list = CKnowledgeManager.instance.m_KUIManager.Create(DropListPath);
         list.name = "ScienceDrop";
-        uiManager.m_UITargets.Add(list);
         GameObject content = list.transform.Find("Scroll View").GetChild(0).GetChild(0).gameObject;
 
         for (int i = 0; i < drops.Count; i++)
@@ -205,10 +203,8 @@ public class ScienceKnowledgeManager : MonoBehaviour
     /// </summary>
     private GameObject CreateUI(string path, int id)
     {
-        CKUIManager uiManager = CKnowledgeManager.instance.m_KUIManager;
-        GameObject go = UIHelper.AddUIChild(Resources.Load(path, typeof(GameObject)) as GameObject, uiManager.m_UIParent);
+        GameObject go = CKnowledgeManager.instance.m_KUIManager.Create(path);
         go.name = go.name + id;
-        uiManager.m_UITargets.Add(go);
         return go;
     }
 }
