@@ -24,14 +24,7 @@ public class CKEventManager : MonoBehaviour
     /// </summary>
     public EventMgr getSyncListenEventManager
     {
-        get
-        {
-            if (m_SyncListenEventManager == null)
-            {
-                m_SyncListenEventManager = new EventMgr();
-            }
-            return m_SyncListenEventManager;
-        }
+        get { return m_SyncListenEventManager; }
     }
 
     private void Awake()

@@ -15,7 +15,6 @@ public class CUIDrag : MonoBehaviour, IPointerDownHandler, IDragHandler
     /// </summary>
     public virtual void OnPointerDown(PointerEventData eventData)
     {
-        m_DragRect = transform as RectTransform;
         Vector3 pointerWorld;
         if (PointerToWorld(eventData.position, out pointerWorld))
         {
@@ -36,8 +35,7 @@ public class CUIDrag : MonoBehaviour, IPointerDownHandler, IDragHandler
     }
 
     /// <summary>
-    /// The screen point on the plane of this object, seen through the camera of its canvas (none
-    /// for an overlay canvas).
+    /// The screen point on the plane of this object, seen through the camera of its canvas.
     /// </summary>
     private bool PointerToWorld(Vector2 screenPoint, out Vector3 worldPoint)
     {
@@ -45,12 +43,20 @@ public class CUIDrag : MonoBehaviour, IPointerDownHandler, IDragHandler
         {
             m_DragRect = transform as RectTransform;
         }
+        return ScreenPointToWorld(m_DragRect, GetComponentInParent<Canvas>(), screenPoint, out worldPoint);
+    }
+
+    /// <summary>
+    /// The screen point on the plane of <paramref name="rect"/>, seen through the camera of
+    /// <paramref name="canvas"/> (none for an overlay canvas or no canvas).
+    /// </summary>
+    public static bool ScreenPointToWorld(RectTransform rect, Canvas canvas, Vector2 screenPoint, out Vector3 worldPoint)
+    {
         Camera cam = null;
-        Canvas canvas = GetComponentInParent<Canvas>();
         if (canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay)
         {
             cam = canvas.worldCamera;
         }
-        return RectTransformUtility.ScreenPointToWorldPointInRectangle(m_DragRect, screenPoint, cam, out worldPoint);
+        return RectTransformUtility.ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out worldPoint);
     }
 }

@@ -96,22 +96,25 @@ public class SpecialSienceCarManager : MonoBehaviour
     /// </summary>
     public bool isCompleteUnity(string partName, int count)
     {
-        int done = 0;
-        foreach (SpecialSienceUISolt slot in GetComponentsInChildren<SpecialSienceUISolt>(true))
-        {
-            if (!slot.isRaycast && slot.name.Contains(partName))
-            {
-                done++;
-            }
-        }
-        foreach (SpecialSienceUISolt0308 slot in GetComponentsInChildren<SpecialSienceUISolt0308>(true))
-        {
-            if (!slot.isRaycast && slot.name.Contains(partName))
-            {
-                done++;
-            }
-        }
+        int done = CountFilled<SpecialSienceUISolt>(partName, slot => slot.isRaycast)
+            + CountFilled<SpecialSienceUISolt0308>(partName, slot => slot.isRaycast);
         return done >= count;
+    }
+
+    /// <summary>
+    /// How many slots of type T named after partName hold their part (no longer take raycasts).
+    /// </summary>
+    private int CountFilled<T>(string partName, Func<T, bool> isRaycast) where T : Component
+    {
+        int done = 0;
+        foreach (T slot in GetComponentsInChildren<T>(true))
+        {
+            if (!isRaycast(slot) && slot.name.Contains(partName))
+            {
+                done++;
+            }
+        }
+        return done;
     }
 
     /// <summary>

@@ -71,9 +71,8 @@ public class SpecialSienceUIDrop : MonoBehaviour, IBeginDragHandler, IDragHandle
 
     public void OnDrag(PointerEventData eventData)
     {
-        Camera cam = m_DragCanvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : m_DragCanvas.worldCamera;
         Vector3 pos;
-        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(m_RectTrans, eventData.position, cam, out pos))
+        if (CUIDrag.ScreenPointToWorld(m_RectTrans, m_DragCanvas, eventData.position, out pos))
         {
             transform.position = pos;
         }
