@@ -64,7 +64,7 @@ namespace StandIn
         static List<GameObject> Matches(string path)
         {
             string last = path.Split('/').Last();
-            return Engine.AllSceneObjects().Where(g => g.activeInHierarchy && (PathOf(g).EndsWith("/" + path) || PathOf(g) == path || (path.IndexOf('/') < 0 && g.name == last))).ToList();
+            return Engine.ActiveSceneObjects().Where(g => PathOf(g).EndsWith("/" + path) || PathOf(g) == path || (path.IndexOf('/') < 0 && g.name == last)).ToList();
         }
 
         static GameObject Require(string[] args, int index, bool orHidden = false)
@@ -87,14 +87,13 @@ namespace StandIn
         public static string Show()
         {
             var sb = new StringBuilder();
-            foreach (GameObject root in Engine.Roots())
-                foreach (GameObject go in root.SelfAndDescendants(false))
-                {
-                    string text = string.Join(" | ", go.m_Components.Select(TextOf).Where(s => !string.IsNullOrEmpty(s)));
-                    sb.Append(PathOf(go));
-                    if (text.Length > 0) sb.Append("  \"").Append(text.Replace("\n", "\\n")).Append('"');
-                    sb.Append('\n');
-                }
+            foreach (GameObject go in Engine.ActiveSceneObjects())
+            {
+                string text = string.Join(" | ", go.m_Components.Select(TextOf).Where(s => !string.IsNullOrEmpty(s)));
+                sb.Append(PathOf(go));
+                if (text.Length > 0) sb.Append("  \"").Append(text.Replace("\n", "\\n")).Append('"');
+                sb.Append('\n');
+            }
             return sb.ToString();
         }
 
@@ -156,9 +155,6 @@ namespace StandIn
             try { cmd(args); }
             catch (Exception e) { Output.WriteLine("device: " + e.Message); }
         }
-
-        /// <summary>Queues an input line for the running loop.</summary>
-        public static void Enqueue(string line) => s_Lines.Enqueue(line);
 
         /// <summary>Runs the next queued lines that may run this frame; true while any wait or line is pending.</summary>
         public static bool Pump()

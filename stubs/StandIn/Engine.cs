@@ -23,14 +23,12 @@ namespace StandIn
         static readonly List<(Object obj, float at)> s_DestroyQueue = new List<(Object, float)>();
         static readonly ConcurrentQueue<Action> s_Posted = new ConcurrentQueue<Action>();
         static readonly List<Action> s_Systems = new List<Action>();
-        static readonly List<Action> s_EarlySystems = new List<Action>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         static Thread s_MainThread = Thread.CurrentThread;
 
         /// <summary>Seconds of game time per frame (setting UNITY_FRAME_TIME, default 1/30).</summary>
         public static float FrameTime = ParseFloat(Environment.GetEnvironmentVariable("UNITY_FRAME_TIME"), 1f / 30f);
         public static bool QuitRequested;
-        public static event Action Quitting;
 
         static float ParseFloat(string s, float d) =>
             float.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float v) ? v : d;
@@ -40,9 +38,6 @@ namespace StandIn
 
         /// <summary>A stand-in library's per-frame step (tweens, device), run after Update.</summary>
         public static void AddSystem(Action a) { if (!s_Systems.Contains(a)) s_Systems.Add(a); }
-
-        /// <summary>A stand-in library's step at the start of a frame, before Start and Update (input).</summary>
-        public static void AddEarlySystem(Action a) { if (!s_EarlySystems.Contains(a)) s_EarlySystems.Add(a); }
 
         public static bool IsMainThread => Thread.CurrentThread == s_MainThread;
 
@@ -94,6 +89,10 @@ namespace StandIn
         public static IEnumerable<GameObject> AllSceneObjects() =>
             Roots().SelectMany(r => r.SelfAndDescendants(true)).ToList();
 
+        /// <summary>The scene's active objects, in the order of AllSceneObjects; inactive branches are not walked.</summary>
+        public static IEnumerable<GameObject> ActiveSceneObjects() =>
+            Roots().SelectMany(r => r.SelfAndDescendants(false)).ToList();
+
         // ---- life cycle --------------------------------------------------------------------------
 
         internal static MethodInfo FindMethod(Type type, string name, int args = 0)
@@ -143,7 +142,7 @@ namespace StandIn
         internal static void AwakeAndEnable(Component c)
         {
             if (!(c is MonoBehaviour mb) || mb.m_Destroyed) return;
-            if (!s_Behaviours.Contains(mb)) s_Behaviours.Add(mb);
+            Register(mb);
             if (!mb.m_Awoken)
             {
                 mb.m_Awoken = true;
@@ -154,6 +153,13 @@ namespace StandIn
                 mb.m_OnEnableCalled = true;
                 Call(mb, "OnEnable");
             }
+        }
+
+        // A behaviour that has woken stays in s_Behaviours until it is destroyed, so only one that
+        // has not woken yet can be missing (Invoke may have added it before its Awake).
+        static void Register(MonoBehaviour mb)
+        {
+            if (!mb.m_Awoken && !s_Behaviours.Contains(mb)) s_Behaviours.Add(mb);
         }
 
         static void Disable(MonoBehaviour mb)
@@ -308,7 +314,6 @@ namespace StandIn
                 case WaitForEndOfFrame _: return endOfFrame;
                 case WaitForSeconds s: return !endOfFrame && Time.time - c.m_WaitStart >= s.m_Seconds - 1e-5f;
                 case WaitForSecondsRealtime r: return !endOfFrame && Time.time - c.m_WaitStart >= r.waitTime - 1e-5f;
-                case CustomYieldInstruction y: return !endOfFrame && !y.keepWaiting;
                 case AsyncOperation op: return !endOfFrame && op.isDone;
                 case Coroutine other: return !endOfFrame && other.m_Done;
                 default: return !endOfFrame && Time.frameCount > c.m_WaitFrame;
@@ -333,7 +338,7 @@ namespace StandIn
 
         internal static void AddInvoke(MonoBehaviour mb, string method, float delay, float repeat)
         {
-            if (!s_Behaviours.Contains(mb)) s_Behaviours.Add(mb);
+            Register(mb);
             mb.m_Invokes.Add(new InvokeEntry { Method = method, At = Time.time + delay, Repeat = repeat });
         }
 
@@ -370,7 +375,6 @@ namespace StandIn
         {
             while (s_Posted.TryDequeue(out Action a)) Guard(a);
             Pointer.Tick();
-            foreach (Action sys in s_EarlySystems.ToList()) Guard(sys);
 
             RunStarts();
 
@@ -426,7 +430,6 @@ namespace StandIn
             QuitRequested = true;
             foreach (MonoBehaviour mb in s_Behaviours.ToList())
                 if (!mb.m_Destroyed) Call(mb, "OnApplicationQuit");
-            Quitting?.Invoke();
         }
     }
 }

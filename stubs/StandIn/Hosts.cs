@@ -19,7 +19,6 @@ namespace StandIn
     {
         static readonly object s_Lock = new object();
         static string s_Spec;
-        static bool s_Overridden;
         static Dictionary<string, string> s_Map;
         static string s_Spec0;
 
@@ -28,9 +27,7 @@ namespace StandIn
         {
             lock (s_Lock)
             {
-                s_Overridden = spec != null;
                 s_Spec = spec;
-                s_Map = null;
             }
         }
 
@@ -38,7 +35,7 @@ namespace StandIn
         {
             lock (s_Lock)
             {
-                string spec = s_Overridden ? s_Spec : Environment.GetEnvironmentVariable("STANDIN_HOSTS");
+                string spec = s_Spec ?? Environment.GetEnvironmentVariable("STANDIN_HOSTS");
                 if (s_Map != null && spec == s_Spec0) return s_Map;
                 var map = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
                 foreach (string part in (spec ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))

@@ -13,7 +13,6 @@
 // not block raycasts gets no events.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -49,8 +48,7 @@ namespace StandIn
         public static Vector2 ScreenPoint(GameObject go)
         {
             if (go != null && go.transform is RectTransform) return go.transform.position;
-            Camera cam = go == null ? null : Engine.AllSceneObjects().Where(g => g.tag == "MainCamera" && g.activeInHierarchy)
-                .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+            Camera cam = go == null ? null : Camera.main;
             return cam != null ? (Vector2)cam.WorldToScreenPoint(go.transform.position) : new Vector2(Screen.width / 2f, Screen.height / 2f);
         }
 

@@ -106,21 +106,7 @@ namespace StandIn
                     Serialization.CopyFields(from, pair.Value, Map);
             root.name = source.name + "(Clone)";
             foreach (GameObject g in root.SelfAndDescendants(true)) g.m_IsAsset = false;
-            Transform rt = root.transform;
-            if (parent != null)
-            {
-                if (worldPositionStays)
-                {
-                    Engine.AddRoot(root);
-                    rt.SetParent(parent, true);
-                    Engine.RemoveRoot(root);
-                }
-                else
-                {
-                    rt.m_Parent = parent;
-                    parent.m_Children.Add(rt);
-                }
-            }
+            if (parent != null) root.transform.SetParent(parent, worldPositionStays);
             else Engine.AddRoot(root);
             if (root.activeInHierarchy) Engine.Activate(root);
             return root;

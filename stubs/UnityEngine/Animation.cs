@@ -64,7 +64,6 @@ namespace UnityEngine
     public sealed class Animation : Behaviour, IEnumerable
     {
         static readonly List<Animation> s_All = new List<Animation>();
-        static bool s_SystemAdded;
 
         public List<AnimationClip> clips = new List<AnimationClip>();
         public AnimationClip clip { get; set; }
@@ -76,8 +75,6 @@ namespace UnityEngine
         public Animation()
         {
             s_All.Add(this);
-            if (s_SystemAdded) return;
-            s_SystemAdded = true;
             Engine.AddSystem(StepAll);
         }
 

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 
@@ -129,9 +128,6 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>Encodes the pixels as a PNG file.</summary>
-        public byte[] EncodeToPNG() => ImageFiles.Png(width, height, m_Pixels);
-
         /// <summary>Encodes the pixels as a baseline JPEG file.</summary>
         public byte[] EncodeToJPG() => EncodeToJPG(75);
 
@@ -240,60 +236,9 @@ namespace UnityEngine
         public float frameRate { get; set; } = 30f;
     }
 
-    /// <summary>The image file formats the encoders above write (PNG and baseline JPEG).</summary>
+    /// <summary>The image file format the encoder above writes (baseline JPEG).</summary>
     static class ImageFiles
     {
-        public static byte[] Png(int w, int h, Color32[] px)
-        {
-            var raw = new MemoryStream();
-            for (int y = h - 1; y >= 0; y--)
-            {
-                raw.WriteByte(0);
-                for (int x = 0; x < w; x++)
-                {
-                    Color32 c = px[y * w + x];
-                    raw.WriteByte(c.r); raw.WriteByte(c.g); raw.WriteByte(c.b); raw.WriteByte(c.a);
-                }
-            }
-            var z = new MemoryStream();
-            using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) raw.WriteTo(zs);
-            var png = new MemoryStream();
-            png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });
-            var ihdr = new MemoryStream();
-            WriteBE(ihdr, w); WriteBE(ihdr, h);
-            ihdr.Write(new byte[] { 8, 6, 0, 0, 0 });
-            Chunk(png, "IHDR", ihdr.ToArray());
-            Chunk(png, "IDAT", z.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        static void WriteBE(Stream s, int v)
-        {
-            s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v);
-        }
-
-        static void Chunk(Stream s, string type, byte[] data)
-        {
-            WriteBE(s, data.Length);
-            byte[] t = Encoding.ASCII.GetBytes(type);
-            s.Write(t);
-            s.Write(data);
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in Concat(t, data))
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-            }
-            WriteBE(s, (int)~crc);
-        }
-
-        static IEnumerable<byte> Concat(byte[] a, byte[] b)
-        {
-            foreach (byte x in a) yield return x;
-            foreach (byte x in b) yield return x;
-        }
-
         // Baseline JPEG, 4:4:4, standard Huffman tables.
         static readonly byte[] ZigZag = {
             0,1,8,16,9,2,3,10,17,24,32,25,18,11,4,5,12,19,26,33,40,48,41,34,27,20,13,6,7,14,21,28,

@@ -14,7 +14,6 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         static readonly List<AudioSource> s_All = new List<AudioSource>();
-        static bool s_SystemAdded;
 
         AudioClip m_Clip;
         [NonSerialized] float m_Time;
@@ -23,8 +22,6 @@ namespace UnityEngine
         public AudioSource()
         {
             s_All.Add(this);
-            if (s_SystemAdded) return;
-            s_SystemAdded = true;
             Engine.AddSystem(StepAll);
         }
 

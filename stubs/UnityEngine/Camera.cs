@@ -26,9 +26,9 @@ namespace UnityEngine
         {
             get
             {
-                foreach (GameObject go in Engine.AllSceneObjects())
+                foreach (GameObject go in Engine.ActiveSceneObjects())
                 {
-                    if (go.tag != "MainCamera" || !go.activeInHierarchy) continue;
+                    if (go.tag != "MainCamera") continue;
                     foreach (Camera c in go.GetComponents<Camera>())
                         if (c.enabled) return c;
                 }

@@ -1,8 +1,10 @@
-// Stand-in for UnityEngine's UI core: Canvas and CanvasGroup (their values; no drawing),
-// RectTransformUtility (plain math: a screen-space UI object's world position is its screen
-// point; with a camera the camera's projection is used), and the text generator, which lays text
-// out from an estimate of glyph sizes (no font: half the font size wide for Latin characters,
-// the full size for wide ones, one font size per line) in the Text's local space.
+// Stand-in for UnityEngine's UI core: Canvas and CanvasGroup (their values, and whether a group
+// above an object switches a flag off; no drawing), RectTransformUtility (plain math: a
+// screen-space UI object's world position is its screen point; with a camera the camera's
+// projection is used), and the text generator, which lays text out from an estimate of glyph
+// sizes (no font: half the font size wide for Latin characters, the full size for wide ones, one
+// font size per line) in the Text's local space.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -23,6 +25,26 @@ namespace UnityEngine
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
+
+        /// <summary>
+        /// True when a group on t or above (up to one that ignores its parents) has the flag off.
+        /// Only enabled groups count; with activeOnly, only those on active objects.
+        /// </summary>
+        internal static bool AnyOff(Transform t, Func<CanvasGroup, bool> flag, bool activeOnly)
+        {
+            for (; t != null; t = t.parent)
+            {
+                bool stop = false;
+                foreach (CanvasGroup g in t.gameObject.GetComponents<CanvasGroup>())
+                {
+                    if (!(activeOnly ? g.isActiveAndEnabled : g.enabled)) continue;
+                    if (!flag(g)) return true;
+                    if (g.ignoreParentGroups) stop = true;
+                }
+                if (stop) break;
+            }
+            return false;
+        }
     }
 
     public static class RectTransformUtility

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
-        internal bool m_DontDestroyOnLoad;
         // A prefab asset (loaded by Resources or an asset bundle) lives outside the scene: none of
         // its scripts run until it is instantiated.
         internal bool m_IsAsset;
@@ -47,9 +46,13 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = transform; t != null; t = t.m_Parent)
+                Transform t = transform;
+                while (true)
+                {
                     if (!t.m_GameObject.m_ActiveSelf) return false;
-                return !m_IsAsset && !IsAssetTree;
+                    if (t.m_Parent == null) return !m_IsAsset && !t.m_GameObject.m_IsAsset;
+                    t = t.m_Parent;
+                }
             }
         }
 
@@ -239,16 +242,16 @@ namespace UnityEngine
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                 }
                 if (name.StartsWith("/")) return null;
-                foreach (GameObject go in Engine.AllSceneObjects())
+                foreach (GameObject go in Engine.ActiveSceneObjects())
                 {
-                    if (go.name != rootName || !go.activeInHierarchy) continue;
+                    if (go.name != rootName) continue;
                     Transform t = go.transform.Find(rest);
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                 }
                 return null;
             }
-            foreach (GameObject go in Engine.AllSceneObjects())
-                if (go.name == trimmed && go.activeInHierarchy) return go;
+            foreach (GameObject go in Engine.ActiveSceneObjects())
+                if (go.name == trimmed) return go;
             return null;
         }
 
@@ -257,7 +260,7 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.AllSceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
+            Engine.ActiveSceneObjects().Where(g => g.tag == tag).ToArray();
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {

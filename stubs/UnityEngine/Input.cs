@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Input. There is no mouse, touch screen or keyboard here: the stand-in
 // device (StandIn.Device) sets this state from its input lines, for the frames a press lasts.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -29,7 +30,6 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> s_KeysHeld = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> s_KeysUp = new HashSet<KeyCode>();
-        internal static readonly List<Touch> s_Touches = new List<Touch>();
         internal static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; set; }
@@ -37,9 +37,11 @@ namespace UnityEngine
         public static bool touchSupported => false;
         public static bool anyKeyDown => s_KeysDown.Count > 0;
         public static bool anyKey => s_KeysHeld.Count > 0;
-        public static int touchCount => s_Touches.Count;
-        public static Touch[] touches => s_Touches.ToArray();
-        public static Touch GetTouch(int index) => s_Touches[index];
+        // No touch screen: there is never a touch.
+        public static int touchCount => 0;
+        public static Touch[] touches => new Touch[0];
+        public static Touch GetTouch(int index) =>
+            throw new ArgumentOutOfRangeException(nameof(index), "Index was out of range. Must be non-negative and less than the size of the collection.");
 
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
         public static bool GetKey(KeyCode key) => s_KeysHeld.Contains(key);
@@ -63,7 +65,6 @@ namespace UnityEngine
             s_KeysDown.Clear();
             s_KeysUp.Clear();
             s_Axes.Clear();
-            s_Touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
         }
     }
 }

@@ -57,11 +57,8 @@ namespace UnityEngine
             Engine.DestroyNow(obj);
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
-        }
+        // No scene is ever unloaded here, so every object already outlives a load.
+        public static void DontDestroyOnLoad(Object target) { }
 
         // A copy of a non-scene object (material, texture, ...) is a shallow field copy.
         internal virtual Object CloneObject() => (Object)MemberwiseClone();
@@ -118,9 +115,8 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
-            foreach (GameObject go in Engine.AllSceneObjects())
+            foreach (GameObject go in Engine.ActiveSceneObjects())
             {
-                if (!go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) found.Add(go);
                 foreach (Component c in go.m_Components)
                     if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) found.Add(c);

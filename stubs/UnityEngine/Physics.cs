@@ -120,13 +120,10 @@ namespace UnityEngine
 
         static readonly List<Collider> s_Colliders = new List<Collider>();
         static Dictionary<(int, int), (Collider a, Collider b)> s_Touching = new Dictionary<(int, int), (Collider, Collider)>();
-        static bool s_SystemAdded;
 
         internal static void Register(Collider c)
         {
             s_Colliders.Add(c);
-            if (s_SystemAdded) return;
-            s_SystemAdded = true;
             Engine.AddSystem(StepTriggers);
         }
 
@@ -204,9 +201,18 @@ namespace UnityEngine
         static void StepTriggers()
         {
             // A collider scaled to nothing has no shape, so it touches nothing.
-            List<Collider> live = LiveColliders().Where(c => c.bounds.size != Vector3.zero).ToList();
+            var live = new List<Collider>();
+            var bounds = new List<Bounds>();
+            foreach (Collider c in LiveColliders())
+            {
+                Bounds b = c.bounds;
+                if (b.size != Vector3.zero)
+                {
+                    live.Add(c);
+                    bounds.Add(b);
+                }
+            }
             if (live.Count == 0 && s_Touching.Count == 0) return;
-            Bounds[] bounds = live.Select(c => c.bounds).ToArray();
             Rigidbody[] bodies = live.Select(c => c.attachedRigidbody).ToArray();
             var now = new Dictionary<(int, int), (Collider, Collider)>();
             for (int i = 0; i < live.Count; i++)

@@ -152,21 +152,7 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>A CanvasGroup on go or above (up to one that ignores its parents) turns raycasts off.</summary>
-        internal static bool Blocked(GameObject go)
-        {
-            for (Transform t = go.transform; t != null; t = t.parent)
-            {
-                bool stop = false;
-                foreach (CanvasGroup g in t.gameObject.GetComponents<CanvasGroup>())
-                {
-                    if (!g.isActiveAndEnabled) continue;
-                    if (!g.blocksRaycasts) return true;
-                    if (g.ignoreParentGroups) stop = true;
-                }
-                if (stop) break;
-            }
-            return false;
-        }
+        internal static bool Blocked(GameObject go) => CanvasGroup.AnyOff(go.transform, g => g.blocksRaycasts, true);
 
         internal static bool HasRaycastGraphic(GameObject go) =>
             go.GetComponents<Graphic>().Any(g => g.isActiveAndEnabled && g.raycastTarget);

@@ -32,19 +32,7 @@ namespace UnityEngine.UI
 
         public virtual bool IsInteractable()
         {
-            if (!m_Interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                bool stop = false;
-                foreach (CanvasGroup g in t.gameObject.GetComponents<CanvasGroup>())
-                {
-                    if (!g.enabled) continue;
-                    if (!g.interactable) return false;
-                    if (g.ignoreParentGroups) stop = true;
-                }
-                if (stop) break;
-            }
-            return true;
+            return m_Interactable && !CanvasGroup.AnyOff(transform, g => g.interactable, false);
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)

@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.UI.Text: the string and its font size are kept; sizes (preferred
-// width and height, the generator's character quads) are estimated by UnityEngine.TextGenerator
-// from the string and the font size, since no font is loaded.
+// Stand-in for UnityEngine.UI.Text: the string and its font size are kept; sizes (the
+// generator's character quads) are estimated by UnityEngine.TextGenerator from the string and the
+// font size, since no font is loaded.
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
@@ -39,11 +39,5 @@ namespace UnityEngine.UI
             generationExtents = extents,
             pivot = rectTransform != null ? rectTransform.pivot : new Vector2(0.5f, 0.5f),
         };
-
-        public virtual float preferredWidth =>
-            new TextGenerator().GetPreferredWidth(m_Text, GetGenerationSettings(Vector2.zero)) / pixelsPerUnit;
-
-        public virtual float preferredHeight =>
-            new TextGenerator().GetPreferredHeight(m_Text, GetGenerationSettings(new Vector2(rectTransform != null ? rectTransform.rect.width : 0, 0))) / pixelsPerUnit;
     }
 }
