@@ -92,6 +92,14 @@ namespace StandIn.Server
             return State(r).SmsCodes.TryGetValue(phone ?? "", out var sent) && sent.Code == code && DateTime.Now - sent.Sent < CodeLife;
         }
 
+        /// <summary>Whether the phone's SMS code matches; a matching code is used up.</summary>
+        static bool ConsumeCode(Request r, string phone, string code)
+        {
+            if (!CodeMatches(r, phone, code)) return false;
+            State(r).SmsCodes.Remove(phone);
+            return true;
+        }
+
         static JsonObject FindOrAddUser(Request r, string phone)
         {
             JsonArray users = Users(r);
@@ -126,8 +134,7 @@ namespace StandIn.Server
         static Reply CodeLogin(Request r)
         {
             string phone = r.Str("Phone");
-            if (!CodeMatches(r, phone, r.Str("Code"))) return Reply.Fail("验证码错误");
-            State(r).SmsCodes.Remove(phone);
+            if (!ConsumeCode(r, phone, r.Str("Code"))) return Reply.Fail("验证码错误");
             return Reply.Ok(NewToken(r, FindOrAddUser(r, phone)), "登录成功");
         }
 
@@ -157,8 +164,7 @@ namespace StandIn.Server
             }
             else
             {
-                if (!CodeMatches(r, phone, r.Str("Code"))) return Reply.Fail("验证码错误");
-                State(r).SmsCodes.Remove(phone);
+                if (!ConsumeCode(r, phone, r.Str("Code"))) return Reply.Fail("验证码错误");
                 code["Phone"] = phone;
             }
             return Reply.Ok(NewToken(r, FindOrAddUser(r, phone)), "登录成功");

@@ -1,7 +1,8 @@
 // The stand-in of the app's web API: an HttpListener on 127.0.0.1 that answers the endpoints the
 // app calls, each as {code, message, data}, from the data file beside it (data.json) and from
 // state it keeps in memory (SMS codes, tokens, carts, orders, ...); an area's data may sit in its
-// own file beside it (data.<area>.json), whose top-level keys join data.json's. Requests are JSON objects
+// own file beside it (data.<area>.json), whose top-level keys join data.json's (objects under the same
+// key in several files join into one, e.g. each subject's "lessons"). Requests are JSON objects
 // posted to the endpoint's path; the login token comes in the "Token" header. Any other GET is a
 // file from the files/ folder (pictures, sounds, bundles, hotfix sets), by its path.
 using System;
@@ -18,7 +19,6 @@ namespace StandIn.Server
 {
     public sealed class Request
     {
-        public string Path;
         public JsonObject Body;
         public string Token;
         public ApiServer Server;
@@ -26,6 +26,17 @@ namespace StandIn.Server
         public string Str(string key) => Body[key] == null ? null : Body[key] is JsonValue v && v.TryGetValue(out string s) ? s : Body[key].ToJsonString();
         public int Int(string key) => int.TryParse(Str(key), out int n) ? n : 0;
         public bool Bool(string key) => Body[key] is JsonValue v && v.TryGetValue(out bool b) ? b : Str(key) == "true";
+        public List<int> Ids(string key) => (Body[key] as JsonArray)?.Select(n => (int)n).ToList() ?? new List<int>();
+
+        /// <summary>{total, rows} of one page (pageSize, pageIndex from 1).</summary>
+        public JsonObject Page(List<JsonObject> all)
+        {
+            int size = Int("pageSize") > 0 ? Int("pageSize") : all.Count;
+            int index = Math.Max(1, Int("pageIndex"));
+            var rows = new JsonArray();
+            foreach (JsonObject row in all.Skip((index - 1) * size).Take(size)) rows.Add(row);
+            return new JsonObject { ["total"] = all.Count, ["rows"] = rows };
+        }
     }
 
     public sealed class Reply
@@ -40,8 +51,9 @@ namespace StandIn.Server
         public static Reply Fail(string message, int code = 1) => new Reply { Code = code, Message = message };
         public static Reply Text(string text) => new Reply { PlainText = text };
 
-        public string ToJson() => new JsonObject { ["code"] = Code, ["message"] = Message, ["data"] = Data }.ToJsonString(
-            new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
+        static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        public string ToJson() => new JsonObject { ["code"] = Code, ["message"] = Message, ["data"] = Data }.ToJsonString(JsonOptions);
     }
 
     public sealed class ApiServer : IDisposable
@@ -69,7 +81,11 @@ namespace StandIn.Server
             string stem = Path.GetFileNameWithoutExtension(dataFile);
             foreach (string part in Directory.GetFiles(Path.GetDirectoryName(Path.GetFullPath(dataFile)), stem + ".*.json"))
                 foreach (var pair in JsonNode.Parse(File.ReadAllText(part), null, options).AsObject().ToList())
-                    Data[pair.Key] = pair.Value?.DeepClone();
+                {
+                    if (Data[pair.Key] is JsonObject existing && pair.Value is JsonObject incoming)
+                        foreach (var member in incoming.ToList()) existing[member.Key] = member.Value?.DeepClone();
+                    else Data[pair.Key] = pair.Value?.DeepClone();
+                }
             Port = port;
             Endpoints.Register(this);
         }
@@ -120,7 +136,7 @@ namespace StandIn.Server
                     JsonObject body = string.IsNullOrWhiteSpace(text) ? new JsonObject() : JsonNode.Parse(text) as JsonObject ?? new JsonObject();
                     foreach (string key in ctx.Request.QueryString.AllKeys)
                         if (key != null && body[key] == null) body[key] = ctx.Request.QueryString[key];
-                    var req = new Request { Path = path, Body = body, Token = ctx.Request.Headers["Token"] ?? "", Server = this };
+                    var req = new Request { Body = body, Token = ctx.Request.Headers["Token"] ?? "", Server = this };
                     Reply reply;
                     lock (m_Lock) reply = handler(req);
                     if (reply.PlainText != null) Send(ctx, 200, "text/plain; charset=utf-8", Encoding.UTF8.GetBytes(reply.PlainText));

@@ -47,7 +47,7 @@ namespace StandIn.Server
 
         static IEnumerable<JsonObject> List(Request r, string key) => r.Server.Data[key].AsArray().OfType<JsonObject>();
 
-        static string NameOf(Request r, string list, JsonNode id) =>
+        internal static string NameOf(Request r, string list, JsonNode id) =>
             (string)List(r, list).FirstOrDefault(x => (int)x["Id"] == (int)id)?["Name"] ?? "";
 
         /// <summary>The published books; a grade id of "null", "" or -1 means every grade.</summary>
@@ -57,7 +57,7 @@ namespace StandIn.Server
             return List(r, "books").Where(b => (bool)b["Published"] && (all || ((int)b["GradeId"]).ToString() == gradeId));
         }
 
-        static JsonObject Book(Request r, int id) => Books(r).FirstOrDefault(b => (int)b["Id"] == id);
+        internal static JsonObject Book(Request r, int id) => Books(r).FirstOrDefault(b => (int)b["Id"] == id);
 
         static IEnumerable<JsonObject> Published(JsonNode nodes) =>
             nodes?.AsArray().OfType<JsonObject>().Where(n => (bool)n["Published"]) ?? Enumerable.Empty<JsonObject>();
@@ -68,17 +68,8 @@ namespace StandIn.Server
                 .SelectMany(l => (bool)l["LastNode"] ? new[] { l } : Published(l["ChildNode"]));
 
         /// <summary>The names the app shows with a book, looked up from its ids.</summary>
-        static JsonObject Named(Request r, JsonObject book)
-        {
-            var json = (JsonObject)book.DeepClone();
-            json["CategoryName"] = NameOf(r, "categories", book["CategoryId"]);
-            json["GradeName"] = NameOf(r, "grades", book["GradeId"]);
-            json["grade"] = NameOf(r, "grades", book["GradeId"]);
-            json["SemesterName"] = NameOf(r, "semesters", book["SemesterId"]);
-            json["Semester"] = NameOf(r, "semesters", book["SemesterId"]);
-            json["KPointCount"] = Points(book).Count();
-            return json;
-        }
+        static (string Category, string Grade, string Semester) Names(Request r, JsonObject book) =>
+            (NameOf(r, "categories", book["CategoryId"]), NameOf(r, "grades", book["GradeId"]), NameOf(r, "semesters", book["SemesterId"]));
 
         static Reply GetCategoryList(Request r)
         {
@@ -103,17 +94,17 @@ namespace StandIn.Server
             var list = new JsonArray();
             foreach (JsonObject b in Books(r, r.Str("GradeId")).Where(b => (int)b["CategoryId"] == r.Int("CategoryId")))
             {
-                JsonObject named = Named(r, b);
+                var names = Names(r, b);
                 list.Add(new JsonObject
                 {
                     ["Id"] = b["Id"].DeepClone(),
                     ["Name"] = b["Name"].DeepClone(),
                     ["CategoryId"] = b["CategoryId"].DeepClone(),
-                    ["CategoryName"] = named["CategoryName"].DeepClone(),
+                    ["CategoryName"] = names.Category,
                     ["GradeId"] = b["GradeId"].DeepClone(),
-                    ["GradeName"] = named["GradeName"].DeepClone(),
-                    ["SemesterName"] = named["SemesterName"].DeepClone(),
-                    ["KPointCount"] = named["KPointCount"].DeepClone(),
+                    ["GradeName"] = names.Grade,
+                    ["SemesterName"] = names.Semester,
+                    ["KPointCount"] = Points(b).Count(),
                     ["LearningCount"] = b["LearningCount"].DeepClone(),
                     ["Free"] = b["Free"].DeepClone(),
                 });
@@ -124,55 +115,53 @@ namespace StandIn.Server
         static Reply GetBookDetail(Request r)
         {
             JsonObject book = Book(r, r.Int("BookId"));
-            return book == null ? Reply.Fail("课本不存在") : Reply.Ok(Named(r, book));
+            if (book == null) return Reply.Fail("课本不存在");
+            var names = Names(r, book);
+            var json = (JsonObject)book.DeepClone();
+            json["CategoryName"] = names.Category;
+            json["GradeName"] = names.Grade;
+            json["grade"] = names.Grade;
+            json["SemesterName"] = names.Semester;
+            json["Semester"] = names.Semester;
+            json["KPointCount"] = Points(book).Count();
+            return Reply.Ok(json);
         }
 
         /// <summary>The library filter: an empty id list matches every grade, category or semester.</summary>
         static Reply GetBookList(Request r)
         {
-            List<int> Ids(string key) => (r.Body[key] as JsonArray)?.Select(n => (int)n).ToList() ?? new List<int>();
-            List<int> grades = Ids("GradeIds"), categories = Ids("CategoryIds"), semesters = Ids("SemesterIds");
+            List<int> grades = r.Ids("GradeIds"), categories = r.Ids("CategoryIds"), semesters = r.Ids("SemesterIds");
             var rows = Books(r).Where(b => (grades.Count == 0 || grades.Contains((int)b["GradeId"]))
                 && (categories.Count == 0 || categories.Contains((int)b["CategoryId"]))
                 && (semesters.Count == 0 || semesters.Contains((int)b["SemesterId"]))).ToList();
-            return Reply.Ok(Page(r, rows.Select(b =>
+            return Reply.Ok(r.Page(rows.Select(b =>
             {
-                JsonObject named = Named(r, b);
+                var names = Names(r, b);
                 return new JsonObject
                 {
                     ["id"] = b["Id"].DeepClone(),
                     ["Name"] = b["Name"].DeepClone(),
-                    ["CategoryName"] = named["CategoryName"].DeepClone(),
-                    ["GradeName"] = named["GradeName"].DeepClone(),
-                    ["BookNodesCount"] = named["KPointCount"].DeepClone(),
+                    ["CategoryName"] = names.Category,
+                    ["GradeName"] = names.Grade,
+                    ["BookNodesCount"] = Points(b).Count(),
                     ["Price"] = b["Price"].DeepClone(),
                 };
             }).ToList()));
-        }
-
-        /// <summary>{total, rows} of one page (pageSize, pageIndex from 1).</summary>
-        static JsonObject Page(Request r, List<JsonObject> all)
-        {
-            int size = r.Int("pageSize") > 0 ? r.Int("pageSize") : all.Count;
-            int index = Math.Max(1, r.Int("pageIndex"));
-            var rows = new JsonArray();
-            foreach (JsonObject row in all.Skip((index - 1) * size).Take(size)) rows.Add(row);
-            return new JsonObject { ["total"] = all.Count, ["rows"] = rows };
         }
 
         /// <summary>Every published knowledge point as a search row.</summary>
         static IEnumerable<JsonObject> PointRows(Request r) =>
             Books(r).SelectMany(b =>
             {
-                JsonObject named = Named(r, b);
+                var names = Names(r, b);
                 return Points(b).Select(p => new JsonObject
                 {
                     ["Id"] = p["Id"].DeepClone(),
                     ["Name"] = p["Name"].DeepClone(),
                     ["BookId"] = b["Id"].DeepClone(),
-                    ["CategoryName"] = named["CategoryName"].DeepClone(),
-                    ["GradeName"] = named["GradeName"].DeepClone(),
-                    ["SemesterName"] = named["SemesterName"].DeepClone(),
+                    ["CategoryName"] = names.Category,
+                    ["GradeName"] = names.Grade,
+                    ["SemesterName"] = names.Semester,
                     ["Free"] = p["Free"].DeepClone(),
                 });
             });
@@ -193,13 +182,13 @@ namespace StandIn.Server
         {
             string key = (r.Str("Key") ?? "").Trim();
             if (key.Length == 0) return Reply.Fail("请输入关键字");
-            return Reply.Ok(Page(r, PointRows(r).Where(p => ((string)p["Name"]).Contains(key)).ToList()));
+            return Reply.Ok(r.Page(PointRows(r).Where(p => ((string)p["Name"]).Contains(key)).ToList()));
         }
 
         static Reply GetAdPic(Request r)
         {
             var ads = List(r, "ads").Where(a => (int)a["Type"] == r.Int("Type")).Select(a => (JsonObject)a.DeepClone()).ToList();
-            return Reply.Ok(Page(r, ads));
+            return Reply.Ok(r.Page(ads));
         }
 
         static SignState Signs(Request r)

@@ -43,18 +43,13 @@ namespace StandIn.Server
         static Reply GetGameRanks(Request r) => AccountApi.WithUser(r, u =>
         {
             string game = r.Str("GameName");
-            var best = new List<(string Phone, string NickName, int Score)>();
-            foreach (var x in State(r).Scores.Where(x => x.GameName == game))
-            {
-                int i = best.FindIndex(b => b.Phone == x.Phone);
-                if (i < 0) best.Add((x.Phone, x.NickName, x.Score));
-                else if (x.Score > best[i].Score) best[i] = (x.Phone, x.NickName, x.Score);
-            }
+            // A player's first best score stands for them; the sort is stable, so ties keep the order of first play.
+            var best = State(r).Scores.Where(x => x.GameName == game).GroupBy(x => x.Phone).Select(g => g.MaxBy(x => x.Score));
             var rows = new JsonArray();
             int rank = 0;
-            foreach (var b in best.Select((b, order) => (b, order)).OrderByDescending(p => p.b.Score).ThenBy(p => p.order).Take(r.Int("Count")))
+            foreach (var b in best.OrderByDescending(b => b.Score).Take(r.Int("Count")))
             {
-                rows.Add(new JsonObject { ["Rank"] = ++rank, ["NickName"] = b.b.NickName, ["Score"] = b.b.Score });
+                rows.Add(new JsonObject { ["Rank"] = ++rank, ["NickName"] = b.NickName, ["Score"] = b.Score });
             }
             return Reply.Ok(rows);
         });

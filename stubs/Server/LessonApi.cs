@@ -1,6 +1,6 @@
 // Lesson endpoints of the stand-in server: a knowledge point's lesson by its id (data.lessons.json,
-// "lessons": one entry a knowledge-point id; a subject's lessons may sit in their own file under a
-// key "lessons.<subject>", e.g. data.lessons.physics.json), the reading time of a knowledge point, the page-view
+// "lessons": one entry a knowledge-point id; a subject's lessons may sit in their own file under the
+// same key, e.g. data.lessons.physics.json), the reading time of a knowledge point, the page-view
 // records (埋点) and the online time of the logged-in user.
 // A lesson entry is {"ComplexLevel", "SubjectName", "WebGltfUrl"?, "Free"?, "U3DJson": {...}}; its
 // U3DJson is written as an object and sent as the JSON string the app parses. An entry
@@ -67,8 +67,7 @@ namespace StandIn.Server
         {
             int id = r.Int("Id");
             State(r).LessonRequests.Add(id);
-            JsonObject lesson = r.Server.Data.Where(p => p.Key == "lessons" || p.Key.StartsWith("lessons."))
-                .Select(p => p.Value?[id.ToString()] as JsonObject).FirstOrDefault(l => l != null);
+            JsonObject lesson = r.Server.Data["lessons"]?[id.ToString()] as JsonObject;
             if (lesson == null)
             {
                 return Reply.Fail("该知识点暂无内容");

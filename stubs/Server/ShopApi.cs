@@ -27,7 +27,10 @@ namespace StandIn.Server
         public static readonly TimeSpan PayTime = TimeSpan.FromMinutes(15);
 
         public JsonObject Order(string id) =>
-            Sessions.Values.SelectMany(s => s.Orders).FirstOrDefault(o => ((int)o["Id"]).ToString() == id);
+            Sessions.Values.SelectMany(s => s.Orders).FirstOrDefault(o => HasId(o, id));
+
+        /// <summary>Whether the order's id is the id the app sent.</summary>
+        internal static bool HasId(JsonObject order, string id) => ((int)order["Id"]).ToString() == id;
 
         /// <summary>For a test: the order is paid (by the pay type it asked for, or Alipay).</summary>
         public void MarkPaid(string orderId)
@@ -54,8 +57,8 @@ namespace StandIn.Server
             s.Route("Shopping/ApplePayPreheat", r => WithSession(r, ApplePayPreheat));
             s.Route("Shopping/ApplePayAgain", r => WithSession(r, ApplePayAgain));
             s.Route("Order/GetOrders", r => WithSession(r, GetOrders));
-            s.Route("Order/GetOrderDetail", r => WithSession(r, (q, m) => OrderReply(q, m, "Id")));
-            s.Route("Order/GetOrderById", r => WithSession(r, (q, m) => OrderReply(q, m, "Id")));
+            s.Route("Order/GetOrderDetail", r => WithSession(r, OrderReply));
+            s.Route("Order/GetOrderById", r => WithSession(r, OrderReply));
             s.Route("Order/DeleteOrders", r => WithSession(r, DeleteOrders));
             // The network date (milliseconds since 1970 after "0=") that PayBatchPanel fetches.
             s.Route("cgi-bin/gts/time5a.pr", r => Reply.Text("0=" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()));
@@ -82,24 +85,20 @@ namespace StandIn.Server
 
         static JsonObject Book(Request r, int id)
         {
-            JsonObject book = r.Server.Data["books"].AsArray().OfType<JsonObject>().FirstOrDefault(b => (int)b["Id"] == id && (bool)b["Published"]);
+            JsonObject book = BookApi.Book(r, id);
             if (book == null) return null;
-            string Name(string list, string key) => (string)r.Server.Data[list].AsArray().OfType<JsonObject>()
-                .FirstOrDefault(x => (int)x["Id"] == (int)book[key])?["Name"] ?? "";
             return new JsonObject
             {
                 ["Id"] = id,
                 ["Name"] = book["Name"].DeepClone(),
                 ["CategoryId"] = book["CategoryId"].DeepClone(),
-                ["CategoryName"] = Name("categories", "CategoryId"),
-                ["Semester"] = Name("semesters", "SemesterId"),
+                ["CategoryName"] = BookApi.NameOf(r, "categories", book["CategoryId"]),
+                ["Semester"] = BookApi.NameOf(r, "semesters", book["SemesterId"]),
                 ["Price"] = book["Price"].DeepClone(),
                 ["OldPrice"] = book["OldPrice"].DeepClone(),
                 ["ShortDescription"] = book["ShortDescription"].DeepClone(),
             };
         }
-
-        static List<int> Ids(Request r, string key) => (r.Body[key] as JsonArray)?.Select(n => (int)n).ToList() ?? new List<int>();
 
         static Reply AddCart(Request r, ShopState.Session session)
         {
@@ -114,7 +113,7 @@ namespace StandIn.Server
 
         static Reply DeleteCart(Request r, ShopState.Session session)
         {
-            List<int> ids = Ids(r, "Ids");
+            List<int> ids = r.Ids("Ids");
             if (ids.Count == 0) return Reply.Fail("请选择要删除的课本");
             session.Cart.RemoveAll(c => ids.Contains((int)c["Id"]));
             return Reply.Ok(null, "删除成功");
@@ -146,7 +145,7 @@ namespace StandIn.Server
 
         static Reply SubmitOrder(Request r, ShopState.Session session)
         {
-            List<int> ids = Ids(r, "CartIds");
+            List<int> ids = r.Ids("CartIds");
             var rows = session.Cart.Where(c => ids.Contains((int)c["Id"])).ToList();
             if (rows.Count == 0) return Reply.Fail("购物车ID列表为空");
             session.Cart.RemoveAll(rows.Contains);
@@ -160,7 +159,7 @@ namespace StandIn.Server
         }
 
         static JsonObject UnpaidOrder(ShopState.Session session, string id) =>
-            session.Orders.FirstOrDefault(o => ((int)o["Id"]).ToString() == id && (int)o["OrderState"] == 0);
+            session.Orders.FirstOrDefault(o => ShopState.HasId(o, id) && (int)o["OrderState"] == 0);
 
         /// <summary>The pay string the phone's wallet would take; the order stays unpaid.</summary>
         static Reply Payment(Request r, ShopState.Session session)
@@ -175,7 +174,7 @@ namespace StandIn.Server
 
         static Reply ApplePayPreheat(Request r, ShopState.Session session)
         {
-            var books = Ids(r, "BookIds").Select(id => Book(r, id)).ToList();
+            var books = r.Ids("BookIds").Select(id => Book(r, id)).ToList();
             if (books.Count == 0 || books.Contains(null)) return Reply.Fail("课本不存在");
             NewOrder(r, session, books, "2");
             return Reply.Ok((string)session.Orders.Last()["OrderNo"]);
@@ -192,20 +191,18 @@ namespace StandIn.Server
         {
             string state = r.Str("OrderState") ?? "";
             var orders = session.Orders.AsEnumerable().Reverse().Where(o => state == "" || ((int)o["OrderState"]).ToString() == state).ToList();
-            int size = r.Int("pageSize") > 0 ? r.Int("pageSize") : orders.Count;
-            var rows = new JsonArray(orders.Skip((Math.Max(1, r.Int("pageIndex")) - 1) * size).Take(size).Select(o => o.DeepClone()).ToArray());
-            return Reply.Ok(new JsonObject { ["total"] = orders.Count, ["rows"] = rows });
+            return Reply.Ok(r.Page(orders.Select(o => (JsonObject)o.DeepClone()).ToList()));
         }
 
-        static Reply OrderReply(Request r, ShopState.Session session, string key)
+        static Reply OrderReply(Request r, ShopState.Session session)
         {
-            JsonObject order = session.Orders.FirstOrDefault(o => ((int)o["Id"]).ToString() == r.Str(key));
+            JsonObject order = session.Orders.FirstOrDefault(o => ShopState.HasId(o, r.Str("Id")));
             return order == null ? Reply.Fail("订单不存在") : Reply.Ok(order.DeepClone());
         }
 
         static Reply DeleteOrders(Request r, ShopState.Session session)
         {
-            int removed = session.Orders.RemoveAll(o => ((int)o["Id"]).ToString() == r.Str("Id"));
+            int removed = session.Orders.RemoveAll(o => ShopState.HasId(o, r.Str("Id")));
             return removed == 0 ? Reply.Fail("订单不存在") : Reply.Ok(null, "删除成功");
         }
     }

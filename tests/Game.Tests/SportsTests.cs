@@ -155,7 +155,7 @@ public class SportsTests
     [Fact]
     public void EachRoutineStartsASegmentsMusicAtItsFrameAndTheVoiceSwitchSeeksIt()
     {
-        JsonObject lesson = World.Server.Data["lessons.sports"]["401"].AsObject();
+        JsonObject lesson = World.Server.Data["lessons"]["401"].AsObject();
         try
         {
             foreach (var (routine, frame) in new[] { ("fflx", 1029 / 8103f), ("wdqc", 1061 / 8029f), ("djt", 1195 / 7528f) })
