@@ -1,5 +1,5 @@
 // Stand-in for DOTween's API: DOTween.To / Kill, the tween settings (ease, loops, id, auto-kill,
-// OnComplete), the controls on a tween (Kill, Pause, Play, Restart, Complete), and the shortcut
+// OnComplete), the controls on a tween (Kill, Pause), and the shortcut
 // tweens on Transform, RectTransform, CanvasGroup, Image and Text. Shortcut tweens have their
 // component as target, so the controls on a component (DOPlayForward, DOPlayBackwards, DOPause,
 // DORestart) reach the tweens made from it.
@@ -13,7 +13,7 @@ namespace DG.Tweening
     public static class DOTween
     {
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
-            new ValueTweener<float>(null, getter, setter, endValue, duration, Lerps.Float);
+            new ValueTweener<float>(null, getter, setter, endValue, duration, Mathf.LerpUnclamped);
 
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) =>
             new ValueTweener<Vector3>(null, getter, setter, endValue, duration, Vector3.LerpUnclamped);
@@ -42,9 +42,7 @@ namespace DG.Tweening
 
     static class Lerps
     {
-        internal static float Float(float a, float b, float t) => a + (b - a) * t;
         internal static Vector2 Vec2(Vector2 a, Vector2 b, float t) => a + (b - a) * t;
-        internal static Quaternion Rotation(Quaternion a, Quaternion b, float t) => Quaternion.SlerpUnclamped(a, b, t);
         internal static Vector3 Snap(Vector3 v) => new Vector3(Mathf.Round(v.x), Mathf.Round(v.y), Mathf.Round(v.z));
         internal static Vector2 Snap(Vector2 v) => new Vector2(Mathf.Round(v.x), Mathf.Round(v.y));
     }
@@ -97,22 +95,6 @@ namespace DG.Tweening
             if (t != null) t.m_Playing = false;
             return t;
         }
-
-        public static T Play<T>(this T t) where T : Tween
-        {
-            if (t != null && t.m_Active && !t.m_Complete) t.m_Playing = true;
-            return t;
-        }
-
-        public static void Restart(this Tween t, bool includeDelay = true)
-        {
-            if (t != null && t.m_Active) t.Restart();
-        }
-
-        public static void Complete(this Tween t)
-        {
-            if (t != null) t.Complete();
-        }
     }
 
     public static class ShortcutExtensions
@@ -128,11 +110,11 @@ namespace DG.Tweening
                 p.x = x;
                 if (local) t.localPosition = p;
                 else t.position = p;
-            }, endX, duration, (a, b, f) => snapping ? Mathf.Round(Lerps.Float(a, b, f)) : Lerps.Float(a, b, f));
+            }, endX, duration, (a, b, f) => snapping ? Mathf.Round(Mathf.LerpUnclamped(a, b, f)) : Mathf.LerpUnclamped(a, b, f));
 
         static Tweener Rotate(Transform t, bool local, Quaternion end, float duration) =>
             new ValueTweener<Quaternion>(t, () => local ? t.localRotation : t.rotation, q => { if (local) t.localRotation = q; else t.rotation = q; },
-                end, duration, Lerps.Rotation);
+                end, duration, Quaternion.SlerpUnclamped);
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) => Move(target, false, endValue, duration, snapping);
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) => Move(target, true, endValue, duration, snapping);
@@ -159,10 +141,10 @@ namespace DG.Tweening
     public static class ShortcutExtensions46
     {
         static Tweener Alpha(Object target, DOGetter<Color> get, DOSetter<Color> set, float endAlpha, float duration) =>
-            new ValueTweener<float>(target, () => get().a, a => { Color c = get(); c.a = a; set(c); }, endAlpha, duration, Lerps.Float);
+            new ValueTweener<float>(target, () => get().a, a => { Color c = get(); c.a = a; set(c); }, endAlpha, duration, Mathf.LerpUnclamped);
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
-            new ValueTweener<float>(target, () => target.alpha, a => target.alpha = a, endValue, duration, Lerps.Float);
+            new ValueTweener<float>(target, () => target.alpha, a => target.alpha = a, endValue, duration, Mathf.LerpUnclamped);
 
         public static Tweener DOFade(this Image target, float endValue, float duration) =>
             Alpha(target, () => target.color, c => target.color = c, endValue, duration);

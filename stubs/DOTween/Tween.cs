@@ -262,16 +262,11 @@ namespace DG.Tweening
     static class TweenManager
     {
         static readonly List<Tween> s_Tweens = new List<Tween>();
-        static bool s_Registered;
         static int s_LastFrame;
 
         internal static void Add(Tween t)
         {
-            if (!s_Registered)
-            {
-                s_Registered = true;
-                Engine.AddSystem(Update);
-            }
+            Engine.AddSystem(Update); // added once: the loop keeps one of each system
             s_Tweens.Add(t);
         }
 
