@@ -1,5 +1,6 @@
 // Namespaces that some first-commit files import but take nothing from: the editor tools' GenUtils
-// and GenBasic, the Cosmos UI and event libraries, the debug window's vcexunity, and GarroTro. A namespace
+// and GenBasic, the Cosmos UI and event libraries, the debug window's vcexunity, GarroTro, and the
+// NodeCanvas / FlowCanvas / ParadoxNotion visual-scripting packages (the Gen* editor tools). A namespace
 // exists in an assembly only through a type, so each holds one internal marker type.
 namespace GenUtils
 {
@@ -27,6 +28,46 @@ namespace vcexunity
 }
 
 namespace GarroTro
+{
+    static class NamespaceMarker { }
+}
+
+namespace NodeCanvas.Framework
+{
+    static class NamespaceMarker { }
+}
+
+namespace NodeCanvas.BehaviourTrees
+{
+    static class NamespaceMarker { }
+}
+
+namespace NodeCanvas.DialogueTrees
+{
+    static class NamespaceMarker { }
+}
+
+namespace NodeCanvas.StateMachines
+{
+    static class NamespaceMarker { }
+}
+
+namespace NodeCanvas.Tasks.Actions
+{
+    static class NamespaceMarker { }
+}
+
+namespace NodeCanvas.Tasks.Conditions
+{
+    static class NamespaceMarker { }
+}
+
+namespace FlowCanvas
+{
+    static class NamespaceMarker { }
+}
+
+namespace ParadoxNotion
 {
     static class NamespaceMarker { }
 }

@@ -49,9 +49,6 @@ namespace ZenFulcrum.EmbeddedBrowser
         readonly CookieManager m_Cookies = new CookieManager();
         [NonSerialized] bool m_LoadPending;
         [NonSerialized] bool m_Loaded;
-        int m_Width = 512, m_Height = 512;
-        NewWindowAction m_NewWindowAction = NewWindowAction.Redirect;
-        [NonSerialized] INewWindowHandler m_NewWindowHandler;
 
         public event Action regFun;
         public event Action<JSONNode> onLoad;
@@ -143,17 +140,11 @@ namespace ZenFulcrum.EmbeddedBrowser
         /// <summary>Runs the replacer after delay seconds (the page it would replace is not drawn here).</summary>
         public void QueuePageReplacer(Action replacer, float delay) => m_Replacers.Add(new KeyValuePair<float, Action>(Time.time + delay, replacer));
 
-        public void Resize(int width, int height)
-        {
-            m_Width = width;
-            m_Height = height;
-        }
+        /// <summary>Nothing: no page is drawn here, so it has no size.</summary>
+        public void Resize(int width, int height) { }
 
-        public void SetNewWindowHandler(NewWindowAction action, INewWindowHandler newWindowHandler)
-        {
-            m_NewWindowAction = action;
-            m_NewWindowHandler = newWindowHandler;
-        }
+        /// <summary>Nothing: no page here opens a window.</summary>
+        public void SetNewWindowHandler(NewWindowAction action, INewWindowHandler newWindowHandler) { }
 
         static void RunCommand(string[] a)
         {
