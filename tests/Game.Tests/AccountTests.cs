@@ -15,20 +15,14 @@ static class AccountSteps
 
     public static AccountState Server => World.Server.GetState<AccountState>("account");
 
-    /// <summary>The text shown at path, or null when nothing is shown there.</summary>
-    public static string Text(string path) => World.Find(path)?.GetComponent<Text>().text;
+    public static string RegTip => World.Text("GameManager/UIRoot/Top2/RegTips/Content/Text");
 
-    public static string RegTip => Text("GameManager/UIRoot/Top2/RegTips/Content/Text");
-
-    public static string CommonTip => Text("GameManager/UIRoot/Top2/CommonTips/Tips/Text");
-
-    /// <summary>Boots with the login choice open (the guide seen before) and opens the SMS login.</summary>
+    /// <summary>Boots, opens the login choice (event 203 with 0) and opens the SMS login.</summary>
     public static void OpenSmsLogin()
     {
         _ = World.Server;
         World.Boot();
-        CXMLInfoManager.instance.UpdateGUIXMLInfo("1");
-        World.Boot(restart: true);
+        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.APP_GOTOLOGIN, 0);
         World.Input("click " + Login + "/Login");
     }
 
@@ -61,17 +55,13 @@ public class AccountTests
     {
         _ = World.Server;
         World.Boot();
-        World.Input("drag GuideScrollView/Right GuideScrollView/Left");
-        World.Wait(1);
-        World.Input("drag GuideScrollView/Right GuideScrollView/Left");
-        World.Wait(1);
-        World.Input("click Start");
+        World.PassGuide();
         World.Input("click " + AccountSteps.Login + "/Login");
 
         string code = AccountSteps.RequestCode("13800000001");
-        Assert.Equal("138 **** 0001", AccountSteps.Text(AccountSteps.Register + "CodeView/PhoneNumber"));
+        Assert.Equal("138 **** 0001", World.Text(AccountSteps.Register + "CodeView/PhoneNumber"));
         World.Input("type " + AccountSteps.Register + "CodeView/Code " + code);
-        Assert.Equal(code.Substring(5), AccountSteps.Text(AccountSteps.Register + "CodeView/Code/Boxes/Box6/Text"));
+        Assert.Equal(code.Substring(5), World.Text(AccountSteps.Register + "CodeView/Code/Boxes/Box6/Text"));
         World.Input("click " + AccountSteps.Register + "CodeView/Login");
 
         Assert.True(World.Until(() => World.Shown(AccountSteps.Home)));
@@ -137,7 +127,7 @@ public class AccountTests
         Assert.True(World.Until(() => AccountSteps.RegTip == "\"激活码不存在\""));
         World.Input("type " + AccountSteps.Activate + "Phone 13900000003");
         World.Input("click " + AccountSteps.Activate + "SmsCode/SendCode");
-        Assert.Equal("请输入正确的激活码", AccountSteps.CommonTip);
+        Assert.Equal("请输入正确的激活码", World.Tip);
 
         World.Input("type " + AccountSteps.Activate + "ActivateNum ACT-FREE-0002");
         Assert.True(World.Until(() => World.Find(AccountSteps.Mid + "ActivatePanel").GetComponent<ActivatePanel>().getActivateBool));
@@ -198,9 +188,7 @@ public class AccountTests
     {
         _ = World.Server;
         World.Boot();
-        LitJson.JsonData reply = null;
-        Singleton<PostMgr>.GetInst().GetUserInfo(json => reply = json);
-        Assert.True(World.Until(() => reply != null));
+        LitJson.JsonData reply = World.Call(cb => Singleton<PostMgr>.GetInst().GetUserInfo(cb));
         Assert.Equal("-1", reply.TryParse("code"));
         Assert.Equal("请先登录", reply.TryParse("message"));
 

@@ -9,8 +9,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Steps of the browsing and shop tests: reaching the home page as a guest or logged in, and
-/// finding and clicking one of several objects of the same name.
+/// Steps of the browsing and shop tests: reaching the home page as a guest or logged in, finding
+/// and clicking one of several objects of the same name, and searching.
 /// </summary>
 public static class BrowseSteps
 {
@@ -20,58 +20,26 @@ public static class BrowseSteps
     public const string Home = Bot + "HomePanel";
     public const string Tab = "GameManager/UIRoot/DontDestroy/TabPanel";
 
-    /// <summary>Starts the program and goes past the guide to the login choice.</summary>
-    static void ToLoginChoice()
-    {
-        _ = World.Server;
-        World.Boot();
-        for (int i = 0; i < 2; i++)
-        {
-            World.Input("drag GuideScrollView/Right GuideScrollView/Left");
-            World.Wait(1);
-        }
-        World.Input("click Start");
-    }
-
-    /// <summary>From the start to the home page as a guest (the login choice's skip).</summary>
+    /// <summary>Boots to the home page as a guest and waits for its books.</summary>
     public static void HomeAsGuest()
     {
-        ToLoginChoice();
-        World.Input("click " + Mid + "LoginPlane/Skip");
+        World.BootToHome();
         Assert.True(World.Until(() => Books().Count > 0));
     }
 
     /// <summary>
-    /// From the start to the home page logged in with the phone: the session a login leaves (a
-    /// token the server knows), then the login's end (event 202 with true).
+    /// Boots to the home page logged in with the phone (its user made in the server's data if
+    /// missing, as a first login makes it) and returns the session's token.
     /// </summary>
     public static string HomeLoggedIn(string phone)
     {
-        ToLoginChoice();
-        string token = LogIn(phone);
-        MonoSingleton<UIMgr>.GetInst().CloseTopOrMidUI("LoginPlane", UILAYER.MID);
-        Singleton<EventMgr>.GetInst().EventTrigger<bool>(EventCode.APP_PREPARE_FINISH, true);
+        World.User(phone, create: true);
+        World.BootToHome(phone);
+        CUserInfoManager.instance.m_UserInfo.StrPhoneNumber = phone;
         // Waits for the book grid of the first subject: it sets the content's height (2000 in the prefab).
         Assert.True(World.Until(() => CUserInfoManager.instance.m_InitializeInfo.m_GradeId != null && World.Shown(Home)
             && World.Find(Home + "/Scroll/Content").GetComponent<RectTransform>().sizeDelta.y != 2000));
-        return token;
-    }
-
-    /// <summary>A token for the phone's user (made like a first login) in the server and the session.</summary>
-    public static string LogIn(string phone)
-    {
-        JsonArray users = World.Server.Data["users"].AsArray();
-        JsonObject user = users.OfType<JsonObject>().FirstOrDefault(u => (string)u["Phone"] == phone);
-        if (user == null)
-        {
-            user = new JsonObject { ["Id"] = users.Count + 1, ["Phone"] = phone, ["NickName"] = "用户" + phone.Substring(7),
-                ["GradeId"] = "null", ["GradeName"] = "", ["FreeDay"] = 7, ["IsFree"] = true };
-            users.Add(user);
-        }
-        string token = World.Token(phone);
-        CUserInfoManager.instance.m_UserInfo.m_Token = token;
-        CUserInfoManager.instance.m_UserInfo.StrPhoneNumber = phone;
-        return token;
+        return CUserInfoManager.instance.m_UserInfo.m_Token;
     }
 
     /// <summary>The active objects under path's object that are named name, in hierarchy order.</summary>
@@ -86,16 +54,11 @@ public static class BrowseSteps
     public static void Click(GameObject go)
     {
         Pointer.Click(go);
-        Engine.RunUntil(() => !Pointer.Busy, 5);
-        Engine.Step();
+        World.Settle();
     }
 
     /// <summary>The page in front of the panel stack.</summary>
     public static string Page() => MonoSingleton<UIMgr>.GetInst().TopPanel.name;
-
-    public static string TextAt(string path) => World.Find(path).GetComponent<Text>().text;
-
-    public static string Tip() => TextAt(Top + "CommonTips/Tips/Text");
 
     /// <summary>The book cards of the home page.</summary>
     public static List<GameObject> Books() =>
@@ -103,6 +66,15 @@ public static class BrowseSteps
 
     public static List<string> Texts(IEnumerable<GameObject> objects, string child) =>
         objects.Select(go => go.transform.Find(child).GetComponent<Text>().text).ToList();
+
+    /// <summary>The search's results for the key, from the home page.</summary>
+    public static void SearchFor(string key)
+    {
+        World.Input("click " + Home + "/Top/Search");
+        World.Input("type " + Bot + "SearchPanel/Top/Input " + key);
+        World.Input("click " + Bot + "SearchPanel/Top/Search");
+        Assert.True(World.Until(() => World.Shown(Bot + "SearchPanel/Result")));
+    }
 }
 
 public class BrowseTests
@@ -155,15 +127,15 @@ public class BrowseTests
         World.Input("click " + Home + "/Top/SignIn");
         Assert.True(World.Until(() => World.Shown(Panel + "/Widget/Days/Day2/Active")));
         Assert.False(World.Shown(Panel + "/Widget/Days/Day3/Active"));
-        Assert.Equal(string.Format("{0}年{1}月{2}日", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day), BrowseSteps.TextAt(Panel + "/Widget/Date"));
-        Assert.Equal(TimeHelper.GetWeek(), BrowseSteps.TextAt(Panel + "/Widget/Week"));
+        Assert.Equal(string.Format("{0}年{1}月{2}日", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day), World.Text(Panel + "/Widget/Date"));
+        Assert.Equal(TimeHelper.GetWeek(), World.Text(Panel + "/Widget/Week"));
         World.Wait(0.5f);
         Assert.Equal(Vector3.one, World.Find(Panel + "/Widget").transform.localScale);
 
         World.Input("click " + Panel + "/Widget/Return");
         World.Wait(0.1f);
         Assert.False(World.Shown(Panel));
-        Assert.Equal("已签到", BrowseSteps.TextAt(Home + "/Top/SignIn/Text"));
+        Assert.Equal("已签到", World.Text(Home + "/Top/SignIn/Text"));
     }
 
     [Fact]
@@ -217,7 +189,7 @@ public class BrowseTests
         World.Wait(0.1f);
         BrowseSteps.Click(BrowseSteps.WithText(BrowseSteps.All(Groups, "GradeItem"), "三年级"));
         World.Input("click " + BrowseSteps.Bot + "ChangeGradePanel/Widget/Confirm");
-        JsonObject user = World.Server.Data["users"].AsArray().OfType<JsonObject>().First(u => (string)u["Phone"] == "13900000003");
+        JsonObject user = World.User("13900000003");
         Assert.True(World.Until(() => (string)user["GradeId"] == "3"));
         Assert.Equal("三年级", (string)user["GradeName"]);
         Assert.True(World.Until(() => BrowseSteps.Books().Count == 0));
@@ -234,15 +206,6 @@ public class BrowseTests
     const string Remind = BrowseSteps.Bot + "RemindPanel/Window";
 
     static List<GameObject> Results() => BrowseSteps.All(Search + "/Result/Scroll/Content", "SearchResultItem");
-
-    /// <summary>The search's results for the key, from the home page.</summary>
-    static void SearchFor(string key)
-    {
-        World.Input("click " + Home + "/Top/Search");
-        World.Input("type " + Search + "/Top/Input " + key);
-        World.Input("click " + Search + "/Top/Search");
-        Assert.True(World.Until(() => World.Shown(Search + "/Result")));
-    }
 
     [Fact]
     public void SearchShowsTheHotListLiveSuggestionsAndResultsAndAFreeResultOpensItsKnowledgePoint()
@@ -265,7 +228,7 @@ public class BrowseTests
 
         World.Input("click " + Search + "/Top/Search");
         Assert.True(World.Until(() => World.Shown(Search + "/Result")));
-        Assert.Equal("共5条结果", BrowseSteps.TextAt(Search + "/Result/Count"));
+        Assert.Equal("共5条结果", World.Text(Search + "/Result/Count"));
         Assert.Equal(new[] { "付费课程", "免费课程", "付费课程", "付费课程", "付费课程" }, BrowseSteps.Texts(Results(), "FreeBg/Free"));
 
         BrowseSteps.Click(BrowseSteps.WithText(Results(), "运动和位置"));
@@ -299,10 +262,10 @@ public class BrowseTests
     public void APaidResultAsksAGuestToLogInAndAUserToBuyTheBook()
     {
         BrowseSteps.HomeAsGuest();
-        SearchFor("运动");
+        BrowseSteps.SearchFor("运动");
         BrowseSteps.Click(BrowseSteps.WithText(Results(), "各种各样的运动"));
         Assert.Equal("RemindPanel", BrowseSteps.Page());
-        Assert.Equal("该知识的内容为付费内容\n请先登陆", BrowseSteps.TextAt(Remind + "/Content"));
+        Assert.Equal("该知识的内容为付费内容\n请先登陆", World.Text(Remind + "/Content"));
         Assert.False(World.Shown(Remind + "/ConfirmOnly"));
         World.Input("click " + Remind + "/Cancel");
         Assert.Equal("SearchPanel", BrowseSteps.Page());
@@ -313,14 +276,14 @@ public class BrowseTests
         Assert.False(World.Shown(Search));
 
         BrowseSteps.HomeLoggedIn("13900000004");
-        SearchFor("运动");
+        BrowseSteps.SearchFor("运动");
         BrowseSteps.Click(BrowseSteps.WithText(Results(), "各种各样的运动"));
         Assert.Equal("RemindPanel", BrowseSteps.Page());
-        Assert.Equal("该知识的内容为付费内容\n请先购买课本", BrowseSteps.TextAt(Remind + "/Content"));
+        Assert.Equal("该知识的内容为付费内容\n请先购买课本", World.Text(Remind + "/Content"));
         Assert.False(World.Shown(Remind + "/Cancel"));
         World.Input("click " + Remind + "/ConfirmOnly");
         Assert.Equal("CatalogPanel", BrowseSteps.Page());
-        Assert.True(World.Until(() => BrowseSteps.TextAt(BrowseSteps.Bot + "CatalogPanel/All/Content/Head/BookName") == "科学（三年级下册）"));
+        Assert.True(World.Until(() => World.Text(BrowseSteps.Bot + "CatalogPanel/All/Content/Head/BookName") == "科学（三年级下册）"));
     }
 
     const string Library = BrowseSteps.Bot + "classpanel";
@@ -378,7 +341,7 @@ public class BrowseTests
         BrowseSteps.Click(World.Find(Library + "/Books/Content/BookItem/Image"));
         Assert.Equal("CatalogPanel", BrowseSteps.Page());
         Assert.Equal(5, CUserInfoManager.instance.m_CurrBID);
-        Assert.True(World.Until(() => BrowseSteps.TextAt(Catalog + "/All/Content/Head/BookName") == "科学（三年级下册）"));
+        Assert.True(World.Until(() => World.Text(Catalog + "/All/Content/Head/BookName") == "科学（三年级下册）"));
     }
 
     [Fact]
@@ -418,7 +381,7 @@ public class BrowseTests
     {
         OpenLibrary();
         BrowseSteps.Click(BrowseSteps.WithText(BrowseSteps.All(Library + "/Books/Content", "BookItem"), name).transform.Find("Image").gameObject);
-        Assert.True(World.Until(() => BrowseSteps.TextAt(Catalog + "/All/Content/Head/BookName") == name && LessonRows().Count > 0));
+        Assert.True(World.Until(() => World.Text(Catalog + "/All/Content/Head/BookName") == name && LessonRows().Count > 0));
     }
 
     [Fact]
@@ -428,14 +391,14 @@ public class BrowseTests
         int opened = -1;
         Singleton<EventMgr>.GetInst().AddEventListener<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, kid => opened = kid);
         OpenBook("化学（九年级下册）");
-        Assert.Equal("购买课本（¥: 36元）", BrowseSteps.TextAt(Catalog + "/Bottom/Buy/Text"));
-        Assert.Equal("化学", BrowseSteps.TextAt(Catalog + "/All/Content/Head/Banner/Book1"));
+        Assert.Equal("购买课本（¥: 36元）", World.Text(Catalog + "/Bottom/Buy/Text"));
+        Assert.Equal("化学", World.Text(Catalog + "/All/Content/Head/Banner/Book1"));
         Assert.Equal(new[] { "第六单元 碳和碳的氧化物", "第八单元 金属和金属材料", "第九单元 溶液" },
             BrowseSteps.Texts(BrowseSteps.All(Catalog + "/All/Content/Catalog/Chapters/Content", "ChapterTitle"), "Text"));
         Assert.Equal(new[] { "课题2 二氧化碳制取的研究", "课题1 金属材料", "课题2 金属的化学性质", "课题1 溶液的形成" }, BrowseSteps.Texts(LessonRows(), "Head/Name"));
 
         BrowseSteps.Click(BrowseSteps.WithText(LessonRows(), "课题2 金属的化学性质").transform.Find("Head").gameObject);
-        Assert.Equal("当前知识点非免费知识点\n请购买后观看", BrowseSteps.TextAt(BrowseSteps.Top + "CommonTips/Tips2/Text"));
+        Assert.Equal("当前知识点非免费知识点\n请购买后观看", World.Text(BrowseSteps.Top + "CommonTips/Tips2/Text"));
         Assert.Equal(-1, opened);
 
         Assert.Empty(PointRows());
@@ -473,7 +436,7 @@ public class BrowseTests
     {
         const string Window = BrowseSteps.Mid + "ClearPanel_window";
         BrowseSteps.HomeAsGuest();
-        string dir = System.IO.Path.Combine(Application.persistentDataPath, "knowledge");
+        string dir = World.Persistent("knowledge");
         System.IO.Directory.CreateDirectory(dir);
         System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "101.unity3d"), "bundle");
 

@@ -13,7 +13,6 @@ using Xunit;
 public class ChemistryTests
 {
     const string Window = "GameManager/UIRoot/Bot/KnowleageWindow";
-    const string Loading = "GameManager/UIRoot/Top2/LoadingPanel";
     const string Home = "GameManager/UIRoot/Bot/HomePanel";
     const string Lab = "GameManager/CKnowledgeManager/Models/60/Laboratory";
     const string Chem = "GameManager/CKnowledgeManager/Models/61/SpecialChemistryManager";
@@ -23,8 +22,6 @@ public class ChemistryTests
 
     /// <summary>Long enough for a step's animation (a one-second clip here) to end.</summary>
     const float AnimTime = 1.1f;
-
-    static string Text(string path) => World.Find(path).GetComponent<Text>().text;
 
     static GameObject Sun => World.Find(Lab + "/Bench").transform.parent.Find("Sun").gameObject;
 
@@ -37,7 +34,7 @@ public class ChemistryTests
         World.BootToHome();
         CUserInfoManager.instance.IsOpenVoice = voice;
         World.OpenKnowledgePoint(501);
-        Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading) && World.Shown(Ui + "/Cartoon")));
+        Assert.True(World.Until(() => World.Loaded() && World.Shown(Ui + "/Cartoon")));
     }
 
     /// <summary>Clicks the manager's Next button the given number of times.</summary>
@@ -74,14 +71,14 @@ public class ChemistryTests
         Assert.True(World.Find(Window + "/LeftMenus/Voice").GetComponent<Toggle>().isOn);
         // The experiment asked for the lesson a second time to build its steps.
         Assert.Equal(2, World.Server.GetState<LessonState>("lesson").LessonRequests.Count(id => id == 501));
-        Assert.Contains("CaCO₃ + 2HCl", CKnowledgeManager.instance.GetKnowledgeTargrt(11).GetComponent<CKText>().m_Text.text);
+        Assert.Contains("CaCO₃ + 2HCl", LessonObjects.TextOf(11));
         Assert.True(World.Shown("GameManager/CKnowledgeManager/CKUIManager/UIParent/11/blackboard/Big"));
         Assert.True(World.Shown("GameManager/CKnowledgeManager/CKUIManager/UIParent/12/ExperimentResult/Small"));
         Assert.False(World.Shown("GameManager/CKnowledgeManager/CKUIManager/UIParent/12/ExperimentResult/Big"));
         Assert.False(Sun.activeSelf);
 
-        Assert.Contains("怎样制取二氧化碳", Text(Ui + "/Cartoon/Panel/Bubble/Text"));
-        Assert.Equal("学一学", Text(Ui + "/Next/Text"));
+        Assert.Contains("怎样制取二氧化碳", World.Text(Ui + "/Cartoon/Panel/Bubble/Text"));
+        Assert.Equal("学一学", World.Text(Ui + "/Next/Text"));
         Assert.False(World.Shown(Ui + "/Pre"));
         // The guide page pauses the voice while it is up and gives it back when left.
         Assert.False(CUserInfoManager.instance.IsOpenVoice);
@@ -89,11 +86,11 @@ public class ChemistryTests
         Assert.True(CUserInfoManager.instance.IsOpenVoice);
 
         Assert.False(World.Shown(Ui + "/Cartoon"));
-        Assert.Equal("实验步骤", Text(Ui + "/Introduce/Buttons/Button2/Text"));
-        Assert.Equal("大理石（或石灰石）与稀盐酸反应\nCaCO₃ + 2HCl = CaCl₂ + H₂O + CO₂↑", Text(Ui + "/Introduce/Boards/Board0/Text"));
+        Assert.Equal("实验步骤", World.Text(Ui + "/Introduce/Buttons/Button2/Text"));
+        Assert.Equal("大理石（或石灰石）与稀盐酸反应\nCaCO₃ + 2HCl = CaCl₂ + H₂O + CO₂↑", World.Text(Ui + "/Introduce/Boards/Board0/Text"));
         World.Input("click " + Ui + "/Introduce/Buttons/Button2");
         Assert.False(World.Shown(Ui + "/Introduce/Boards/Board0"));
-        Assert.StartsWith("连接装置，检查气密性\n", Text(Ui + "/Introduce/Boards/Board2/Text"));
+        Assert.StartsWith("连接装置，检查气密性\n", World.Text(Ui + "/Introduce/Boards/Board2/Text"));
     }
 
     [Fact]
@@ -103,7 +100,7 @@ public class ChemistryTests
         string tip = Exp1 + "/UI/Tip/Text";
         Transform vessel = World.Find(Exp1 + "/Models/Vessel").transform;
         Assert.True(World.Shown(Exp1 + "/UI/StartTip"));
-        Assert.Equal("把玻璃缸拖到实验台右侧", Text(tip));
+        Assert.Equal("把玻璃缸拖到实验台右侧", World.Text(tip));
 
         // The flask's stage has not come: it does not move.
         Step(Exp1, "drag {m}Vessel {m}IronStand");
@@ -111,19 +108,19 @@ public class ChemistryTests
         // The trough dropped on the wrong place goes back.
         Step(Exp1, "drag {m}Trough {m}IronStand");
         Assert.Equal(new Vector3(300, 200, 0), World.Find(Exp1 + "/Models/Trough").transform.position);
-        Assert.Equal("把玻璃缸拖到实验台右侧", Text(tip));
+        Assert.Equal("把玻璃缸拖到实验台右侧", World.Text(tip));
 
         World.Input("drag " + Exp1 + "/Models/Trough " + Exp1 + "/Models/TroughSpot");
         Assert.True(Anim(Exp1).IsPlaying("TroughPlace"));
         Assert.False(World.Shown(Exp1 + "/Models/Trough"));
         World.Wait(AnimTime);
-        Assert.Equal("把锥形瓶固定在铁架台上", Text(tip));
+        Assert.Equal("把锥形瓶固定在铁架台上", World.Text(tip));
         Assert.False(World.Shown(Exp1 + "/UI/StartTip"));
         Step(Exp1, "drag {m}Vessel {m}IronStand");
         // The short tube is fitted into the stopper, which brings out the rubber tube.
         Step(Exp1, "drag {m}ShortTube {m}Stopper");
         Assert.Equal(new Vector3(1615, 715, 0), World.Find(Exp1 + "/Models/ShortTube").transform.position);
-        Assert.Equal("把橡胶管接到短玻璃导管上", Text(tip));
+        Assert.Equal("把橡胶管接到短玻璃导管上", World.Text(tip));
         Step(Exp1, "drag {m}RubberTube {m}ShortTube");
         Assert.False(World.Shown(Exp1 + "/Models/ShortTube"));
         Step(Exp1, "drag {m}Funnel {m}Stopper");
@@ -136,7 +133,7 @@ public class ChemistryTests
         World.Wait(AnimTime);
         tip = Exp2 + "/UI/Tip/Text";
         Step(Exp2, "click {m}MarbleBottle/Cap");
-        Assert.Equal("用镊子从瓶口夹取大理石，放入锥形瓶", Text(tip));
+        Assert.Equal("用镊子从瓶口夹取大理石，放入锥形瓶", World.Text(tip));
         // After the forceps' animation the arrow points at where the stopper goes back.
         Step(Exp2, "drag {m}Forceps {m}MarbleBottle/Mouth");
         Image arrow = World.Find(Exp2 + "/UI/Arrows/Arrow0").GetComponent<Image>();
@@ -151,15 +148,15 @@ public class ChemistryTests
         Step(Exp2, "drag {m}LongTube {m}BottleBottom");
         Step(Exp2, "drag {m}GlassPlate {m}GasBottle");
         Step(Exp2, "drag {m}Beaker {m}BeakerSpot");
-        Assert.Equal("澄清石灰水变浑浊", Text(Exp2 + "/UI/Label/Text"));
+        Assert.Equal("澄清石灰水变浑浊", World.Text(Exp2 + "/UI/Label/Text"));
         Step(Exp2, "click {m}MatchBox/Box");
         Step(Exp2, "click {m}AlcoholLamp/LampCap");
-        Assert.Equal("在酒精灯上点燃木条，再放到集气瓶口", Text(tip));
+        Assert.Equal("在酒精灯上点燃木条，再放到集气瓶口", World.Text(tip));
         // The splint's label comes three seconds after it is lit.
         Step(Exp2, "drag {m}Wood {m}AlcoholLamp/Flame");
         Assert.False(World.Shown(Exp2 + "/UI/Label"));
         World.Wait(2);
-        Assert.Equal("燃着的木条熄灭，说明二氧化碳已收集满", Text(Exp2 + "/UI/Label/Text"));
+        Assert.Equal("燃着的木条熄灭，说明二氧化碳已收集满", World.Text(Exp2 + "/UI/Label/Text"));
         Step(Exp2, "click {m}AlcoholLamp/CapBack");
         Assert.True(World.Shown(Exp2 + "/UI/FinishTip"));
         Assert.False(World.Shown(Exp2 + "/UI/Tip"));
@@ -184,12 +181,12 @@ public class ChemistryTests
         World.Wait(AnimTime);
         Assert.True(World.Shown(Exp2 + "/Models/Forceps"));
         Assert.False(World.Shown(Exp2 + "/UI/Arrows"));
-        Assert.Equal("点击瓶塞，打开大理石试剂瓶", Text(Exp2 + "/UI/Tip/Text"));
+        Assert.Equal("点击瓶塞，打开大理石试剂瓶", World.Text(Exp2 + "/UI/Tip/Text"));
         World.Input("drag " + Exp2 + "/Models/Forceps " + Exp2 + "/Models/Generator");
         Assert.False(Anim(Exp2).isPlaying);
         Step(Exp2, "click {m}MarbleBottle/Cap");
         Assert.True(World.Shown(Exp2 + "/Models/Forceps"));
-        Assert.Equal("用镊子从瓶口夹取大理石，放入锥形瓶", Text(Exp2 + "/UI/Tip/Text"));
+        Assert.Equal("用镊子从瓶口夹取大理石，放入锥形瓶", World.Text(Exp2 + "/UI/Tip/Text"));
     }
 
     [Fact]
@@ -199,13 +196,13 @@ public class ChemistryTests
         Next(4);
         string[] questions = { "实验室制取二氧化碳所用的药品", "收集二氧化碳的方法", "检验二氧化碳所用的试剂" };
         string question = Ui + "/QA/Question";
-        int Right() => Array.IndexOf(questions, Text(question + "/Text"));
+        int Right() => Array.IndexOf(questions, World.Text(question + "/Text"));
 
-        string asked = Text(question + "/Text");
+        string asked = World.Text(question + "/Text");
         int wrong = (Right() + 1) % 3;
         World.Input("drag " + Ui + "/QA/Answers/Answer" + wrong + " " + question);
-        Assert.Equal("答错了!", Text(Ui + "/QA/AnswerTip/Text"));
-        Assert.Equal(asked, Text(question + "/Text"));
+        Assert.Equal("答错了!", World.Text(Ui + "/QA/AnswerTip/Text"));
+        Assert.Equal(asked, World.Text(question + "/Text"));
         Assert.True(World.Shown(Ui + "/QA/Answers/Answer" + wrong));
         for (int i = 0; i < 3; i++)
         {
@@ -233,16 +230,16 @@ public class ChemistryTests
         Open();
         Next(5);
         string q = Ui + "/Discuss/Question/Text", a = Ui + "/Discuss/Answer/Text";
-        Assert.Equal("为什么不用稀硫酸代替稀盐酸？", Text(q));
-        Assert.Equal("", Text(a));
+        Assert.Equal("为什么不用稀硫酸代替稀盐酸？", World.Text(q));
+        Assert.Equal("", World.Text(a));
         World.Wait(2.1f);
-        Assert.StartsWith("生成的硫酸钙微溶于水", Text(a));
+        Assert.StartsWith("生成的硫酸钙微溶于水", World.Text(a));
         World.Wait(3);
-        Assert.Equal("长颈漏斗的下端为什么要伸到液面以下？", Text(q));
-        Assert.Equal("", Text(a));
+        Assert.Equal("长颈漏斗的下端为什么要伸到液面以下？", World.Text(q));
+        Assert.Equal("", World.Text(a));
         // After the last pair it starts again from the first question.
         World.Wait(5);
-        Assert.Equal("为什么不用稀硫酸代替稀盐酸？", Text(q));
+        Assert.Equal("为什么不用稀硫酸代替稀盐酸？", World.Text(q));
 
         Next();
         Assert.True(World.Shown(Ui + "/Summary/Summary1"));
@@ -259,14 +256,14 @@ public class ChemistryTests
         Open();
         Next();
         Assert.True(World.Shown(Ui + "/Pre"));
-        Assert.Equal("下一步", Text(Ui + "/Next/Text"));
+        Assert.Equal("下一步", World.Text(Ui + "/Next/Text"));
         World.Input("click " + Ui + "/Pre");
         Assert.True(World.Shown(Ui + "/Cartoon"));
         Assert.False(World.Shown(Ui + "/Introduce"));
 
         Next(6);
         Assert.True(World.Shown(Ui + "/Summary"));
-        Assert.Equal("重新开始", Text(Ui + "/Next/Text"));
+        Assert.Equal("重新开始", World.Text(Ui + "/Next/Text"));
         Assert.False(World.Shown(Ui + "/Pre"));
         Next();
         Assert.True(World.Shown(Ui + "/Cartoon"));

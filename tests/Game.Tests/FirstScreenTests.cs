@@ -7,22 +7,16 @@ public class FirstScreenTests
     const string Guide = "GameManager/UIRoot/Mid/GuideScrollView";
     const string Login = "GameManager/UIRoot/Mid/LoginPlane";
 
-    static void Swipe()
-    {
-        World.Input("drag GuideScrollView/Right GuideScrollView/Left");
-        World.Wait(1);
-    }
-
     [Fact]
     public void TheGuidePagesToItsStartButtonAndIsSkippedOnceSeen()
     {
         World.Boot();
         Assert.False(World.Shown(Guide + "/Content/Page3/Start"));
 
-        Swipe();
+        World.SwipeGuide();
         Assert.Equal(2, World.Find(Guide).GetComponent<UIStartGuide>().currentPage);
         Assert.False(World.Shown(Guide + "/Content/Page3/Start"));
-        Swipe();
+        World.SwipeGuide();
         World.Input("click " + Guide + "/Content/Page3/Start");
 
         Assert.True(World.Shown(Login));
@@ -39,9 +33,7 @@ public class FirstScreenTests
     public void SkippingLoginLandsOnTheHomePageAsAGuest()
     {
         World.Boot();
-        Swipe();
-        Swipe();
-        World.Input("click Start");
+        World.PassGuide();
 
         World.Input("click " + Login + "/Skip");
         World.Wait(0.2f);
@@ -62,7 +54,7 @@ public class FirstScreenTests
         World.Input("net off");
 
         World.Input("click " + Login + "/Skip");
-        Assert.Equal("请检查网络", World.Find("GameManager/UIRoot/Top2/CommonTips/Tips/Text").GetComponent<Text>().text);
+        Assert.Equal("请检查网络", World.Tip);
         World.Input("click " + Login + "/Login");
 
         Assert.True(World.Shown(Login));

@@ -6,7 +6,6 @@ using System.Text;
 using LitJson;
 using StandIn.Server;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -27,8 +26,6 @@ public class HotfixTests
     /// <summary>Where the engine saves a manifest: the served path without the platform folder.</summary>
     static string Saved(string manifest) => manifest.Replace("/ios/", "/");
 
-    static string Persistent(string path) => Path.Combine(Application.persistentDataPath, path);
-
     /// <summary>A file of the served hotfix set; the persistent tree mirrors its layout.</summary>
     static byte[] Served(string path) => File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "files/hotfix", path));
 
@@ -40,8 +37,6 @@ public class HotfixTests
     /// <summary>Each module's files, e.g. "AssetBundles:b LuaScripts:x.lua".</summary>
     static string Files(Dictionary<string, List<string>> mods) =>
         string.Join(" ", mods.OrderBy(m => m.Key).Select(m => m.Key + ":" + string.Join(",", m.Value)));
-
-    static string Text(string path) => World.Find(path).GetComponent<Text>().text;
 
     /// <summary>The URLs the hotfix engine fetched since the log's mark, in the order it asked.</summary>
     static string[] Fetched(int mark) => World.Log.ToString().Substring(mark).Split('\n')
@@ -60,8 +55,8 @@ public class HotfixTests
     /// <summary>Puts a file under the persistent path, as an earlier update would have left it.</summary>
     static void Put(string path, byte[] data)
     {
-        Directory.CreateDirectory(Path.GetDirectoryName(Persistent(path)));
-        File.WriteAllBytes(Persistent(path), data);
+        Directory.CreateDirectory(Path.GetDirectoryName(World.Persistent(path)));
+        File.WriteAllBytes(World.Persistent(path), data);
     }
 
     static void Put(string path, string text) => Put(path, Encoding.UTF8.GetBytes(text));
@@ -76,20 +71,20 @@ public class HotfixTests
             "Books/geo_8_1/AssetBundles/geo_8_1_01/ios/geo_8_1_01.unity3d", "LuaScripts/geo_8_1_01/GeoMain.lua",
             "LuaScripts/geo_8_1_01/Card.lua", "LuaScripts/geo_8_1_01/Game.lua" })
         {
-            Assert.Equal(Served(file), File.ReadAllBytes(Persistent(file)));
+            Assert.Equal(Served(file), File.ReadAllBytes(World.Persistent(file)));
         }
         foreach (string manifest in new[] { AllManifest, LessonManifest })
         {
-            Assert.Equal(Json(Served(manifest)), Json(File.ReadAllBytes(Persistent(Saved(manifest)))));
+            Assert.Equal(Json(Served(manifest)), Json(File.ReadAllBytes(World.Persistent(Saved(manifest)))));
         }
 
         Assert.True(World.Shown("GameManager/Main/LessonCamera(Clone)"));
         Assert.False(World.Shown("GameManager/Main Camera"));
         Assert.False(World.Shown(Lesson + "/Intro"));
-        Assert.Equal("得分：0", Text(Game + "/Score"));
+        Assert.Equal("得分：0", World.Text(Game + "/Score"));
 
         World.Input("click " + Game + "/Submit");
-        Assert.True(World.Until(() => Text(Game + "/Tip") == "成绩保存失败，请先登录"));
+        Assert.True(World.Until(() => World.Text(Game + "/Tip") == "成绩保存失败，请先登录"));
     }
 
     [Fact]
@@ -116,10 +111,10 @@ public class HotfixTests
         OpenGeography();
         Assert.Equal(new[] { Host + AllManifest, Host + LessonManifest, Host + "LuaScripts/geo_8_1_01/GeoMain.lua", Host + "LuaScripts/geo_8_1_01/Card.lua" },
             Fetched(mark));
-        Assert.Equal(Served("LuaScripts/geo_8_1_01/GeoMain.lua"), File.ReadAllBytes(Persistent("LuaScripts/geo_8_1_01/GeoMain.lua")));
-        Assert.Equal(Served("LuaScripts/geo_8_1_01/Card.lua"), File.ReadAllBytes(Persistent("LuaScripts/geo_8_1_01/Card.lua")));
-        Assert.False(File.Exists(Persistent("LuaScripts/geo_8_1_01/Old.lua")));
-        Assert.Equal(Json(Served(LessonManifest)), Json(File.ReadAllBytes(Persistent(Saved(LessonManifest)))));
+        Assert.Equal(Served("LuaScripts/geo_8_1_01/GeoMain.lua"), File.ReadAllBytes(World.Persistent("LuaScripts/geo_8_1_01/GeoMain.lua")));
+        Assert.Equal(Served("LuaScripts/geo_8_1_01/Card.lua"), File.ReadAllBytes(World.Persistent("LuaScripts/geo_8_1_01/Card.lua")));
+        Assert.False(File.Exists(World.Persistent("LuaScripts/geo_8_1_01/Old.lua")));
+        Assert.Equal(Json(Served(LessonManifest)), Json(File.ReadAllBytes(World.Persistent(Saved(LessonManifest)))));
 
         World.Input("click " + Game + "/Back");
         Assert.True(World.Until(() => World.Shown(Home) && !World.Shown(Lesson)));
@@ -142,13 +137,13 @@ public class HotfixTests
             + "'LuaScripts':{'../victim.txt':['11111111111111111111111111111111',6]}}").ToJson());
 
         World.OpenKnowledgePoint(902);
-        Assert.True(World.Until(() => File.ReadAllText(Persistent("Books/geo_8_1/Hotfix/vhotfix_geo_8_1_02.json")).Contains("escape")));
+        Assert.True(World.Until(() => File.ReadAllText(World.Persistent("Books/geo_8_1/Hotfix/vhotfix_geo_8_1_02.json")).Contains("escape")));
 
         string log = World.Log.ToString();
         Assert.Contains("Invalid hotfix file path ../victim.txt", log);
         Assert.Contains("Invalid hotfix file path ../escape.lua", log);
-        Assert.True(File.Exists(Persistent("victim.txt")));
-        Assert.False(File.Exists(Persistent("escape.lua")));
+        Assert.True(File.Exists(World.Persistent("victim.txt")));
+        Assert.False(File.Exists(World.Persistent("escape.lua")));
     }
 
     [Fact]
@@ -160,17 +155,17 @@ public class HotfixTests
         OpenGeography();
 
         World.Input("drag " + Game + "/Cards/Harbin " + Game + "/North");
-        Assert.Equal("得分：10", Text(Game + "/Score"));
+        Assert.Equal("得分：10", World.Text(Game + "/Score"));
         World.Input("drag " + Game + "/Cards/Haikou " + Game + "/North");
-        Assert.Equal("再想想：它不在北方地区", Text(Game + "/Tip"));
+        Assert.Equal("再想想：它不在北方地区", World.Text(Game + "/Tip"));
         Assert.Equal(World.Find(Game + "/Cards/Beijing").transform.position.x, World.Find(Game + "/Cards/Haikou").transform.position.x);
         World.Input("drag " + Game + "/Cards/Haikou " + Game + "/South");
-        Assert.Equal("得分：20", Text(Game + "/Score"));
+        Assert.Equal("得分：20", World.Text(Game + "/Score"));
 
         World.Input("click " + Game + "/Submit");
-        Assert.True(World.Until(() => Text(Game + "/Ranks") != ""));
-        Assert.Equal("成绩已保存", Text(Game + "/Tip"));
-        Assert.Equal("1. 小红 30分\n2. 小明 20分", Text(Game + "/Ranks"));
+        Assert.True(World.Until(() => World.Text(Game + "/Ranks") != ""));
+        Assert.Equal("成绩已保存", World.Text(Game + "/Tip"));
+        Assert.Equal("1. 小红 30分\n2. 小明 20分", World.Text(Game + "/Ranks"));
         Assert.Contains(("13800000001", "小明", "geo_8_1_01", 20), World.Server.GetState<GameState>("game").Scores);
 
         World.Input("click " + Game + "/Back");
@@ -202,14 +197,6 @@ public class HotfixTests
         Assert.Equal(J("{'kpoint':'k','LuaScripts':{'a.lua':['1',1]}}").ToJson(), kpoint.ToJson());
     }
 
-    /// <summary>Puts a file into the editor's local database beside the project.</summary>
-    static void PutLocal(string path, string text)
-    {
-        string file = Path.Combine(LocalDBMgr.LocalDBPath, path);
-        Directory.CreateDirectory(Path.GetDirectoryName(file));
-        File.WriteAllText(file, text);
-    }
-
     static string Row(string text)
     {
         byte[] data = Encoding.UTF8.GetBytes(text);
@@ -223,13 +210,13 @@ public class HotfixTests
         string lua = "function Start() self.transform:Find('Text'):GetComponent(typeof(CS.UnityEngine.UI.Text)).text = '本地课件' end";
         string bundle = J("{'name':'k3.unity3d','assets':{'K3':{'name':'K3','components':[{'type':'VLuaBehaviour','fields':{'luaScript_':'k3/Main'}}],"
             + "'children':[{'name':'Text','components':[{'type':'Text'}]}]}}}").ToJson();
-        PutLocal("LuaScripts/k3/Main.lua", lua);
-        PutLocal("AssetBundles/k3/android/k3.unity3d", bundle);
-        PutLocal("Hotfix/android/vhotfix_all.json", J("{'kpoint':'all','AssetBundles':{},'LuaScripts':{}}").ToJson());
-        PutLocal("Hotfix/android/vhotfix_k3.json", J("{'kpoint':'k3','AssetBundles':{'k3/android/k3.unity3d':" + Row(bundle) + "},'LuaScripts':{'k3/Main.lua':" + Row(lua) + "}}").ToJson());
+        World.PutLocal("LuaScripts/k3/Main.lua", lua);
+        World.PutLocal("AssetBundles/k3/android/k3.unity3d", bundle);
+        World.PutLocal("Hotfix/android/vhotfix_all.json", J("{'kpoint':'all','AssetBundles':{},'LuaScripts':{}}").ToJson());
+        World.PutLocal("Hotfix/android/vhotfix_k3.json", J("{'kpoint':'k3','AssetBundles':{'k3/android/k3.unity3d':" + Row(bundle) + "},'LuaScripts':{'k3/Main.lua':" + Row(lua) + "}}").ToJson());
         JsonData conf = J("{'Base':{'info':[{'kpoint':'k3'}],'others':[{}]}}");
         conf["Base"]["others"][0]["initABAssets"] = J("[['k3/android/k3.unity3d',['K3'],'']]").ToJson();
-        PutLocal("KnowledgePointConfs/k3.json", conf.ToJson());
+        World.PutLocal("KnowledgePointConfs/k3.json", conf.ToJson());
 
         var go = new GameObject("LocalTest");
         go.AddComponent<LoadAB>();
@@ -238,9 +225,9 @@ public class HotfixTests
         main.localPlatform_ = RuntimePlatform.Android;
         main.localKPoint_ = "k3";
 
-        Assert.True(World.Until(() => World.Shown("LocalTest/K3(Clone)/Text") && Text("LocalTest/K3(Clone)/Text") == "本地课件"));
-        Assert.Equal(lua, File.ReadAllText(Persistent("LuaScripts/k3/Main.lua")));
-        Assert.Equal(bundle, File.ReadAllText(Persistent("AssetBundles/k3/android/k3.unity3d")));
-        Assert.True(File.Exists(Persistent("Hotfix/vhotfix_k3.json")) && File.Exists(Persistent("Hotfix/vhotfix_all.json")));
+        Assert.True(World.Until(() => World.Text("LocalTest/K3(Clone)/Text") == "本地课件"));
+        Assert.Equal(lua, File.ReadAllText(World.Persistent("LuaScripts/k3/Main.lua")));
+        Assert.Equal(bundle, File.ReadAllText(World.Persistent("AssetBundles/k3/android/k3.unity3d")));
+        Assert.True(File.Exists(World.Persistent("Hotfix/vhotfix_k3.json")) && File.Exists(World.Persistent("Hotfix/vhotfix_all.json")));
     }
 }

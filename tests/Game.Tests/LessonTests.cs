@@ -8,6 +8,7 @@ using StandIn.Server;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static LessonObjects;
 
 /// <summary>
 /// Opening a knowledge point, the generic 3D lesson (kid 101 in data.lessons.json), the lesson
@@ -19,7 +20,6 @@ public class LessonTests
     const string Window = "GameManager/UIRoot/Bot/KnowleageWindow";
     const string Loading = "GameManager/UIRoot/Top2/LoadingPanel";
     const string Home = "GameManager/UIRoot/Bot/HomePanel";
-    const string Tip = "GameManager/UIRoot/Top2/CommonTips/Tips/Text";
     const string LockTip = "GameManager/UIRoot/Top2/CommonTips/Tips2/Text";
     const string Ding = "GameManager/CKnowledgeManager/Models/60/Ding";
     const string Phone = "13800000001";
@@ -32,19 +32,6 @@ public class LessonTests
     static LessonState Server => World.Server.GetState<LessonState>("lesson");
 
     static CKnowledgeManager Manager => CKnowledgeManager.instance;
-
-    static GameObject Target(int id) => Manager.GetKnowledgeTargrt(id);
-
-    /// <summary>A lesson object is shown: active, and not scaled away as a hidden one is.</summary>
-    static bool Visible(int id)
-    {
-        GameObject go = Target(id);
-        return go != null && go.activeInHierarchy && go.transform.localScale != Vector3.zero;
-    }
-
-    static string TextOf(int id) => Target(id).GetComponent<CKText>().m_Text.text;
-
-    static string Text(string path) => World.Find(path).GetComponent<Text>().text;
 
     /// <summary>
     /// Serves the test book through Book/GetBookDetail, leaving other books to the route that
@@ -103,12 +90,6 @@ public class LessonTests
         DataRecordPoint.GetInst().StartRecord(eDataRecordPageType.知识点界面, "搜索进入知识点_" + kid, kid, true);
     }
 
-    static void WaitLoaded()
-    {
-        Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading)));
-        World.Wait(0.2f);
-    }
-
     [Fact]
     public void AFreeKnowledgePointLoadsBehindTheLoadingBarAndBuildsItsLesson()
     {
@@ -129,12 +110,12 @@ public class LessonTests
         Assert.True(World.Shown(Window));
         Assert.False(World.Shown(Home));
         Assert.False(World.Shown("GameManager/UIRoot/DontDestroy/TabPanel"));
-        Assert.True(World.Until(() => Text(Window + "/Top/Name") == "司母戊鼎"));
+        Assert.True(World.Until(() => World.Text(Window + "/Top/Name") == "司母戊鼎"));
 
         Assert.True(Visible(1) && Target(1).GetComponent<Camera>() != null);
         Assert.Contains("司母戊鼎", TextOf(10));
-        Assert.Equal("结构", Text(Ui + "/30/Text"));
-        Assert.Equal("视频", Text(Ui + "/31/Text"));
+        Assert.Equal("结构", World.Text(Ui + "/30/Text"));
+        Assert.Equal("视频", World.Text(Ui + "/31/Text"));
         Assert.True(Visible(60) && World.Shown(Ding + "/Ear") && World.Shown(Ding + "/Leg"));
         Assert.False(Visible(11) || Visible(20) || Visible(50));
         Assert.Equal("intro", Target(40).GetComponent<AudioSource>().clip.name);
@@ -147,7 +128,7 @@ public class LessonTests
     {
         Start();
         Open(101);
-        WaitLoaded();
+        World.WaitLoaded();
         Animation anim = World.Find(Ding).GetComponent<Animation>();
 
         World.Input("click " + Ui + "/30");
@@ -176,7 +157,7 @@ public class LessonTests
     {
         Start();
         Open(101);
-        WaitLoaded();
+        World.WaitLoaded();
 
         Transform camera = Target(1).transform;
         Vector3 position = camera.position;
@@ -216,7 +197,7 @@ public class LessonTests
     {
         Start();
         Open(101);
-        WaitLoaded();
+        World.WaitLoaded();
         AssetBundle video = Target(50).GetComponent<CKVideo>().Bundle;
 
         World.Input("click " + Window + "/Top/Quit");
@@ -231,7 +212,7 @@ public class LessonTests
         Assert.True(video == null);
 
         Open(101);
-        WaitLoaded();
+        World.WaitLoaded();
         Assert.True(Visible(60));
         Assert.Contains("AssetBundle从本地加载-->http://static.edu-content.example/knowledge/101/ding.unity3d", World.Log.ToString());
     }
@@ -241,19 +222,19 @@ public class LessonTests
     {
         Start();
         Open(101);
-        WaitLoaded();
-        Assert.True(World.Until(() => Text(Window + "/Top/Name") == "司母戊鼎"));
+        World.WaitLoaded();
+        Assert.True(World.Until(() => World.Text(Window + "/Top/Name") == "司母戊鼎"));
 
         World.Input("click " + Window + "/Bottom/Pre");
-        Assert.Equal("当前知识点为第一个知识点！", Text(Tip));
+        Assert.Equal("当前知识点为第一个知识点！", World.Tip);
         World.Wait(2.5f);
 
         World.Input("click " + Window + "/Bottom/Next");
         Assert.True(World.Shown(Loading));
-        WaitLoaded();
+        World.WaitLoaded();
         Assert.Equal(201, Server.LessonRequests.Last());
         Assert.Equal(201, CUserInfoManager.instance.m_CurrKID);
-        Assert.Equal("四羊方尊", Text(Window + "/Top/Name"));
+        Assert.Equal("四羊方尊", World.Text(Window + "/Top/Name"));
         Assert.Contains("四羊方尊", TextOf(10));
         Assert.Null(Target(60));
         Assert.Equal(0, Manager.m_KnowledgeModelManager.transform.childCount);
@@ -261,8 +242,13 @@ public class LessonTests
         World.Input("click " + Window + "/Bottom/Next");
         Assert.True(World.Until(() => World.Shown(Home)));
         Assert.Equal(202, Server.LessonRequests.Last());
-        Assert.Equal("您想查看的知识点需要购买才能查看", Text(Tip));
+        Assert.Equal("您想查看的知识点需要购买才能查看", World.Tip);
         Assert.False(World.Shown(Window) || World.Shown(Loading));
+
+        // After the refusal a knowledge point opens again.
+        Open(101);
+        World.WaitLoaded();
+        Assert.True(Visible(60));
     }
 
     [Fact]
@@ -270,14 +256,14 @@ public class LessonTests
     {
         Start();
         Open(101);
-        WaitLoaded();
-        Assert.True(World.Until(() => Text(Window + "/Top/Name") == "司母戊鼎"));
+        World.WaitLoaded();
+        Assert.True(World.Until(() => World.Text(Window + "/Top/Name") == "司母戊鼎"));
         // The flag the PC build sets; there the lesson window under the hidden base layer is not
         // seen, but the sports, physics and science windows embed it where it shows.
         CGameManager.instance.isH5 = true;
 
         World.Input("click " + Window + "/Bottom/Next");
-        Assert.Equal("您想查看的知识点\n需要购买才能查看!", Text(LockTip));
+        Assert.Equal("您想查看的知识点\n需要购买才能查看!", World.Text(LockTip));
         World.Wait(1);
         Assert.Equal(101, Server.LessonRequests.Last());
         Assert.Equal(101, CUserInfoManager.instance.m_CurrKID);
@@ -290,7 +276,7 @@ public class LessonTests
         int reading = Server.Reading.Count, records = Server.Records.Count;
         Start();
         Open(101);
-        WaitLoaded();
+        World.WaitLoaded();
         World.Input("click " + Window + "/Top/Quit");
         World.Wait(0.5f);
         Assert.Equal(reading, Server.Reading.Count);
@@ -298,7 +284,7 @@ public class LessonTests
 
         Start(loggedIn: true);
         Open(101);
-        WaitLoaded();
+        World.WaitLoaded();
         Assert.True(World.Until(() => Server.Reading.Count > reading));
         Assert.Equal((Phone, "start", 101), Server.Reading.Last());
         ViewRecord search = Server.Records.Last();
@@ -306,7 +292,7 @@ public class LessonTests
         Assert.True(World.Until(() => DataRecordPoint.GetInst().StartRecordId == search.Id));
 
         World.Input("click " + Window + "/Bottom/Next");
-        WaitLoaded();
+        World.WaitLoaded();
         Assert.True(World.Until(() => Server.Reading.Count == reading + 3));
         Assert.Equal(new[] { (Phone, "end", 101), (Phone, "start", 201) }, Server.Reading.Skip(reading + 1));
         Assert.True(search.Ended);
@@ -329,21 +315,6 @@ public class LessonTests
     }
 
     [Fact]
-    public void AnErrorCodeFromTheLessonShowsItsMessageAndLeaves()
-    {
-        Start();
-        Open(202);
-        Assert.True(World.Until(() => World.Find(Tip) != null && Text(Tip) == "您想查看的知识点需要购买才能查看"));
-        World.Wait(0.2f);
-        Assert.True(World.Shown(Home));
-        Assert.False(World.Shown(Window) || World.Shown(Loading));
-
-        Open(101);
-        WaitLoaded();
-        Assert.True(Visible(60));
-    }
-
-    [Fact]
     public void ASilentCodeKeepsTheLoadingScreenUntilItTimesOut()
     {
         Start();
@@ -351,17 +322,17 @@ public class LessonTests
         Assert.True(World.Until(() => Server.LessonRequests.Last() == 203));
         World.Wait(1);
         Assert.True(World.Shown(Loading));
-        Assert.False(World.Shown(Tip));
+        Assert.Null(World.Tip);
         Open(101);
         World.Wait(1);
         Assert.Equal(203, Server.LessonRequests.Last());
 
         World.Wait(59);
-        Assert.Equal("知识点加载失败", Text(Tip));
+        Assert.Equal("知识点加载失败", World.Tip);
         Assert.False(World.Shown(Loading));
         Assert.True(World.Shown(Home));
         Open(101);
-        WaitLoaded();
+        World.WaitLoaded();
         Assert.True(Visible(60));
     }
 

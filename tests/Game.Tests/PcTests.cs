@@ -5,7 +5,6 @@ using System.Text.Json.Nodes;
 using StandIn;
 using StandIn.Server;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using ZenFulcrum.EmbeddedBrowser;
 
@@ -26,10 +25,6 @@ public class PcTests
 
     static Browser Browser => Main.browser_;
 
-    static string Persistent(string path) => Path.Combine(Application.persistentDataPath, path);
-
-    static string Text(string path) => World.Find(path).GetComponent<Text>().text;
-
     /// <summary>Starts the PC client and waits until its start-up hotfix has shown the portal.</summary>
     static void Start()
     {
@@ -48,12 +43,12 @@ public class PcTests
         Assert.True(World.Until(() => World.Shown(Portal + "/Browser") && !World.Shown(Loading)));
 
         Assert.True(CGameManager.instance.isH5);
-        Assert.True(File.Exists(Persistent("LuaScripts/PC/Teach.lua")));
-        Assert.True(File.Exists(Persistent("Hotfix/vhotfix_all.json")) && File.Exists(Persistent("Books/PC/Hotfix/vhotfix_kall.json")));
+        Assert.True(File.Exists(World.Persistent("LuaScripts/PC/Teach.lua")));
+        Assert.True(File.Exists(World.Persistent("Hotfix/vhotfix_all.json")) && File.Exists(World.Persistent("Books/PC/Hotfix/vhotfix_kall.json")));
         Assert.Null(UnityEngine.Object.FindObjectOfType<global::Main>());
         Assert.StartsWith("http://static.edu-content.example/GatherTeach/index.html?a=", Browser.Url);
         Assert.Contains("Browser: loaded " + Browser.Url, World.Log.ToString());
-        Assert.Equal(Persistent("ZFBrowser"), BrowserNative.ProfilePath.Replace('/', Path.DirectorySeparatorChar));
+        Assert.Equal(World.Persistent("ZFBrowser"), BrowserNative.ProfilePath.Replace('/', Path.DirectorySeparatorChar));
         // The teach page is made, hidden until the portal asks for it; the same version installs nothing.
         Assert.True(obterix.VUnityInstance<TeachCtrl>.HasInstance);
         Assert.False(World.Shown("Teach"));
@@ -71,10 +66,7 @@ public class PcTests
         File.WriteAllText(Path.Combine(dir, "files/GatherTeach/hotfixUrlConf.json"), new JsonArray(
             new JsonArray("", "PC"), cdn + "/Hotfix/ios/vhotfix_all.json", cdn + "/AssetBundles", cdn + "/LuaScripts",
             cdn + "/Books/PC/AssetBundles", cdn + "/Books/PC/Hotfix/win/vhotfix_pc00_00.json", "1.0.6").ToJsonString());
-        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = World.FreePort();
         using var updates = new ApiServer(port, Path.Combine(dir, "data.json")) { Log = TextWriter.Null };
         updates.Start();
         Hosts.Set("static.edu-content.example=127.0.0.1:" + port + ";*=127.0.0.1:" + World.Server.Port);
@@ -85,9 +77,9 @@ public class PcTests
             Assert.True(World.Until(() => File.Exists(installed) && World.Log.ToString().Contains("TeachClient.exe'")));
 
             byte[] client = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "files/hotfix/Books/PC/AssetBundles/pc00_00/win/TeachClient.exe"));
-            Assert.Equal(client, File.ReadAllBytes(Persistent("Books/PC/AssetBundles/pc00_00/win/TeachClient.exe")));
+            Assert.Equal(client, File.ReadAllBytes(World.Persistent("Books/PC/AssetBundles/pc00_00/win/TeachClient.exe")));
             Assert.Equal(client, File.ReadAllBytes(installed));
-            Assert.True(File.Exists(Persistent("Books/PC/Hotfix/vhotfix_pc00_00.json")));
+            Assert.True(File.Exists(World.Persistent("Books/PC/Hotfix/vhotfix_pc00_00.json")));
             // Starting it is reached: this system cannot run the Windows program.
             Assert.Contains("An error occurred trying to start process '" + installed + "'", World.Log.ToString());
             Assert.True(World.Shown(Portal + "/Browser"));
@@ -114,7 +106,7 @@ public class PcTests
         Assert.True(World.Until(() => World.Shown(Lesson + "/Canvas") && !World.Shown(Loading)));
         Assert.Equal(901, CUserInfoManager.instance.m_CurrKID);
         Assert.False(World.Shown("GameManager/UIRoot/Top2/LoadImag"));
-        Assert.Equal("秦岭—淮河一线", Text(Teach + "/Page"));
+        Assert.Equal("秦岭—淮河一线", World.Text(Teach + "/Page"));
 
         // The page's exit runs first (the hidden browser is woken for it), then the lesson closes.
         World.Input("click " + Teach + "/Exit");
@@ -148,12 +140,12 @@ public class PcTests
     {
         Start();
         World.Input("js ToggleTeachUI {'toggle':'true','pageStr':'第1页'}");
-        Assert.Equal("第1页", Text(Teach + "/Page"));
+        Assert.Equal("第1页", World.Text(Teach + "/Page"));
 
         World.Input("jsreturn Global_HasNextTeachPage() true");
         World.Input("jsreturn Global_NextTeachPage() '第2页'");
         World.Input("click " + Teach + "/Next");
-        Assert.True(World.Until(() => Text(Teach + "/Page") == "第2页"));
+        Assert.True(World.Until(() => World.Text(Teach + "/Page") == "第2页"));
         Assert.Equal(new[] { "Global_HasNextTeachPage()", "Global_NextTeachPage()" }, Browser.EvaluatedScripts);
 
         // The page has no page before this one.
@@ -161,10 +153,10 @@ public class PcTests
         Assert.True(World.Until(() => Browser.EvaluatedScripts.Count == 3));
         World.Wait(0.5f);
         Assert.Equal("Global_HasPreTeachPage()", Browser.EvaluatedScripts.Last());
-        Assert.Equal("第2页", Text(Teach + "/Page"));
+        Assert.Equal("第2页", World.Text(Teach + "/Page"));
 
         World.Input("js ModifyTeachPageStr {'pageStr':'第5页'}");
-        Assert.Equal("第5页", Text(Teach + "/Page"));
+        Assert.Equal("第5页", World.Text(Teach + "/Page"));
 
         World.Input("click " + Teach + "/Exit");
         Assert.True(World.Until(() => Browser.EvaluatedScripts.Last() == "Global_ExitTeach()"));
@@ -177,7 +169,7 @@ public class PcTests
     public void ThePortalRefreshesLogsOutTogglesItsExitButtonAndClearsItsCacheWhenItCloses()
     {
         Start();
-        int Loads() => World.Log.ToString().Split("Browser: loaded http://static.edu-content.example/GatherTeach/index.html?a=").Length - 1;
+        int Loads() => World.LogCount("Browser: loaded http://static.edu-content.example/GatherTeach/index.html?a=");
         Assert.Equal(1, Loads());
         World.Input("js RefreshH5");
         Assert.Equal(2, Loads());
@@ -191,17 +183,17 @@ public class PcTests
 
         foreach (string dir in new[] { "ZFBrowser/Cache", "ZFBrowser/GPUCache", "ZFBrowser/Local Storage", "knowledge" })
         {
-            Directory.CreateDirectory(Persistent(dir));
-            File.WriteAllText(Persistent(dir + "/f"), "x");
+            Directory.CreateDirectory(World.Persistent(dir));
+            File.WriteAllText(World.Persistent(dir + "/f"), "x");
         }
         World.Input("js ClearAllCookies");
-        Assert.True(Directory.Exists(Persistent("ZFBrowser/Cache")));
+        Assert.True(Directory.Exists(World.Persistent("ZFBrowser/Cache")));
         UnityEngine.Object.Destroy(Main.gameObject);
         World.Wait(0.1f);
         Assert.Contains("Browser: all cookies cleared", World.Log.ToString());
-        Assert.False(Directory.Exists(Persistent("ZFBrowser/Cache")) || Directory.Exists(Persistent("ZFBrowser/GPUCache")));
-        Assert.True(Directory.Exists(Persistent("ZFBrowser/Local Storage")));
-        Assert.False(Directory.Exists(Persistent("knowledge")));
+        Assert.False(Directory.Exists(World.Persistent("ZFBrowser/Cache")) || Directory.Exists(World.Persistent("ZFBrowser/GPUCache")));
+        Assert.True(Directory.Exists(World.Persistent("ZFBrowser/Local Storage")));
+        Assert.False(Directory.Exists(World.Persistent("knowledge")));
     }
 
     [Fact]
@@ -212,7 +204,7 @@ public class PcTests
         Assert.Contains("user32", World.Log.ToString());
         World.Input("js QuitApp");
         World.Wait(3);
-        Assert.Equal(2, World.Log.ToString().Split("DllNotFoundException").Length - 1);
+        Assert.Equal(2, World.LogCount("DllNotFoundException"));
         Assert.False(Engine.QuitRequested);
     }
 }

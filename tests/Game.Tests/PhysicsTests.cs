@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -12,8 +11,6 @@ public class PhysicsTests
     const string Ui = "GameManager/CKnowledgeManager/CKUIManager/UIParent";
     const string Window = "GameManager/UIRoot/Mid/CKnowledgePointWindowPhysics";
     const string Bottom = Window + "/NavWidget/Bottom/";
-    const string Loading = "GameManager/UIRoot/Top2/LoadingPanel";
-    const string Home = "GameManager/UIRoot/Bot/HomePanel";
     const string Exp = Ui + "/LeverExperiment";
     const string Lever = Exp + "/Lever";
     const string Tray = Lever + "/Weights/Weight(Clone)";
@@ -21,9 +18,7 @@ public class PhysicsTests
 
     static TDRotation Rotation => World.Find(Lever + "/Bar").GetComponent<TDRotation>();
 
-    static string Text(string path) => World.Find(path).GetComponent<Text>().text;
-
-    static string Blackboard => Text(Window + "/Blackboard/Text");
+    static string Blackboard => World.Text(Window + "/Blackboard/Text");
 
     /// <summary>A lesson object is shown: active, and not scaled away as a hidden one is.</summary>
     static bool Visible(string path)
@@ -37,17 +32,21 @@ public class PhysicsTests
     {
         World.BootToHome();
         World.OpenKnowledgePoint(301);
-        Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading)));
-        World.Wait(0.2f);
+        World.WaitLoaded(Window);
     }
 
-    /// <summary>Goes to the experiment step, sets the stand on the desk and levels the arms.</summary>
-    static void SetUpLever()
+    /// <summary>Goes to the experiment step and sets the stand on the desk.</summary>
+    static void PlaceLever()
     {
         World.Input("click " + Bottom + "Next");
         World.Input("drag " + Exp + "/Stand " + Exp + "/Entry");
         Assert.True(World.Until(() => World.Shown(Lever)));
         World.Wait(0.1f);
+    }
+
+    /// <summary>Levels the lever's arms with the left slider.</summary>
+    static void LevelArms()
+    {
         World.Input("drag " + Lever + "/SliderLeft " + Lever + "/SliderLeft/Scale/2");
         Assert.True(World.Until(() => Rotation.isAdjustmentBalance));
     }
@@ -65,7 +64,7 @@ public class PhysicsTests
     static void Settle() => World.Wait(3.2f);
 
     static string Row(int n) =>
-        string.Join(",", new[] { "F1", "L1", "F2", "L2" }.Select(c => Text(Exp + "/Table/" + n + "/" + c + "/Text")));
+        string.Join(",", new[] { "F1", "L1", "F2", "L2" }.Select(c => World.Text(Exp + "/Table/" + n + "/" + c + "/Text")));
 
     [Fact]
     public void TheLeverExperimentRunsFromOpeningTheLessonToAFilledTable()
@@ -73,7 +72,7 @@ public class PhysicsTests
         Open();
         Assert.Contains("这根硬棒就是杠杆", Blackboard);
         Assert.Equal("SkyPhysics", RenderSettings.skybox.name);
-        Assert.Contains("F1L1＝F2L2", Text(Window + "/NavWidget/Right/KnowPoint/Text"));
+        Assert.Contains("F1L1＝F2L2", World.Text(Window + "/NavWidget/Right/KnowPoint/Text"));
         Assert.False(Visible(Exp));
 
         World.Input("click " + Bottom + "Next");
@@ -84,19 +83,18 @@ public class PhysicsTests
         Assert.False(World.Shown(Exp + "/Stand") || World.Shown(Exp + "/Entry"));
         World.Wait(0.1f);
         Assert.Equal(2, Rotation.m_sliderRight.value);
-        World.Input("drag " + Lever + "/SliderLeft " + Lever + "/SliderLeft/Scale/2");
-        Assert.True(World.Until(() => Rotation.isAdjustmentBalance));
-        Assert.Contains("在杠杆左右两边分别挂上钩码", Text(Exp + "/Guide"));
+        LevelArms();
+        Assert.Contains("在杠杆左右两边分别挂上钩码", World.Text(Exp + "/Guide"));
 
         Hang("Left", 15, 2);
         Hang("Right", 10, 3);
         Assert.True(World.Until(() => World.Shown(Lever + "/Record")));
-        Assert.Contains("记录并测量", Text(Exp + "/Guide"));
-        Assert.Equal("F1=2N", Text(Lever + "/Bar/WeightFrameL/Text"));
-        Assert.Equal("L2=10cm", Text(Lever + "/Bar/LeverLenghtR/Text"));
+        Assert.Contains("记录并测量", World.Text(Exp + "/Guide"));
+        Assert.Equal("F1=2N", World.Text(Lever + "/Bar/WeightFrameL/Text"));
+        Assert.Equal("L2=10cm", World.Text(Lever + "/Bar/LeverLenghtR/Text"));
         World.Input("click " + Lever + "/Record");
         Assert.Equal("2,15,3,10", Row(1));
-        Assert.Contains("再做2次", Text(Exp + "/Guide"));
+        Assert.Contains("再做2次", World.Text(Exp + "/Guide"));
         Assert.Equal(0, World.Find(Lever + "/Bar/Left/15").transform.childCount);
 
         Hang("Left", 20);
@@ -107,7 +105,7 @@ public class PhysicsTests
         Hang("Right", 20);
         Assert.True(World.Until(() => World.Shown(Lever + "/AllButton")));
         Assert.Equal(new[] { "2,15,3,10", "1,20,2,10", "4,5,1,20" }, new[] { Row(1), Row(2), Row(3) });
-        Assert.Equal(PhyContanst.Text_Level_Guide04, Text(Exp + "/Guide"));
+        Assert.Equal(PhyContanst.Text_Level_Guide04, World.Text(Exp + "/Guide"));
 
         // Measuring again empties the table and goes back to levelling the arms.
         World.Input("click " + Lever + "/AllButton/Again");
@@ -120,17 +118,13 @@ public class PhysicsTests
     public void TheLeverTiltsByTheTorquesAndCountsOnlyALevelHang()
     {
         Open();
-        World.Input("click " + Bottom + "Next");
-        World.Input("drag " + Exp + "/Stand " + Exp + "/Entry");
-        Assert.True(World.Until(() => World.Shown(Lever)));
-        World.Wait(0.1f);
+        PlaceLever();
 
         // Weights can't hang before the arms are level: the weight goes back to the tray.
         Hang("Left", 15);
         Assert.Equal(0, World.Find(Lever + "/Bar/Left/15").transform.childCount);
-        Assert.Contains("并调节杠杆平衡", Text(Exp + "/Guide"));
-        World.Input("drag " + Lever + "/SliderLeft " + Lever + "/SliderLeft/Scale/2");
-        Assert.True(World.Until(() => Rotation.isAdjustmentBalance));
+        Assert.Contains("并调节杠杆平衡", World.Text(Exp + "/Guide"));
+        LevelArms();
 
         // Left 2 N at 15 cm against right 1 N at 10 cm: 30 - 10, 0.4° a unit, the left side down.
         Hang("Left", 15, 2);
@@ -152,7 +146,8 @@ public class PhysicsTests
     public void ARemovedStackNoLongerWeighsOnTheLever()
     {
         Open();
-        SetUpLever();
+        PlaceLever();
+        LevelArms();
         Hang("Left", 15, 3);
         Hang("Right", 10);
         Settle();

@@ -15,8 +15,6 @@ public class QaTests
 {
     const string Ui = "GameManager/CKnowledgeManager/CKUIManager/UIParent";
     const string Window = "GameManager/UIRoot/Bot/KnowleageWindow";
-    const string Loading = "GameManager/UIRoot/Top2/LoadingPanel";
-    const string Home = "GameManager/UIRoot/Bot/HomePanel";
     const string PrevPanel = Window + "/Bottom/PrevPanel";
     const string NextPanel = Window + "/Bottom/NextPanel";
     const string Phone = "13800000001";
@@ -39,10 +37,6 @@ public class QaTests
         return Answers[n - 1];
     }
 
-    static string Text(string path) => World.Find(path).GetComponent<Text>().text;
-
-    static bool Shown(string path) => World.Shown(path);
-
     /// <summary>Logs in, opens lesson 101 as a search result does and waits for it.</summary>
     static void OpenLesson()
     {
@@ -50,7 +44,7 @@ public class QaTests
         LessonState lesson = World.Server.GetState<LessonState>("lesson");
         int reading = lesson.Reading.Count;
         World.OpenKnowledgePoint(101);
-        Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading) && lesson.Reading.Count > reading));
+        Assert.True(World.Until(() => World.Loaded() && lesson.Reading.Count > reading));
         World.Wait(0.2f);
         Answers.Clear();
     }
@@ -63,7 +57,7 @@ public class QaTests
             World.Input("click " + NextPanel);
         }
         World.Wait(0.2f);
-        Assert.True(Shown(Ui + "/" + page));
+        Assert.True(World.Shown(Ui + "/" + page));
         return Ui + "/" + page;
     }
 
@@ -71,31 +65,31 @@ public class QaTests
     public void TheLessonWindowPagesThroughTheQaPagesAndTheLastStartsOver()
     {
         OpenLesson();
-        Assert.True(Shown(NextPanel) && !Shown(PrevPanel));
-        Assert.Equal("下一步", Text(NextPanel + "/Text"));
+        Assert.True(World.Shown(NextPanel) && !World.Shown(PrevPanel));
+        Assert.Equal("下一步", World.Text(NextPanel + "/Text"));
 
         World.Input("click " + NextPanel);
-        Assert.True(Shown(Ui + "/" + Pages[0]) && Shown(PrevPanel));
-        Assert.False(Shown(Window + "/LeftMenus/Voice"));
+        Assert.True(World.Shown(Ui + "/" + Pages[0]) && World.Shown(PrevPanel));
+        Assert.False(World.Shown(Window + "/LeftMenus/Voice"));
         Assert.False(CUserInfoManager.instance.IsOpenVoice);
         GameObject fill = null;
         for (int i = 1; i < Pages.Length; i++)
         {
             World.Input("click " + NextPanel);
-            Assert.True(Shown(Ui + "/" + Pages[i]) && !Shown(Ui + "/" + Pages[i - 1]));
+            Assert.True(World.Shown(Ui + "/" + Pages[i]) && !World.Shown(Ui + "/" + Pages[i - 1]));
             fill = fill ?? World.Find(Ui + "/Fill_1003");
         }
-        Assert.Equal("<size=20>重新\n开始</size>", Text(NextPanel + "/Text"));
+        Assert.Equal("<size=20>重新\n开始</size>", World.Text(NextPanel + "/Text"));
 
         World.Input("click " + PrevPanel);
-        Assert.True(World.Find(Ui + "/Fill_1003") == fill && !Shown(Ui + "/Connect_1004"));
-        Assert.Equal("下一步", Text(NextPanel + "/Text"));
+        Assert.True(World.Find(Ui + "/Fill_1003") == fill && !World.Shown(Ui + "/Connect_1004"));
+        Assert.Equal("下一步", World.Text(NextPanel + "/Text"));
 
         World.Input("click " + NextPanel);
         World.Input("click " + NextPanel);
-        Assert.DoesNotContain(Pages, p => Shown(Ui + "/" + p));
-        Assert.True(!Shown(PrevPanel) && Shown(Window + "/LeftMenus/Voice"));
-        Assert.Equal("下一步", Text(NextPanel + "/Text"));
+        Assert.DoesNotContain(Pages, p => World.Shown(Ui + "/" + p));
+        Assert.True(!World.Shown(PrevPanel) && World.Shown(Window + "/LeftMenus/Voice"));
+        Assert.Equal("下一步", World.Text(NextPanel + "/Text"));
         Assert.True(CUserInfoManager.instance.IsOpenVoice);
         Assert.Equal(Vector3.one, World.Find(Ui + "/10").transform.localScale);
 
@@ -116,8 +110,8 @@ public class QaTests
             {
                 World.Input("click " + NextPanel);
             }
-            Assert.False(Shown(Ui + "/Connect_1004") || Shown(Ui + "/Fill_1003"));
-            Assert.True(Shown(Window + "/LeftMenus/Voice") && Shown(PrevPanel));
+            Assert.False(World.Shown(Ui + "/Connect_1004") || World.Shown(Ui + "/Fill_1003"));
+            Assert.True(World.Shown(Window + "/LeftMenus/Voice") && World.Shown(PrevPanel));
             Assert.Contains("没有构建出面板对象：id=1004,type=10000,remark=连线题", World.Log.ToString());
         }
         finally
@@ -163,14 +157,14 @@ public class QaTests
         Assert.Equal(64, icon.sprite.texture.width);
 
         World.Input("click " + item + "/IconParent");
-        Assert.False(Shown(Window));
+        Assert.False(World.Shown(Window));
         Assert.Equal(World.Find(page + "/FullScreen").transform, icon.transform.parent);
         World.Input("click " + page + "/FullScreen");
-        Assert.True(Shown(Window) && !Shown(page + "/FullScreen"));
+        Assert.True(World.Shown(Window) && !World.Shown(page + "/FullScreen"));
         Assert.Equal(World.Find(item + "/IconParent").transform, icon.transform.parent);
 
         World.Input("click " + NextPanel);
-        Assert.Equal("立在鼎口两侧，用来穿杠抬鼎。", Text(Ui + "/PictureListB_72/Scroll/Viewport/Content/Item/Desc"));
+        Assert.Equal("立在鼎口两侧，用来穿杠抬鼎。", World.Text(Ui + "/PictureListB_72/Scroll/Viewport/Content/Item/Desc"));
     }
 
     [Fact]
@@ -198,15 +192,15 @@ public class QaTests
         World.Input("type " + question + "/rItem_0 四");
         World.Input("type " + question + "/rItem_1 足");
         World.Input("click " + page + "/Send");
-        Assert.True(Shown(question + "/rItem_0/correct") && !Shown(question + "/rItem_0/error"));
-        Assert.True(Shown(question + "/rItem_1/error"));
-        Assert.Equal("答案：四  耳  ", Text(page + "/Answer"));
-        Assert.Equal("确定", Text(page + "/Send/Text"));
+        Assert.True(World.Shown(question + "/rItem_0/correct") && !World.Shown(question + "/rItem_0/error"));
+        Assert.True(World.Shown(question + "/rItem_1/error"));
+        Assert.Equal("答案：四  耳  ", World.Text(page + "/Answer"));
+        Assert.Equal("确定", World.Text(page + "/Send/Text"));
         World.Wait(0.3f);
         Assert.Empty(Answers);
 
         World.Input("click " + page + "/Send");
-        Assert.False(Shown(page));
+        Assert.False(World.Shown(page));
     }
 
     [Fact]
@@ -214,7 +208,7 @@ public class QaTests
     {
         OpenLesson();
         string page = GoTo("CarToon_75");
-        Assert.Equal("小明：这只鼎为什么这么重？\n老师：因为它是用青铜铸成的呀。", Text(page + "/Bubble/Text"));
+        Assert.Equal("小明：这只鼎为什么这么重？\n老师：因为它是用青铜铸成的呀。", World.Text(page + "/Bubble/Text"));
         Assert.Equal(110, ((RectTransform)World.Find(page + "/Bubble").transform).sizeDelta.y);
     }
 
@@ -223,11 +217,11 @@ public class QaTests
     {
         OpenLesson();
         string page = GoTo("ExplainPanel_76");
-        Assert.Equal("“司母戊”是什么意思", Text(page + "/Title/Text"));
-        Assert.Equal("鼎腹内壁铸有“司母戊”三个字，意思是祭祀母亲“戊”。", Text(page + "/Scroll/Viewport/Content/Text"));
-        Assert.False(Shown(page + "/Title/Icon"));
+        Assert.Equal("“司母戊”是什么意思", World.Text(page + "/Title/Text"));
+        Assert.Equal("鼎腹内壁铸有“司母戊”三个字，意思是祭祀母亲“戊”。", World.Text(page + "/Scroll/Viewport/Content/Text"));
+        Assert.False(World.Shown(page + "/Title/Icon"));
         World.Input("click " + page + "/Close");
-        Assert.False(Shown(page));
+        Assert.False(World.Shown(page));
         Assert.True(CUserInfoManager.instance.IsOpenVoice);
     }
 
@@ -245,18 +239,18 @@ public class QaTests
         World.Input("click " + page + "/Options/Option3");
         Assert.True(!Mark(1).enabled && Mark(3).enabled);
         World.Input("click " + page + "/Send");
-        Assert.Equal("提交", Text(page + "/Send/Text"));
+        Assert.Equal("提交", World.Text(page + "/Send/Text"));
         Assert.Equal((Phone, "1001", false), Answer(1));
 
         World.Input("click " + page + "/Options/Option2");
         World.Input("click " + page + "/Send");
-        Assert.Equal("重置", Text(page + "/Send/Text"));
+        Assert.Equal("重置", World.Text(page + "/Send/Text"));
         Assert.Equal((Phone, "1001", true), Answer(2));
         World.Input("click " + page + "/Options/Option1");
         Assert.False(Mark(1).enabled);
 
         World.Input("click " + page + "/Send");
-        Assert.Equal("提交", Text(page + "/Send/Text"));
+        Assert.Equal("提交", World.Text(page + "/Send/Text"));
         Assert.True(!Mark(2).enabled && !Mark(3).enabled);
         World.Input("click " + page + "/Options/Option1");
         Assert.True(Mark(1).enabled);
@@ -275,15 +269,15 @@ public class QaTests
 
         World.Input("click " + option2);
         World.Input("click " + page + "/Send");
-        Assert.Equal("回答错误！", Text(option2 + "/Explain/Result"));
-        Assert.Equal("这是鼎足，它把鼎稳稳地立住。", Text(option2 + "/Explain/Scroll/Viewport/Content/Text"));
+        Assert.Equal("回答错误！", World.Text(option2 + "/Explain/Result"));
+        Assert.Equal("这是鼎足，它把鼎稳稳地立住。", World.Text(option2 + "/Explain/Scroll/Viewport/Content/Text"));
         Assert.True(World.Find(option2 + "/Explain/Error").GetComponent<Image>().enabled);
 
         World.Input("click " + page + "/Options/Option1");
-        Assert.False(Shown(option2 + "/Explain"));
+        Assert.False(World.Shown(option2 + "/Explain"));
         World.Input("click " + page + "/Send");
-        Assert.Equal("恭喜你回答正确！", Text(page + "/Options/Option1/Explain/Result"));
-        Assert.Equal("鼎耳立在鼎口两侧，用来穿杠抬鼎。", Text(page + "/Options/Option1/Explain/Scroll/Viewport/Content/Text"));
+        Assert.Equal("恭喜你回答正确！", World.Text(page + "/Options/Option1/Explain/Result"));
+        Assert.Equal("鼎耳立在鼎口两侧，用来穿杠抬鼎。", World.Text(page + "/Options/Option1/Explain/Scroll/Viewport/Content/Text"));
         Assert.Equal((Phone, "1002", true), Answer(2));
         Assert.False(Answers[0].IsCorrect);
     }
@@ -296,30 +290,30 @@ public class QaTests
         string text = page + "/QuestionScroll/Viewport/Content/Question/Text";
 
         World.Input("click " + page + "/Send");
-        Assert.True(Shown(text + "/rItem_0/error") && Shown(text + "/rItem_1/error"));
-        Assert.False(Shown(page + "/View"));
+        Assert.True(World.Shown(text + "/rItem_0/error") && World.Shown(text + "/rItem_1/error"));
+        Assert.False(World.Shown(page + "/View"));
         Assert.Equal((Phone, "1003", false), Answer(1));
 
         World.Input("type " + text + "/rItem_0 商");
-        Assert.False(Shown(text + "/rItem_0/error"));
+        Assert.False(World.Shown(text + "/rItem_0/error"));
         World.Input("type " + text + "/rItem_1 三");
         World.Input("click " + page + "/Send");
-        Assert.True(Shown(text + "/rItem_0/correct") && Shown(text + "/rItem_1/error"));
-        Assert.Equal("提交", Text(page + "/Send/Text"));
+        Assert.True(World.Shown(text + "/rItem_0/correct") && World.Shown(text + "/rItem_1/error"));
+        Assert.Equal("提交", World.Text(page + "/Send/Text"));
         World.Input("click " + page + "/View");
-        Assert.Equal("商，四", Text(page + "/Answer/Scroll/Viewport/Content/Text"));
+        Assert.Equal("商，四", World.Text(page + "/Answer/Scroll/Viewport/Content/Text"));
         Assert.Equal((Phone, "1003", false), Answer(2));
 
         World.Input("type " + text + "/rItem_1 四");
         World.Input("click " + page + "/Send");
-        Assert.True(Shown(text + "/rItem_0/correct") && Shown(text + "/rItem_1/correct"));
-        Assert.False(Shown(page + "/View") || Shown(page + "/Answer"));
-        Assert.Equal("重置", Text(page + "/Send/Text"));
+        Assert.True(World.Shown(text + "/rItem_0/correct") && World.Shown(text + "/rItem_1/correct"));
+        Assert.False(World.Shown(page + "/View") || World.Shown(page + "/Answer"));
+        Assert.Equal("重置", World.Text(page + "/Send/Text"));
         Assert.Equal((Phone, "1003", true), Answer(3));
 
         World.Input("click " + page + "/Send");
         Assert.Equal("", World.Find(text + "/rItem_0").GetComponent<InputField>().text);
-        Assert.Equal("提交", Text(page + "/Send/Text"));
+        Assert.Equal("提交", World.Text(page + "/Send/Text"));
     }
 
     [Fact]
@@ -327,25 +321,25 @@ public class QaTests
     {
         OpenLesson();
         string page = GoTo("Connect_1004");
-        Assert.Equal("把器物的名字拖到它的用途上。", Text(page + "/Question"));
+        Assert.Equal("把器物的名字拖到它的用途上。", World.Text(page + "/Question"));
 
         World.Input("drag " + page + "/Drop1 " + page + "/Slot2/Box");
-        Assert.False(Shown(page + "/Submit"));
+        Assert.False(World.Shown(page + "/Submit"));
         World.Input("drag " + page + "/Drop2 " + page + "/Slot1/Box");
         World.Input("click " + page + "/Submit");
-        Assert.True(Shown(page + "/Slot1/Answer/False") && Shown(page + "/Slot2/Answer/False"));
-        Assert.Equal("鼎", Text(page + "/Slot1/Answer/Text"));
+        Assert.True(World.Shown(page + "/Slot1/Answer/False") && World.Shown(page + "/Slot2/Answer/False"));
+        Assert.Equal("鼎", World.Text(page + "/Slot1/Answer/Text"));
         Assert.Equal((Phone, "1004", false), Answer(1));
 
         World.Input("click " + page + "/Submit");
-        Assert.True(Shown(page + "/Drop1") && Shown(page + "/Drop2"));
-        Assert.False(Shown(page + "/Slot1/Answer") || Shown(page + "/Submit"));
+        Assert.True(World.Shown(page + "/Drop1") && World.Shown(page + "/Drop2"));
+        Assert.False(World.Shown(page + "/Slot1/Answer") || World.Shown(page + "/Submit"));
 
         World.Input("drag " + page + "/Drop1 " + page + "/Slot1/Box");
         World.Input("drag " + page + "/Drop2 " + page + "/Slot2/Box");
         World.Input("click " + page + "/Submit");
-        Assert.True(Shown(page + "/Slot1/Answer/True") && Shown(page + "/Slot2/Answer/True"));
+        Assert.True(World.Shown(page + "/Slot1/Answer/True") && World.Shown(page + "/Slot2/Answer/True"));
         Assert.Equal((Phone, "1004", true), Answer(2));
-        Assert.Equal("重置", Text(page + "/Submit/Text"));
+        Assert.Equal("重置", World.Text(page + "/Submit/Text"));
     }
 }

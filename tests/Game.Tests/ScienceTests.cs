@@ -6,6 +6,7 @@ using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static LessonObjects;
 
 /// <summary>
 /// The science lesson (kid 601, type "6": guide, pictures onto 3D-tracked slots, the plant
@@ -23,19 +24,6 @@ public class ScienceTests
     const string Car = "GameManager/Main/CarGame(Clone)";
     const string EngineGame = "GameManager/Main/EngineGame(Clone)";
 
-    static CKnowledgeManager Manager => CKnowledgeManager.instance;
-
-    static GameObject Target(int id) => Manager.GetKnowledgeTargrt(id);
-
-    /// <summary>A lesson object is shown: active, and not scaled away as a hidden one is.</summary>
-    static bool Visible(int id)
-    {
-        GameObject go = Target(id);
-        return go != null && go.activeInHierarchy && go.transform.localScale != Vector3.zero;
-    }
-
-    static string TextOf(int id) => Target(id).GetComponent<CKText>().m_Text.text;
-
     /// <summary>The quoted path of a lesson object, as an input line names it.</summary>
     static string PathOf(int id) => "\"" + Device.PathOf(Target(id)) + "\"";
 
@@ -46,10 +34,16 @@ public class ScienceTests
         World.OpenKnowledgePoint(kid);
     }
 
+    /// <summary>Boots to the home page as a guest, opens a knowledge point and waits until it is loaded.</summary>
+    static void OpenLoaded(int kid)
+    {
+        Open(kid);
+        Assert.True(World.Until(() => World.Loaded()));
+    }
+
     static void OpenScience()
     {
-        Open(601);
-        Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading)));
+        OpenLoaded(601);
         World.Wait(0.2f);
     }
 
@@ -57,8 +51,7 @@ public class ScienceTests
     static void Drag(GameObject from, GameObject to)
     {
         Pointer.Drag(from, to);
-        Engine.RunUntil(() => !Pointer.Busy, 5);
-        Engine.Step();
+        World.Settle();
     }
 
     static GameObject Square(int model) => Target(75).GetComponentsInChildren<CKModelTartgetSquare>(true).First(s => s.GetId == model).gameObject;
@@ -70,8 +63,7 @@ public class ScienceTests
     [Fact]
     public void TheScienceLessonOpensWithItsGuidePicturesSlotsAndPlant()
     {
-        Open(601);
-        Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading)));
+        OpenLoaded(601);
         Assert.True(World.Shown("GameManager/UIRoot/Mid/CKnowledgePointWindowScience"));
         Assert.False(World.Shown(Home));
 
@@ -116,8 +108,7 @@ public class ScienceTests
         Assert.True(World.Until(() => World.Shown(Home)));
         Assert.False(World.Shown("GameManager/UIRoot/Mid/CKnowledgePointWindowScience"));
         World.OpenKnowledgePoint(601);
-        Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading)));
-        World.Wait(0.2f);
+        World.WaitLoaded();
         Assert.True(Visible(80) && GuideVoice.clip != null);
         Assert.False(GuideVoice.isPlaying);
     }
@@ -141,11 +132,10 @@ public class ScienceTests
         GameObject leaf = Target(31);
         // Only the slot of the dragged picture takes drops while it is dragged.
         Pointer.Drag(leaf, Target(20));
-        Assert.True(Engine.RunUntil(() => leaf.transform.parent.name == "ScienceDrop", 1));
+        Assert.True(World.Until(() => leaf.transform.parent.name == "ScienceDrop", 1));
         Assert.Equal(1, Hint(21));
         Assert.Equal(0, Hint(20));
-        Engine.RunUntil(() => !Pointer.Busy, 5);
-        Engine.Step();
+        World.Settle();
         Assert.Equal(List, Device.PathOf(leaf.transform.parent.gameObject));
         Assert.Equal(1, leaf.transform.GetSiblingIndex());
         Assert.True(leaf.activeSelf && leaf.GetComponent<CanvasGroup>().blocksRaycasts);
@@ -323,14 +313,6 @@ public class ScienceTests
         Assert.True(Target(97).GetComponent<ExpItem>().m_Bg.sprite != null);
     }
 
-    static void OpenSpecial(int kid)
-    {
-        Open(kid);
-        Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading)));
-    }
-
-    static string Text(string path) => World.Find(path).GetComponent<Text>().text;
-
     static GameObject Effect(string game) => World.Find(game).GetComponent<SpecialSienceCarManager>().m_SuccessEffect;
 
     /// <summary>Drags a part of the car from the tool tray onto a slot of the body.</summary>
@@ -359,21 +341,21 @@ public class ScienceTests
         Open(801);
         Assert.True(World.Until(() => World.Shown(Loading)));
         Text download = World.Find(Loading).GetComponent<LoadingPanel>().DownLoad;
-        Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading)));
+        Assert.True(World.Until(() => World.Loaded()));
         Assert.Equal("下载中 8K/8K", download.text);
         Assert.False(World.Shown(Home));
-        Assert.Equal("请把两根车轴安装到车身上", Text(Car + "/Tips"));
-        string books = Application.persistentDataPath + "/Books/science";
+        Assert.Equal("请把两根车轴安装到车身上", World.Text(Car + "/Tips"));
+        string books = World.Persistent("Books/science");
         Assert.Equal(8889, new FileInfo(books + "/AssetBundles/car.unity3d").Length);
         Assert.Contains("\"kpoint\":\"car\"", File.ReadAllText(books + "/Hotfix/vhotfix_car.json"));
-        Assert.True(File.Exists(Application.persistentDataPath + "/Hotfix/vhotfix_science_all.json"));
+        Assert.True(File.Exists(World.Persistent("Hotfix/vhotfix_science_all.json")));
 
         // Opened again, nothing is downloaded and the game comes from the saved bundle.
         World.Input("click " + Window + "/Top/Quit");
         Assert.True(World.Until(() => World.Shown(Home)));
         Assert.False(World.Shown(Car));
         World.OpenKnowledgePoint(801);
-        Assert.True(World.Until(() => World.Shown(Window) && !World.Shown(Loading)));
+        Assert.True(World.Until(() => World.Loaded()));
         Assert.True(World.Shown(Car));
         Assert.Single(Regex.Matches(World.Log.ToString(), "url--.*car.unity3d"));
     }
@@ -381,38 +363,38 @@ public class ScienceTests
     [Fact]
     public void TheCarIsBuiltPartByPartInItsOrderAndRestartsFromTheTray()
     {
-        OpenSpecial(801);
+        OpenLoaded(801);
         Put("Img_carwheel1", "Img_CarWheel1");
         Put("Img_axle1", "Img_Axle1");
         Assert.Equal(Car + "/Body/Img_Axle1/Img_axle1", Device.PathOf(World.Find("Img_axle1")));
         Assert.Equal(Car, Device.PathOf(World.Find("Img_carwheel1").transform.parent.gameObject));
         Assert.True(World.Find(Car + "/Body/Img_CarWheel1").GetComponent<SpecialSienceUISolt>().isRaycast);
         Put("Img_axle2", "Img_CarWheel2");
-        Assert.Equal("请把两根车轴安装到车身上", Text(Car + "/Tips"));
+        Assert.Equal("请把两根车轴安装到车身上", World.Text(Car + "/Tips"));
         World.Input("drag " + Car + "/Img_axle2 " + Car + "/Body/Img_Axle2");
-        Assert.Equal("请给车轴装上四个车轮", Text(Car + "/Tips"));
+        Assert.Equal("请给车轴装上四个车轮", World.Text(Car + "/Tips"));
         World.Input("drag " + Car + "/Img_carwheel1 " + Car + "/Body/Img_CarWheel1");
         for (int i = 2; i <= 4; i++)
         {
             Put("Img_carwheel" + i, "Img_CarWheel" + i);
         }
-        Assert.Equal("请把吸管安装到车身上", Text(Car + "/Tips"));
+        Assert.Equal("请把吸管安装到车身上", World.Text(Car + "/Tips"));
         Put("Img_tape", "Img_Tape");
         Assert.True(World.Find(Car + "/Body/Img_Tape").GetComponent<SpecialSienceUISolt>().isRaycast);
         Put("Img_straw", "Img_Straw");
         Put("Img_balloon", "Img_Ballon");
-        Assert.Equal("请用胶带把气球和吸管粘牢", Text(Car + "/Tips"));
+        Assert.Equal("请用胶带把气球和吸管粘牢", World.Text(Car + "/Tips"));
         World.Input("drag " + Car + "/Img_tape " + Car + "/Body/Img_Tape");
         World.Wait(1.1f);
         Assert.Equal(Vector3.zero, World.Find(Car + "/Body/Img_Tape").transform.GetChild(0).localScale);
         Assert.False(World.Shown(Car + "/CarRun"));
         Put("Img_rubber", "Img_Rubber");
-        Assert.Equal("小车组装完成！", Text(Car + "/Tips"));
+        Assert.Equal("小车组装完成！", World.Text(Car + "/Tips"));
         Assert.True(World.Shown(Car + "/SuccessEffect") && World.Shown(Car + "/CarRun"));
 
         World.Input("click " + Car + "/Restart");
         Assert.False(World.Shown(Car + "/SuccessEffect") || World.Shown(Car + "/CarRun"));
-        Assert.Equal("", Text(Car + "/Tips"));
+        Assert.Equal("", World.Text(Car + "/Tips"));
         Assert.Equal(10, World.Find(Car + "/Tools").transform.childCount);
         Assert.Equal(Vector3.one, World.Find(Car + "/Tools/Img_tape").transform.localScale);
         Put("Img_axle1", "Img_Axle2");
@@ -422,7 +404,7 @@ public class ScienceTests
     [Fact]
     public void TheWoundCarRollsFarEnoughOnlyWithEnoughTurns()
     {
-        OpenSpecial(801);
+        OpenLoaded(801);
         Assemble();
         World.Wait(3.5f);
         Assert.Equal(Vector3.one, World.Find(Car + "/CarRun/WindTips").transform.localScale);
@@ -442,7 +424,7 @@ public class ScienceTests
         World.Input("drag " + Car + "/CarRun/Rubber " + Car + "/CarRun/Rubber/Turns6");
         Assert.Equal(2, rubber.NumberOfTurns);
 
-        OpenSpecial(801);
+        OpenLoaded(801);
         Assemble();
         car = World.Find(Car + "/CarRun/TestCar").transform;
         Effect(Car).SetActive(false);
@@ -455,31 +437,31 @@ public class ScienceTests
     [Fact]
     public void TheEngineTakesAxlesThenAWheelThenTheTapeAndTheToolWindowTakesPartsBack()
     {
-        OpenSpecial(802);
+        OpenLoaded(802);
         string tool = EngineGame + "/Tool_Window";
         World.Input("drag " + tool + "/Img_carwheel " + EngineGame + "/Body/Img_CarWheel");
-        Assert.Equal("请把两根车轴安装到车身上", Text(EngineGame + "/Tips"));
-        Assert.Equal("0", Text(tool + "/WheelNum"));
+        Assert.Equal("请把两根车轴安装到车身上", World.Text(EngineGame + "/Tips"));
+        Assert.Equal("0", World.Text(tool + "/WheelNum"));
         Assert.Equal(EngineGame, Device.PathOf(World.Find("Img_carwheel").transform.parent.gameObject));
         World.Input("drag " + EngineGame + "/Img_carwheel " + tool);
         Assert.Equal(tool + "/Img_carwheel", Device.PathOf(World.Find("Img_carwheel")));
-        Assert.Equal("1", Text(tool + "/WheelNum"));
+        Assert.Equal("1", World.Text(tool + "/WheelNum"));
 
         World.Input("drag " + tool + "/Img_axle1 " + EngineGame + "/Body/Img_Axle1");
         World.Input("drag " + tool + "/Img_axle2 " + EngineGame + "/Body/Img_Axle2");
-        Assert.Equal("0", Text(tool + "/AxleNum"));
-        Assert.Equal("请给车轴装上车轮", Text(EngineGame + "/Tips"));
+        Assert.Equal("0", World.Text(tool + "/AxleNum"));
+        Assert.Equal("请给车轴装上车轮", World.Text(EngineGame + "/Tips"));
         World.Input("drag " + tool + "/Img_tape " + EngineGame + "/Body/Img_Tape");
         Assert.True(World.Find(EngineGame + "/Body/Img_Tape").GetComponent<SpecialSienceUISolt0308>().isRaycast);
         World.Input("drag " + EngineGame + "/Img_tape " + tool);
         World.Input("drag " + tool + "/Img_carwheel " + EngineGame + "/Body/Img_CarWheel");
-        Assert.Equal("请用胶带把零件粘牢", Text(EngineGame + "/Tips"));
+        Assert.Equal("请用胶带把零件粘牢", World.Text(EngineGame + "/Tips"));
 
         World.Input("drag " + tool + "/Img_tape " + EngineGame + "/Body/Img_Tape");
-        Assert.Equal("0", Text(tool + "/TapeNum"));
+        Assert.Equal("0", World.Text(tool + "/TapeNum"));
         Assert.False(World.Shown(EngineGame + "/SuccessEffect"));
         World.Wait(0.6f);
-        Assert.Equal("组装完成！", Text(EngineGame + "/Tips"));
+        Assert.Equal("组装完成！", World.Text(EngineGame + "/Tips"));
         Assert.True(World.Shown(EngineGame + "/SuccessEffect"));
         Assert.False(World.Shown(EngineGame + "/Engine"));
         World.Wait(1);

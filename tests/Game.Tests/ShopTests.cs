@@ -10,7 +10,6 @@ using Xunit;
 
 public class ShopTests
 {
-    const string Home = BrowseSteps.Home;
     const string Catalog = BrowseSteps.Bot + "CatalogPanel";
     const string Bag = BrowseSteps.Bot + "BookBagPanel";
     const string Pay = BrowseSteps.Mid + "PayBatchPanel";
@@ -19,20 +18,11 @@ public class ShopTests
 
     static ShopState Shop => World.Server.GetState<ShopState>("shop");
 
-    /// <summary>Calls the web API through the app's client and waits for the reply.</summary>
-    static JsonData Call(Action<Action<JsonData>> request)
-    {
-        JsonData reply = null;
-        request(json => reply = json);
-        Assert.True(World.Until(() => reply != null));
-        return reply;
-    }
-
     static void AddToCart(params int[] bookIds)
     {
         foreach (int id in bookIds)
         {
-            Call(cb => Singleton<PostMgr>.GetInst().AddCart(id, cb));
+            World.Call(cb => Singleton<PostMgr>.GetInst().AddCart(id, cb));
         }
     }
 
@@ -49,13 +39,10 @@ public class ShopTests
     public void ABookIsAddedToTheCartFromItsCatalogue()
     {
         string token = BrowseSteps.HomeLoggedIn("13900000101");
-        World.Input("click " + Home + "/Top/Search");
-        World.Input("type " + BrowseSteps.Bot + "SearchPanel/Top/Input 合金");
-        World.Input("click " + BrowseSteps.Bot + "SearchPanel/Top/Search");
-        Assert.True(World.Until(() => World.Shown(BrowseSteps.Bot + "SearchPanel/Result")));
+        BrowseSteps.SearchFor("合金");
         BrowseSteps.Click(World.Find(BrowseSteps.Bot + "SearchPanel/Result/Scroll/Content/SearchResultItem"));
         World.Input("click " + BrowseSteps.Bot + "RemindPanel/Window/ConfirmOnly");
-        Assert.True(World.Until(() => BrowseSteps.TextAt(Catalog + "/All/Content/Head/BookName") == "化学（九年级下册）"));
+        Assert.True(World.Until(() => World.Text(Catalog + "/All/Content/Head/BookName") == "化学（九年级下册）"));
 
         World.Input("click " + Catalog + "/Bottom/AddBag");
         Assert.True(World.Until(() => World.Shown(Catalog + "/Bottom/Added")));
@@ -65,8 +52,8 @@ public class ShopTests
         World.Input("click " + Catalog + "/Bottom/Added");
         Assert.True(World.Until(() => BrowseSteps.Page() == "BookBagPanel"));
         Assert.True(World.Until(() => World.Shown(Bag + "/Scroll/Content/ShopCarCell_0")));
-        Assert.Equal("化学（九年级下册）", BrowseSteps.TextAt(Bag + "/Scroll/Content/ShopCarCell_0/Name"));
-        Assert.Equal("¥ :28元", BrowseSteps.TextAt(Bag + "/Scroll/Content/ShopCarCell_0/Price"));
+        Assert.Equal("化学（九年级下册）", World.Text(Bag + "/Scroll/Content/ShopCarCell_0/Name"));
+        Assert.Equal("¥ :28元", World.Text(Bag + "/Scroll/Content/ShopCarCell_0/Price"));
     }
 
     [Fact]
@@ -76,23 +63,23 @@ public class ShopTests
         AddToCart(2, 3, 5);
         OpenBag(3);
         Assert.All(Cells(), c => Assert.False(c.transform.Find("Tick").GetComponent<Toggle>().isOn));
-        Assert.Equal("", BrowseSteps.TextAt(Bag + "/Bottom/Total"));
+        Assert.Equal("", World.Text(Bag + "/Bottom/Total"));
 
         World.Input("click " + Bag + "/Bottom/Pay");
-        Assert.Equal("请选择课本再购买！", BrowseSteps.Tip());
+        Assert.Equal("请选择课本再购买！", World.Tip);
         Assert.False(World.Shown(Pay));
 
         World.Input("click " + Bag + "/Scroll/Content/ShopCarCell_0/Tick");
         World.Input("click " + Bag + "/Scroll/Content/ShopCarCell_2/Tick");
-        Assert.Equal("课本总价 ¥ :<color=red>53</color>元", BrowseSteps.TextAt(Bag + "/Bottom/Total"));
-        Assert.Equal("去结算（2）", BrowseSteps.TextAt(Bag + "/Bottom/Pay/Text"));
+        Assert.Equal("课本总价 ¥ :<color=red>53</color>元", World.Text(Bag + "/Bottom/Total"));
+        Assert.Equal("去结算（2）", World.Text(Bag + "/Bottom/Pay/Text"));
 
         World.Input("click " + Bag + "/Bottom/All");
-        Assert.Equal("课本总价 ¥ :<color=red>83</color>元", BrowseSteps.TextAt(Bag + "/Bottom/Total"));
-        Assert.Equal("去结算（3）", BrowseSteps.TextAt(Bag + "/Bottom/Pay/Text"));
+        Assert.Equal("课本总价 ¥ :<color=red>83</color>元", World.Text(Bag + "/Bottom/Total"));
+        Assert.Equal("去结算（3）", World.Text(Bag + "/Bottom/Pay/Text"));
         World.Input("click " + Bag + "/Bottom/All");
-        Assert.Equal("", BrowseSteps.TextAt(Bag + "/Bottom/Total"));
-        Assert.Equal("去结算", BrowseSteps.TextAt(Bag + "/Bottom/Pay/Text"));
+        Assert.Equal("", World.Text(Bag + "/Bottom/Total"));
+        Assert.Equal("去结算", World.Text(Bag + "/Bottom/Pay/Text"));
 
         World.Input("click " + Bag + "/Scroll/Content/ShopCarCell_1/Tick");
         World.Input("click " + Bag + "/Bottom/Pay");
@@ -110,12 +97,12 @@ public class ShopTests
         AddToCart(2, 3, 5);
         OpenBag(3);
         World.Input("click " + Bag + "/Top/Delete");
-        Assert.Equal("您还没有选择课本！", BrowseSteps.Tip());
+        Assert.Equal("您还没有选择课本！", World.Tip);
 
         World.Input("click " + Bag + "/Scroll/Content/ShopCarCell_0/Tick");
         World.Input("click " + Bag + "/Top/Delete");
         Assert.True(World.Until(() => Cells().Count == 2));
-        Assert.Equal("删除成功", BrowseSteps.Tip());
+        Assert.Equal("删除成功", World.Tip);
         Assert.Equal(new[] { "物理（八年级上册）", "科学（三年级下册）" }, BrowseSteps.Texts(Cells(), "Name"));
 
         World.Input("click " + Bag + "/Scroll/Content/ShopCarCell_1/Delete");
@@ -137,11 +124,11 @@ public class ShopTests
         World.Input("click " + Bag + "/Bottom/Pay");
         Assert.True(World.Shown(Pay));
         string today = DateTime.Now.Year + "/" + DateTime.Now.Month + "/" + DateTime.Now.Day;
-        Assert.True(World.Until(() => BrowseSteps.TextAt(Pay + "/Mid/Info/Time") == today));
+        Assert.True(World.Until(() => World.Text(Pay + "/Mid/Info/Time") == today));
         Assert.DoesNotContain("网络时间失败", World.Log.ToString());
-        Assert.Equal("13900000104", BrowseSteps.TextAt(Pay + "/Mid/Info/Phone"));
-        Assert.Equal("课本数量：4", BrowseSteps.TextAt(Pay + "/Mid/Books/Num"));
-        Assert.Equal(">>应付价格:¥109", BrowseSteps.TextAt(Pay + "/Mid/Price/Will"));
+        Assert.Equal("13900000104", World.Text(Pay + "/Mid/Info/Phone"));
+        Assert.Equal("课本数量：4", World.Text(Pay + "/Mid/Books/Num"));
+        Assert.Equal(">>应付价格:¥109", World.Text(Pay + "/Mid/Price/Will"));
         Assert.Equal(3, BrowseSteps.All(Pay + "/Mid/Books/Viewport/Grid", "ItemShopBook").Count);
         World.Input("click " + Pay + "/Mid/Books/ShowAll");
         Assert.Equal(new[] { "历史（七年级上册）" }, BrowseSteps.Texts(BrowseSteps.All(Pay + "/Mid/Books/All/Grid", "ItemShopBook"), "Name"));
@@ -163,13 +150,13 @@ public class ShopTests
         BrowseSteps.HomeLoggedIn("13900000105");
         CUserInfoManager.instance.m_CurrBID = 2;
         MonoSingleton<UIMgr>.GetInst().PushPanel("CatalogPanel");
-        Assert.True(World.Until(() => BrowseSteps.TextAt(Catalog + "/All/Content/Head/BookName") == "化学（九年级下册）"));
+        Assert.True(World.Until(() => World.Text(Catalog + "/All/Content/Head/BookName") == "化学（九年级下册）"));
         World.Input("net off");
         World.Input("click " + Catalog + "/Bottom/Buy");
         Assert.True(World.Until(() => World.Log.ToString().Contains("网络时间失败,改为获取系统时间")));
-        Assert.Equal(DateTime.Now.Year + "/" + DateTime.Now.Month + "/" + DateTime.Now.Day, BrowseSteps.TextAt(Pay + "/Mid/Info/Time"));
-        Assert.Equal("课本数量：1", BrowseSteps.TextAt(Pay + "/Mid/Books/Num"));
-        Assert.Equal(">>应付价格:¥36", BrowseSteps.TextAt(Pay + "/Mid/Price/Will"));
+        Assert.Equal(DateTime.Now.Year + "/" + DateTime.Now.Month + "/" + DateTime.Now.Day, World.Text(Pay + "/Mid/Info/Time"));
+        Assert.Equal("课本数量：1", World.Text(Pay + "/Mid/Books/Num"));
+        Assert.Equal(">>应付价格:¥36", World.Text(Pay + "/Mid/Price/Will"));
         Assert.Equal(new[] { "化学（九年级下册）" }, BrowseSteps.Texts(BrowseSteps.All(Pay + "/Mid/Books/Viewport/Grid", "ItemShopBook"), "Name"));
         Assert.Empty(CUserInfoManager.instance.m_OrderInfo.m_StrShopCarID);
     }
@@ -187,7 +174,7 @@ public class ShopTests
     static List<string> CardBooks(GameObject card) =>
         card.transform.Find("Scroll/DeleteFill/Fill/Books").GetComponentsInChildren<OrderBookGrid>().Select(b => b.m_BookContent.text).ToList();
 
-    static string Order(Action<Action<JsonData>> request) => Call(request)["data"].ToString();
+    static string Order(Action<Action<JsonData>> request) => World.Call(request)["data"].ToString();
 
     [Fact]
     public void TheOrderListShowsOrdersByStateAndDeletesASwipedOne()
@@ -209,7 +196,7 @@ public class ShopTests
 
         World.Input("click " + Orders + "/Tabs/UnPay");
         Assert.True(World.Until(() => Cards().Count == 1));
-        Assert.Equal("课本总价：¥53.00", BrowseSteps.TextAt(Orders + "/Scroll/Content/OrderItem/Scroll/DeleteFill/Fill/Des1/TotalPrice"));
+        Assert.Equal("课本总价：¥53.00", World.Text(Orders + "/Scroll/Content/OrderItem/Scroll/DeleteFill/Fill/Des1/TotalPrice"));
         World.Input("click " + Orders + "/Scroll/Content/OrderItem/Scroll/DeleteFill/Fill/Des1/Drop");
         Assert.Equal(new[] { "¥28.00", "¥25.00" }, BrowseSteps.Texts(BrowseSteps.All(Orders + "/Scroll/Content/OrderItem/Scroll/DeleteFill/Fill/Books", "OrderBookGrid"), "Price"));
         Assert.True(World.Shown(Orders + "/Scroll/Content/OrderItem/Scroll/DeleteFill/Fill/Des2"));
@@ -240,23 +227,23 @@ public class ShopTests
         World.Input("click " + Orders + "/Scroll/Content/OrderItem/Scroll/DeleteFill/Fill/Detail");
         Assert.Equal("OrderDetailPanel", BrowseSteps.Page());
         Assert.True(World.Until(() => World.Shown(Detail + "/Scroll/Content/Top")));
-        Assert.Equal("订单待支付", BrowseSteps.TextAt(Detail + "/Scroll/Content/Top/Des1"));
-        Assert.Equal("¥53.00", BrowseSteps.TextAt(Detail + "/Scroll/Content/Bottom/Price"));
-        Assert.Equal("订单号：" + (string)Shop.Order(id)["OrderNo"], BrowseSteps.TextAt(Detail + "/Scroll/Content/Bottom/Number"));
-        Assert.Equal("化学（九年级下册）\n科学（三年级下册）\n", BrowseSteps.TextAt(Detail + "/Scroll/Content/Bottom/BookName"));
-        Assert.Equal("支付宝支付", BrowseSteps.TextAt(Detail + "/Scroll/Content/Bottom/PayWay"));
-        Assert.Equal(DateTime.Now.ToString("yyyy/MM/dd"), BrowseSteps.TextAt(Detail + "/Scroll/Content/Bottom/PayDate1"));
+        Assert.Equal("订单待支付", World.Text(Detail + "/Scroll/Content/Top/Des1"));
+        Assert.Equal("¥53.00", World.Text(Detail + "/Scroll/Content/Bottom/Price"));
+        Assert.Equal("订单号：" + (string)Shop.Order(id)["OrderNo"], World.Text(Detail + "/Scroll/Content/Bottom/Number"));
+        Assert.Equal("化学（九年级下册）\n科学（三年级下册）\n", World.Text(Detail + "/Scroll/Content/Bottom/BookName"));
+        Assert.Equal("支付宝支付", World.Text(Detail + "/Scroll/Content/Bottom/PayWay"));
+        Assert.Equal(DateTime.Now.ToString("yyyy/MM/dd"), World.Text(Detail + "/Scroll/Content/Bottom/PayDate1"));
         World.Wait(0.2f);
-        Assert.Matches(@"^00:1[45]:\d\d$", BrowseSteps.TextAt(Detail + "/Scroll/Content/Bottom/RemainTimeDes/RemainTime"));
-        Assert.Equal("前往支付", BrowseSteps.TextAt(Detail + "/Pay/Text"));
+        Assert.Matches(@"^00:1[45]:\d\d$", World.Text(Detail + "/Scroll/Content/Bottom/RemainTimeDes/RemainTime"));
+        Assert.Equal("前往支付", World.Text(Detail + "/Pay/Text"));
 
         World.Input("click " + Detail + "/Pay");
         Assert.True(World.Shown(Pay));
         Assert.True(CUserInfoManager.instance.isOrderEnterPay);
         Assert.Equal(id, CUserInfoManager.instance.m_OrderInfo.m_OrderID);
         World.Wait(0.1f);
-        Assert.Equal("课本数量：2", BrowseSteps.TextAt(Pay + "/Mid/Books/Num"));
-        Assert.Equal(">>应付价格:¥53", BrowseSteps.TextAt(Pay + "/Mid/Price/Will"));
+        Assert.Equal("课本数量：2", World.Text(Pay + "/Mid/Books/Num"));
+        Assert.Equal(">>应付价格:¥53", World.Text(Pay + "/Mid/Price/Will"));
         World.Input("click " + Pay + "/Top/Back");
         World.Wait(0.3f);
 
@@ -268,7 +255,7 @@ public class ShopTests
     }
 
     /// <summary>How often the checkout found the order not yet paid (it checks again 5 s later).</summary>
-    static int Checks() => World.Log.ToString().Split("Unity-->检查ID:").Length - 1;
+    static int Checks() => World.LogCount("Unity-->检查ID:");
 
     static void Wallet(string resultStatus) =>
         Singleton<EventMgr>.GetInst().EventTrigger(EventTypeEnum.AlipayASOnResponse.GetHashCode(), resultStatus);
@@ -298,7 +285,7 @@ public class ShopTests
         World.Wait(0.1f);
         Wallet("9000");
         Assert.True(World.Until(() => Checks() == 1));
-        Assert.Equal("出现异常", BrowseSteps.Tip());
+        Assert.Equal("出现异常", World.Tip);
         Shop.Order(id)["PayState"] = 1;
         Assert.True(World.Until(() => Checks() == 2));
         Assert.False(World.Shown(Complete));

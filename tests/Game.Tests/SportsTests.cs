@@ -2,6 +2,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static LessonObjects;
 
 /// <summary>
 /// The sports lessons (data.lessons.sports.json): the broadcast-gymnastics lesson 401 (whole
@@ -21,16 +22,6 @@ public class SportsTests
     const string MainPage = Ui + "/SportMainPage100";
     const string Controller = Ui + "/SportContrller20";
 
-    static GameObject Target(int id) => CKnowledgeManager.instance.GetKnowledgeTargrt(id);
-
-    static bool Visible(int id)
-    {
-        GameObject go = Target(id);
-        return go != null && go.activeInHierarchy && go.transform.localScale != Vector3.zero;
-    }
-
-    static string Text(string path) => World.Find(path).GetComponent<Text>().text;
-
     static Animation Anim => Target(60).GetComponentInChildren<Animation>();
 
     static AnimationState Clip(string name) => Anim[name];
@@ -39,7 +30,7 @@ public class SportsTests
 
     static AudioSource Sound(int id) => Target(id).GetComponent<AudioSource>();
 
-    static string Blackboard => Text(Sports + "/Blackboard/Text");
+    static string Blackboard => World.Text(Sports + "/Blackboard/Text");
 
     /// <summary>Opens a knowledge point as a catalogue point does and waits until it is loaded.</summary>
     static void Open(int kid, string name)
@@ -115,7 +106,7 @@ public class SportsTests
         Assert.False(World.Shown(Bottom + "/Slider") || World.Shown(Bottom + "/Play"));
         for (int i = 0; i < 4; i++)
         {
-            Assert.Equal((i + 1).ToString(), Text(Bottom + "/DecoSlider/" + i + "/Text"));
+            Assert.Equal((i + 1).ToString(), World.Text(Bottom + "/DecoSlider/" + i + "/Text"));
         }
         Assert.Contains("预备节", Blackboard);
         Assert.True(Clip("djt_0").enabled);
@@ -128,7 +119,7 @@ public class SportsTests
         Assert.True(Clip("djt_1").enabled && !Clip("djt_0").enabled);
         Assert.True(Sound(40).isPlaying);
         Assert.InRange(Sound(40).time, 600 / 7528f, 600 / 7528f + 0.07f);
-        Assert.Equal("手臂伸直", Text(Label70 + "/height/length/bg/Text"));
+        Assert.Equal("手臂伸直", World.Text(Label70 + "/height/length/bg/Text"));
         Assert.True(Target(1).activeSelf && !Target(2).activeSelf);
         // The segment repeats once (loopnum 2), on the next camera of its list.
         World.Wait(1.3f);
@@ -141,7 +132,7 @@ public class SportsTests
         Assert.True(World.Shown(Label70) && World.Shown(Bottom + "/HideLabel"));
 
         Click(Label70 + "/height/length/bg/Bulb");
-        Assert.Equal("两臂经前向上举起，掌心相对。\n手臂伸直贴近耳朵，抬头挺胸，眼看手背。", Text(Content + "/Scroll/Viewport/Content/Text"));
+        Assert.Equal("两臂经前向上举起，掌心相对。\n手臂伸直贴近耳朵，抬头挺胸，眼看手背。", World.Text(Content + "/Scroll/Viewport/Content/Text"));
         Click(Content + "/Close");
         Assert.False(World.Shown(Content));
 
@@ -239,36 +230,36 @@ public class SportsTests
         Open(402, "立定跳远");
         Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
         Assert.False(World.Shown(Window) || World.Shown(Home));
-        Assert.Equal("立定跳远", Text(MainPage + "/Top/Title"));
-        Assert.Contains("中考体育的必考项目", Text(MainPage + "/Intro/Full"));
-        Assert.Equal("动作要领", Text(MainPage + "/Item1/Entry/Text"));
-        Assert.Equal("评分标准", Text(MainPage + "/Item2/Entry/Text"));
+        Assert.Equal("立定跳远", World.Text(MainPage + "/Top/Title"));
+        Assert.Contains("中考体育的必考项目", World.Text(MainPage + "/Intro/Full"));
+        Assert.Equal("动作要领", World.Text(MainPage + "/Item1/Entry/Text"));
+        Assert.Equal("评分标准", World.Text(MainPage + "/Item2/Entry/Text"));
         Assert.True(World.Until(() => World.Find(MainPage + "/Picture/Image").GetComponent<Image>().sprite != null));
         Assert.Equal(64, World.Find(MainPage + "/Picture/Image").GetComponent<Image>().sprite.texture.width);
 
         Click(MainPage + "/Item1/Entry");
         Assert.False(World.Shown(MainPage));
         Assert.True(Visible(20) && Visible(60) && Target(1).activeSelf);
-        Assert.Equal("连续动作", Text(Controller + "/Bottom/Mode/Text"));
+        Assert.Equal("连续动作", World.Text(Controller + "/Bottom/Mode/Text"));
         Assert.False(World.Shown(Controller + "/Bottom/Next"));
 
         Click(Controller + "/Bottom/PlayOrPause");
-        Assert.Equal("暂停", Text(Controller + "/Bottom/PlayOrPause/Text"));
+        Assert.Equal("暂停", World.Text(Controller + "/Bottom/PlayOrPause/Text"));
         Assert.True(Clip("jump_all").enabled);
         Assert.True(World.Until(() => Sound(5).isPlaying && Sound(5).clip.name == "jump_all"));
-        Assert.True(World.Until(() => Text(Controller + "/Bottom/PlayOrPause/Text") == "播放"));
+        Assert.True(World.Until(() => World.Text(Controller + "/Bottom/PlayOrPause/Text") == "播放"));
         Assert.False(World.Find(Controller + "/Bottom/PlayOrPause").GetComponent<Toggle>().isOn);
 
         Click(Controller + "/Bottom/Mode");
-        Assert.Equal("分解动作", Text(Controller + "/Bottom/Mode/Text"));
+        Assert.Equal("分解动作", World.Text(Controller + "/Bottom/Mode/Text"));
         Assert.False(World.Shown(Controller + "/Bottom/PlayOrPause"));
         Assert.False(World.Find(Controller + "/Bottom/Pre").GetComponent<Button>().interactable);
         Click(Controller + "/Bottom/Next");
         Assert.True(Clip("jump_1").enabled);
         Assert.True(World.Until(() => Visible(80)));
-        Assert.Equal("屈膝摆臂", Text(Ui + "/80/height/length/bg/Text"));
+        Assert.Equal("屈膝摆臂", World.Text(Ui + "/80/height/length/bg/Text"));
         Click(Controller + "/Bottom/Text");
-        Assert.Contains("预摆", Text(Controller + "/SportText/Content"));
+        Assert.Contains("预摆", World.Text(Controller + "/SportText/Content"));
         Click(Controller + "/SportText/Close");
         Assert.False(World.Shown(Controller + "/SportText") || Visible(80));
         Click(Controller + "/Bottom/Next");
@@ -291,7 +282,7 @@ public class SportsTests
 
         Click(MainPage + "/Item2/Entry");
         Assert.True(Visible(90) && Visible(20));
-        Assert.Contains("满分", Text(Ui + "/SportText90/Content"));
+        Assert.Contains("满分", World.Text(Ui + "/SportText90/Content"));
         Click(Ui + "/SportText90/Close");
         Assert.False(Visible(90));
         Assert.True(Visible(81));
@@ -314,7 +305,7 @@ public class SportsTests
         Click(Controller + "/Bottom/Next");
         Assert.True(World.Until(() => Visible(80)));
         Click(Ui + "/80/height/length/bg/Bulb");
-        Assert.Equal("摆臂与屈膝协调配合，\n重心落在前脚掌。", Text(Content + "/Scroll/Viewport/Content/Text"));
+        Assert.Equal("摆臂与屈膝协调配合，\n重心落在前脚掌。", World.Text(Content + "/Scroll/Viewport/Content/Text"));
         Click(Content + "/Close");
 
         Click(Controller + "/Bottom/Next");

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text.Json.Nodes;
 using StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -13,9 +12,6 @@ public class UserCentreTests
     const string Personal = Bot + "UserPanel_AccountSecurityPlanel_PersonalInformationAuthentication/";
     const string Picker = Personal + "DistrictView/";
     const string Tab = "GameManager/UIRoot/DontDestroy/TabPanel";
-
-    static JsonObject ServerUser(string phone) =>
-        World.Server.Data["users"].AsArray().OfType<JsonObject>().FirstOrDefault(u => (string)u["Phone"] == phone);
 
     /// <summary>Logs in and opens the user centre from the My tab.</summary>
     static void OpenUserCentre(string phone)
@@ -53,7 +49,7 @@ public class UserCentreTests
         World.Input("click " + logout + "SendInfo");
 
         Assert.True(World.Until(() => World.Shown(logout + "ConfirmSuccess")));
-        Assert.Null(ServerUser("13700000001"));
+        Assert.Null(World.User("13700000001"));
         World.Input("click " + logout + "ConfirmSuccess/OK");
         Assert.True(World.Shown(Security + "Logout"));
     }
@@ -78,13 +74,13 @@ public class UserCentreTests
         string code = AccountSteps.Server.SmsCodes["13700000003"].Code;
         World.Input("type " + bind + "Code " + (code == "000000" ? "111111" : "000000"));
         World.Input("click " + bind + "Confirm");
-        Assert.True(World.Until(() => AccountSteps.CommonTip == "验证码错误"));
+        Assert.True(World.Until(() => World.Tip == "验证码错误"));
 
         World.Input("type " + bind + "Code " + code);
         World.Input("click " + bind + "Confirm");
-        Assert.True(World.Until(() => AccountSteps.CommonTip == "绑定成功"));
-        Assert.NotNull(ServerUser("13700000003"));
-        Assert.Null(ServerUser("13700000002"));
+        Assert.True(World.Until(() => World.Tip == "绑定成功"));
+        Assert.NotNull(World.User("13700000003"));
+        Assert.Null(World.User("13700000002"));
     }
 
     [Fact]
@@ -94,10 +90,10 @@ public class UserCentreTests
         World.Input("click " + User + "UserType");
         World.Input("click \"" + User + "UserType/Dropdown List/Item 2: 家长\"");
 
-        Assert.True(World.Until(() => AccountSteps.CommonTip == "修改成功！"));
-        Assert.Equal("家长", AccountSteps.Text(User + "UserType/Label"));
+        Assert.True(World.Until(() => World.Tip == "修改成功！"));
+        Assert.Equal("家长", World.Text(User + "UserType/Label"));
         Assert.False(World.Shown(User + "UserType/Dropdown List"));
-        Assert.Equal(2, (int)ServerUser("13800000001")["UserType"]);
+        Assert.Equal(2, (int)World.User("13800000001")["UserType"]);
     }
 
     [Fact]
@@ -144,7 +140,7 @@ public class UserCentreTests
         World.Input("click " + Picker + "OK");
 
         Assert.False(World.Shown(Picker));
-        Assert.Equal("浙江省 宁波市 海曙区", AccountSteps.Text(Personal + "Address/District"));
+        Assert.Equal("浙江省 宁波市 海曙区", World.Text(Personal + "Address/District"));
         Assert.False(World.Shown(Personal + "Address/Placeholder"));
     }
 

@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using LitJson;
 using StandIn;
 using StandIn.Server;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -17,6 +19,7 @@ public static class World
 {
     static readonly string s_DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
     static ApiServer s_Server;
+    const string LessonWindow = "GameManager/UIRoot/Bot/KnowleageWindow";
 
     public static StringWriter Log { get; private set; } = new StringWriter();
 
@@ -32,16 +35,23 @@ public static class World
         {
             if (s_Server == null)
             {
-                var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
+                int port = FreePort();
                 s_Server = new ApiServer(port) { Log = TextWriter.Synchronized(new StringWriter()) };
                 s_Server.Start();
                 Hosts.Set("*=127.0.0.1:" + port);
             }
             return s_Server;
         }
+    }
+
+    /// <summary>A port of this machine nothing listens on.</summary>
+    public static int FreePort()
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
     }
 
     /// <summary>
@@ -69,6 +79,12 @@ public static class World
     public static void Input(string line)
     {
         Device.Execute(line);
+        Settle();
+    }
+
+    /// <summary>Runs the frames the pointer's gesture takes, and one more.</summary>
+    public static void Settle()
+    {
         Engine.RunUntil(() => !Pointer.Busy, 5);
         Engine.Step();
     }
@@ -81,6 +97,50 @@ public static class World
     public static GameObject Find(string path) => Device.Find(path);
 
     public static bool Shown(string path) => Find(path) != null;
+
+    /// <summary>The text shown at path, or null when nothing is shown there.</summary>
+    public static string Text(string path) => Find(path)?.GetComponent<Text>().text;
+
+    /// <summary>The common tip's text, or null when no tip is shown.</summary>
+    public static string Tip => Text("GameManager/UIRoot/Top2/CommonTips/Tips/Text");
+
+    /// <summary>How often the phrase is in the log.</summary>
+    public static int LogCount(string phrase) => Log.ToString().Split(phrase).Length - 1;
+
+    /// <summary>A path under the device's persistent data folder.</summary>
+    public static string Persistent(string path) => Path.Combine(Application.persistentDataPath, path);
+
+    /// <summary>Puts a file into the editor's local database beside the project.</summary>
+    public static void PutLocal(string path, string text)
+    {
+        string file = Path.Combine(LocalDBMgr.LocalDBPath, path);
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, text);
+    }
+
+    /// <summary>Calls the web API through the app's client and waits for the reply.</summary>
+    public static JsonData Call(Action<Action<JsonData>> request)
+    {
+        JsonData reply = null;
+        request(json => reply = json);
+        Assert.True(Until(() => reply != null));
+        return reply;
+    }
+
+    /// <summary>One swipe of the start guide to its next page.</summary>
+    public static void SwipeGuide()
+    {
+        Input("drag GuideScrollView/Right GuideScrollView/Left");
+        Wait(1);
+    }
+
+    /// <summary>Swipes the start guide to its last page and clicks its Start: the login choice opens.</summary>
+    public static void PassGuide()
+    {
+        SwipeGuide();
+        SwipeGuide();
+        Input("click Start");
+    }
 
     /// <summary>
     /// Boots to the home page: as a guest through the login page's Skip, or, given a phone, as that
@@ -104,10 +164,27 @@ public static class World
         Assert.True(Until(() => Shown("GameManager/UIRoot/Bot/HomePanel")));
     }
 
+    /// <summary>
+    /// The user of the server's data with this phone, or null; with create, a missing one is made
+    /// as a first login makes it.
+    /// </summary>
+    public static JsonObject User(string phone, bool create = false)
+    {
+        JsonArray users = Server.Data["users"].AsArray();
+        JsonObject user = users.OfType<JsonObject>().FirstOrDefault(u => (string)u["Phone"] == phone);
+        if (user == null && create)
+        {
+            user = new JsonObject { ["Id"] = users.Count + 1, ["Phone"] = phone, ["NickName"] = "用户" + phone.Substring(7),
+                ["GradeId"] = "null", ["GradeName"] = "", ["FreeDay"] = 7, ["IsFree"] = true };
+            users.Add(user);
+        }
+        return user;
+    }
+
     /// <summary>A fresh token the server knows for the user of its data with this phone.</summary>
     public static string Token(string phone)
     {
-        var user = (JsonObject)Server.Data["users"].AsArray().First(u => (string)u["Phone"] == phone);
+        JsonObject user = User(phone) ?? throw new InvalidOperationException("No user with the phone " + phone);
         string token = Guid.NewGuid().ToString("N");
         Server.GetState<AccountState>("account").Tokens[token] = user;
         return token;
@@ -119,4 +196,30 @@ public static class World
         CUserInfoManager.instance.m_CurrKID = kid;
         Singleton<EventMgr>.GetInst().EventTrigger<int>(EventCode.KNOWLEDGEPOINTWINDOW_OPEN, kid);
     }
+
+    /// <summary>The lesson window (the generic one unless named) is up and the loading screen gone.</summary>
+    public static bool Loaded(string window = LessonWindow) =>
+        Shown(window) && !Shown("GameManager/UIRoot/Top2/LoadingPanel");
+
+    /// <summary>Waits until the lesson is loaded, then a moment for its start.</summary>
+    public static void WaitLoaded(string window = LessonWindow)
+    {
+        Assert.True(Until(() => Loaded(window)));
+        Wait(0.2f);
+    }
+}
+
+/// <summary>The objects of the open lesson, by their ids in the lesson's data.</summary>
+public static class LessonObjects
+{
+    public static GameObject Target(int id) => CKnowledgeManager.instance.GetKnowledgeTargrt(id);
+
+    /// <summary>A lesson object is shown: active, and not scaled away as a hidden one is.</summary>
+    public static bool Visible(int id)
+    {
+        GameObject go = Target(id);
+        return go != null && go.activeInHierarchy && go.transform.localScale != Vector3.zero;
+    }
+
+    public static string TextOf(int id) => Target(id).GetComponent<CKText>().m_Text.text;
 }
