@@ -135,6 +135,9 @@ public class ShopCarController : ReuseScroller.BaseController<ShopCarItem> {
         // Both lists are emptied before the request, so the view stays empty if the request fails.
         shopCarItems.Clear();
         CellData.Clear();
+        // The reloaded rows start unticked, so the total and the count go back to nothing.
+        Singleton<EventMgr>.GetInst().EventTrigger<float>(EventDefine.ON_SHOPPINGCARTITEM_TOTALPRICE, GetTotalPrice());
+        Singleton<EventMgr>.GetInst().EventTrigger<int>(EventDefine.ON_SHOPCARCELL_UPDATE_CARTNUM, GetBookNum());
         Singleton<PostMgr>.GetInst().GetCartList((json) => {
             if (int.Parse(json.TryParse("code")) != 0) {
                 Debug.Log("Shop Car No data");

@@ -103,6 +103,8 @@ public class ShopTests
         World.Input("click " + Bag + "/Top/Delete");
         Assert.True(World.Until(() => Cells().Count == 2));
         Assert.Equal("删除成功", World.Tip);
+        Assert.Equal("", World.Text(Bag + "/Bottom/Total"));
+        Assert.Equal("去结算", World.Text(Bag + "/Bottom/Pay/Text"));
         Assert.Equal(new[] { "物理（八年级上册）", "科学（三年级下册）" }, BrowseSteps.Texts(Cells(), "Name"));
 
         World.Input("click " + Bag + "/Scroll/Content/ShopCarCell_1/Delete");
