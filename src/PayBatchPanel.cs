@@ -151,7 +151,7 @@ public class PayBatchPanel : BasePanel
             // been laid out.
             this.Invoke("InitAlignment", 0.09f);
         });
-        m_Btn_pay.onClick.AddListener(() => { });
+        m_Btn_pay.onClick.AddListener(OnClickAndroidPay);
 
     }
 
@@ -298,6 +298,11 @@ public class PayBatchPanel : BasePanel
         var returnUrlStr = json.TryParse("data");
 
         string escapedUrl = WWW.EscapeURL(((object) json["data"]).ObjToString(), Encoding.UTF8);
+
+        // The Android host hands the pay string to the payment SDK; its result status comes back
+        // through StartLoading.AlipayASOnResponse.
+        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        jc.GetStatic<AndroidJavaObject>("currentActivity").Call("Pay", escapedUrl);
     }
 
     void OnDestroy()

@@ -75,6 +75,15 @@ public class StartLoading : MonoSingleton<StartLoading>
         }
     }
 
+    /// <summary>
+    /// The payment SDK's result status ("9000" is paid), sent by the Android host after a pay call;
+    /// the checkout takes it.
+    /// </summary>
+    public void AlipayASOnResponse(string resultStatus)
+    {
+        Singleton<EventMgr>.GetInst().EventTrigger(EventTypeEnum.AlipayASOnResponse.GetHashCode(), resultStatus);
+    }
+
     public void GetCurrBookID(string bookid)
     {
         // bookid must be numeric, or int.Parse throws.

@@ -1,7 +1,9 @@
 // The stand-in Android activity (what UnityPlayer.currentActivity gives). It records every call
 // made on it, in order, and answers a value-returning call from Answers: method name -> value,
 // filled at first use from the setting ANDROID_ACTIVITY ("GetToken=abc;GetClient=dev1;...").
-// A method with no answer returns null (or the type's default).
+// A method with no answer returns null (or the type's default). It is also the billing stand-in:
+// a Pay call is answered, as the host does, by a message to GameManager's AlipayASOnResponse with
+// PayResult, unpaid (cancelled) unless a test sets it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,6 +21,9 @@ namespace StandIn
 
         internal static readonly AndroidJavaObject Activity = new AndroidJavaObject();
 
+        /// <summary>The payment SDK's result status for a Pay call: "6001" (cancelled) unless a test sets it.</summary>
+        public static string PayResult = "6001";
+
         static Dictionary<string, string> Parse(string setting)
         {
             var answers = new Dictionary<string, string>();
@@ -33,6 +38,7 @@ namespace StandIn
         internal static void Record(string name, object[] args)
         {
             lock (Calls) Calls.Add((name, args ?? new object[0]));
+            if (name == "Pay") Engine.Post(() => GameObject.Find("GameManager").SendMessage("AlipayASOnResponse", PayResult));
         }
 
         internal static T Answer<T>(string name)

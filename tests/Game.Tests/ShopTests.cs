@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.Json.Nodes;
 using LitJson;
+using StandIn;
 using StandIn.Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -117,7 +119,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void CheckoutShowsTheOrderWithTheNetworkDateAndItsPayButtonStartsNoPayment()
+    public void CheckoutShowsTheOrderWithTheNetworkDateAndItsPayButtonSubmitsItAndAsksForAPaymentThatStaysUnpaid()
     {
         string token = BrowseSteps.HomeLoggedIn("13900000104");
         AddToCart(2, 3, 5, 6);
@@ -135,21 +137,29 @@ public class ShopTests
         World.Input("click " + Pay + "/Mid/Books/ShowAll");
         Assert.Equal(new[] { "历史（七年级上册）" }, BrowseSteps.Texts(BrowseSteps.All(Pay + "/Mid/Books/All/Grid", "ItemShopBook"), "Name"));
 
-        World.Input("click " + Pay + "/Mid/PayType/Alipay");
-        Assert.True(World.Find(Pay + "/Mid/PayType/Alipay").GetComponent<Toggle>().isOn);
         World.Input("click " + Pay + "/Pay");
-        World.Wait(1);
-        Assert.Empty(Shop.Sessions[token].Orders);
-        Assert.Equal(4, Shop.Sessions[token].Cart.Count);
-        World.Input("click " + Pay + "/Top/Back");
-        World.Wait(0.3f);
+        Assert.Equal("请选择支付方式", World.Tip);
+        World.Input("click " + Pay + "/Mid/PayType/Alipay");
+        World.Input("click " + Pay + "/Pay");
+        Assert.True(World.Until(() => World.Shown(BrowseSteps.Top + "PayDefaetTipWindow")));
+        JsonObject order = Shop.Sessions[token].Orders.Single();
+        Assert.Equal(new[] { 2, 3, 5, 6 }, order["Books"].AsArray().Select(b => (int)b["BookId"]));
+        Assert.Equal("1", (string)order["PayType"]);
+        Assert.Empty(Shop.Sessions[token].Cart);
+        Assert.Contains((string)order["OrderNo"], (string)AndroidActivity.Calls.Last(c => c.Name == "Pay").Args[0]);
+
+        World.Input("click " + BrowseSteps.Top + "PayDefaetTipWindow/Window/OK");
+        World.Wait(0.1f);
         Assert.False(World.Shown(Pay));
+        Assert.Equal("OrderPanel", BrowseSteps.Page());
+        Assert.True(World.Until(() => Cards().Count == 1));
+        Assert.Equal(0, (int)order["PayState"]);
     }
 
     [Fact]
     public void BuyingFromTheCatalogueChecksOutTheOneBookAtItsOldPriceWithTheDeviceDateOffline()
     {
-        BrowseSteps.HomeLoggedIn("13900000105");
+        string token = BrowseSteps.HomeLoggedIn("13900000105");
         CUserInfoManager.instance.m_CurrBID = 2;
         MonoSingleton<UIMgr>.GetInst().PushPanel("CatalogPanel");
         Assert.True(World.Until(() => World.Text(Catalog + "/All/Content/Head/BookName") == "化学（九年级下册）"));
@@ -161,6 +171,12 @@ public class ShopTests
         Assert.Equal(">>应付价格:¥36", World.Text(Pay + "/Mid/Price/Will"));
         Assert.Equal(new[] { "化学（九年级下册）" }, BrowseSteps.Texts(BrowseSteps.All(Pay + "/Mid/Books/Viewport/Grid", "ItemShopBook"), "Name"));
         Assert.Empty(CUserInfoManager.instance.m_OrderInfo.m_StrShopCarID);
+
+        World.Input("net on");
+        World.Input("click " + Pay + "/Mid/PayType/Alipay");
+        World.Input("click " + Pay + "/Pay");
+        Assert.True(World.Until(() => World.Shown(BrowseSteps.Top + "PayDefaetTipWindow")));
+        Assert.Equal(2, (int)Shop.Sessions[token].Orders.Single()["Books"][0]["BookId"]);
     }
 
     /// <summary>The order list as the user centre's orders button opens it (its "全部" tab).</summary>
@@ -259,14 +275,18 @@ public class ShopTests
     /// <summary>How often the checkout found the order not yet paid (it checks again 5 s later).</summary>
     static int Checks() => World.LogCount("Unity-->检查ID:");
 
-    static void Wallet(string resultStatus) =>
-        Singleton<EventMgr>.GetInst().EventTrigger(EventTypeEnum.AlipayASOnResponse.GetHashCode(), resultStatus);
+    /// <summary>Ticks Alipay on the open checkout and presses its pay button.</summary>
+    static void PayByAlipay()
+    {
+        World.Input("click " + Pay + "/Mid/PayType/Alipay");
+        World.Input("click " + Pay + "/Pay");
+    }
 
     [Fact]
     public void APaymentCountsOnlyWhenTheOrdersPayStateAndOrderStateBothSaySo()
     {
         const string Complete = BrowseSteps.Top + "PayCompleteTipWindow";
-        BrowseSteps.HomeLoggedIn("13900000108");
+        string token = BrowseSteps.HomeLoggedIn("13900000108");
         string id = Order(cb => Singleton<PostMgr>.GetInst().ShopBuyBooK(3, cb));
         OpenOrders();
         Assert.True(World.Until(() => Cards().Count == 1));
@@ -274,8 +294,11 @@ public class ShopTests
         Assert.True(World.Shown(Pay));
         World.Wait(0.1f);
 
-        // The phone's wallet answers the app with a result status; "6001" is a cancelled payment.
-        Wallet("6001");
+        // The wallet (the billing stand-in) answers unpaid: the order is paid for again, no new one.
+        PayByAlipay();
+        Assert.True(World.Until(() => World.Shown(BrowseSteps.Top + "PayDefaetTipWindow")));
+        Assert.Equal(new[] { id }, Shop.Sessions[token].Orders.Select(o => ((int)o["Id"]).ToString()));
+        Assert.Equal("1", (string)Shop.Order(id)["PayType"]);
         World.Input("click " + BrowseSteps.Top + "PayDefaetTipWindow/Window/OK");
         World.Wait(0.1f);
         Assert.False(World.Shown(Pay));
@@ -285,8 +308,16 @@ public class ShopTests
 
         World.Input("click " + Orders + "/Scroll/Content/OrderItem/Scroll/DeleteFill/Fill/Des1/Pay");
         World.Wait(0.1f);
-        Wallet("9000");
-        Assert.True(World.Until(() => Checks() == 1));
+        AndroidActivity.PayResult = "9000";
+        try
+        {
+            PayByAlipay();
+            Assert.True(World.Until(() => Checks() == 1));
+        }
+        finally
+        {
+            AndroidActivity.PayResult = "6001";
+        }
         Assert.Equal("出现异常", World.Tip);
         Shop.Order(id)["PayState"] = 1;
         Assert.True(World.Until(() => Checks() == 2));
