@@ -4,9 +4,10 @@ using UnityEngine;
 /// <summary>
 /// Opens the app's screens. Panels are prefabs under Resources/UI, named after the panel and made
 /// once. The panel stack (PushPanel / BackToLastPanel) holds the pages; the front one is shown and
-/// the ones below are paused. Windows open above the stack in the MID and TOP layers and are
-/// destroyed when closed. Lasting panels (the tab bar, the loading screen) are made once and only
-/// shown or hidden. A page pushed with showTab shows the tab bar under it.
+/// the ones below are paused; one pushed again from below exits and is entered afresh. Windows
+/// open above the stack in the MID and TOP layers and are destroyed when closed. Lasting panels
+/// (the tab bar, the loading screen) are made once and only shown or hidden. A page pushed with
+/// showTab shows the tab bar under it.
 /// </summary>
 public class UIMgr : MonoSingleton<UIMgr>
 {
@@ -101,7 +102,7 @@ public class UIMgr : MonoSingleton<UIMgr>
 
     /// <summary>
     /// Brings a page to the front of the stack. The page in front is paused; a page already in the
-    /// stack is moved to the front rather than made twice.
+    /// stack is moved to the front rather than made twice, and exits before it is entered again.
     /// </summary>
     public void PushPanel(string name, bool showTab = true)
     {
@@ -115,6 +116,10 @@ public class UIMgr : MonoSingleton<UIMgr>
         if (top != null && top.panel != panel)
         {
             top.panel.OnPause();
+            if (m_Stack.Exists(e => e.panel == panel))
+            {
+                panel.OnExit();
+            }
         }
         m_Stack.RemoveAll(e => e.panel == panel);
         m_Stack.Add(new StackEntry { panel = panel, showTab = showTab });

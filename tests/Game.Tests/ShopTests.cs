@@ -123,6 +123,12 @@ public class ShopTests
     {
         string token = BrowseSteps.HomeLoggedIn("13900000104");
         AddToCart(2, 3, 5, 6);
+        // The order list, left on its unpaid tab, is current when the checkout brings it back.
+        World.Input("click " + BrowseSteps.Tab + "/Tabs/My");
+        World.Input("click " + BrowseSteps.Bot + "UserPanel/Menu/Order");
+        World.Input("click " + Orders + "/Tabs/UnPay");
+        World.Wait(0.2f);
+        Assert.Empty(Cards());
         OpenBag(4);
         World.Input("click " + Bag + "/Bottom/All");
         World.Input("click " + Bag + "/Bottom/Pay");
