@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// A screen that UIMgr opens. Init runs once when the panel is made; OnEnter each time it comes to
 /// the front, OnPause when another panel covers it, OnExit when it leaves (closed, or pushed again
-/// from below the front: then just before it is entered again), OnRelease when the whole stack is
-/// cleared. A panel that is not in front is hidden unless it asks to stay visible.
+/// from below the front: then just before it is entered again), OnRelease, then OnExit, when the
+/// whole stack is cleared. A panel that is not in front is hidden unless it asks to stay visible.
 /// </summary>
 public class BasePanel : MonoBehaviour
 {

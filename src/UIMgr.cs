@@ -146,7 +146,8 @@ public class UIMgr : MonoSingleton<UIMgr>
     }
 
     /// <summary>
-    /// Clears the stack and the lasting panels: each is released and hidden.
+    /// Clears the stack and the lasting panels: each page is released and exits, each lasting panel
+    /// is released and hidden.
     /// </summary>
     public void ReleaseAllPanel()
     {
@@ -154,7 +155,7 @@ public class UIMgr : MonoSingleton<UIMgr>
         for (int i = m_Stack.Count - 1; i >= 0; i--)
         {
             m_Stack[i].panel.OnRelease();
-            m_Stack[i].panel.SetPanelVisual(false);
+            m_Stack[i].panel.OnExit();
         }
         m_Stack.Clear();
         foreach (BasePanel panel in m_Panels.Values)

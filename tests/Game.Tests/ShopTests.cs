@@ -278,6 +278,28 @@ public class ShopTests
         Assert.True(World.Until(() => Cards().Count == 1));
     }
 
+    [Fact]
+    public void AfterALogoutTheNextUsersOrderListIsTheirs()
+    {
+        BrowseSteps.HomeLoggedIn("13900000109");
+        Order(cb => Singleton<PostMgr>.GetInst().ShopBuyBooK(3, cb));
+        World.Input("click " + BrowseSteps.Tab + "/Tabs/My");
+        World.Input("click " + BrowseSteps.Bot + "UserPanel/Menu/Order");
+        Assert.True(World.Until(() => Cards().Count == 1));
+        World.Input("click " + Orders + "/Top/Return");
+        World.Input("click " + BrowseSteps.Bot + "UserPanel/ExitLogin");
+        World.Input("click " + BrowseSteps.Bot + "UserPanel/SureMessage/Confirm");
+
+        World.Input("click " + AccountSteps.Login + "/Login");
+        World.Input("type " + AccountSteps.Register + "CodeView/Code " + AccountSteps.RequestCode("13900000110"));
+        World.Input("click " + AccountSteps.Register + "CodeView/Login");
+        Assert.True(World.Until(() => World.Shown(BrowseSteps.Home)));
+        World.Input("click " + BrowseSteps.Tab + "/Tabs/My");
+        World.Input("click " + BrowseSteps.Bot + "UserPanel/Menu/Order");
+        World.Wait(0.2f);
+        Assert.Empty(Cards());
+    }
+
     /// <summary>How often the checkout found the order not yet paid (it checks again 5 s later).</summary>
     static int Checks() => World.LogCount("Unity-->检查ID:");
 
