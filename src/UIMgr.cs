@@ -4,9 +4,10 @@ using UnityEngine;
 /// <summary>
 /// Opens the app's screens. Panels are prefabs under Resources/UI, named after the panel and made
 /// once. The panel stack (PushPanel / BackToLastPanel) holds the pages; the front one is shown and
-/// the ones below are paused. Windows open above the stack in the MID and TOP layers and are
-/// destroyed when closed. Lasting panels (the tab bar, the loading screen) are made once and only
-/// shown or hidden. A page pushed with showTab shows the tab bar under it.
+/// the ones below are paused; one pushed again from below exits and is entered afresh. Windows
+/// open above the stack in the MID and TOP layers and are destroyed when closed. Lasting panels
+/// (the tab bar, the loading screen) are made once and only shown or hidden. A page pushed with
+/// showTab shows the tab bar under it.
 /// </summary>
 public class UIMgr : MonoSingleton<UIMgr>
 {
@@ -101,7 +102,7 @@ public class UIMgr : MonoSingleton<UIMgr>
 
     /// <summary>
     /// Brings a page to the front of the stack. The page in front is paused; a page already in the
-    /// stack is moved to the front rather than made twice.
+    /// stack is moved to the front rather than made twice, and exits before it is entered again.
     /// </summary>
     public void PushPanel(string name, bool showTab = true)
     {
@@ -115,6 +116,10 @@ public class UIMgr : MonoSingleton<UIMgr>
         if (top != null && top.panel != panel)
         {
             top.panel.OnPause();
+            if (m_Stack.Exists(e => e.panel == panel))
+            {
+                panel.OnExit();
+            }
         }
         m_Stack.RemoveAll(e => e.panel == panel);
         m_Stack.Add(new StackEntry { panel = panel, showTab = showTab });
@@ -141,7 +146,8 @@ public class UIMgr : MonoSingleton<UIMgr>
     }
 
     /// <summary>
-    /// Clears the stack and the lasting panels: each is released and hidden.
+    /// Clears the stack and the lasting panels: each page is released and exits, each lasting panel
+    /// is released and hidden.
     /// </summary>
     public void ReleaseAllPanel()
     {
@@ -149,7 +155,7 @@ public class UIMgr : MonoSingleton<UIMgr>
         for (int i = m_Stack.Count - 1; i >= 0; i--)
         {
             m_Stack[i].panel.OnRelease();
-            m_Stack[i].panel.SetPanelVisual(false);
+            m_Stack[i].panel.OnExit();
         }
         m_Stack.Clear();
         foreach (BasePanel panel in m_Panels.Values)
