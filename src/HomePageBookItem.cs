@@ -34,6 +34,8 @@ public class HomePageBookItem : MonoBehaviour
         {
             GotoLearnBtn.onClick.AddListener(() => 
             {
+                CUserInfoManager.instance.m_CurrBID = bookInfo.m_BookId;
+                MonoSingleton<UIMgr>.GetInst().PushPanel("CatalogPanel");
             });
         }
     }

@@ -170,6 +170,7 @@ public class HomePanel : BasePanel
         UpdateGradeUI();
 
         LoginBtn.gameObject.SetActive(!CUserInfoManager.instance.m_LoginStatus);
+        CheckAutoOpenSignInPanel();
 
         // Applies the back-to-top rule at once, before any scroll event has fired.
         OnScrollRectUpdate(Vector2.zero);

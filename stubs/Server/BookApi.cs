@@ -105,7 +105,7 @@ namespace StandIn.Server
                     ["GradeName"] = names.Grade,
                     ["SemesterName"] = names.Semester,
                     ["KPointCount"] = Points(b).Count(),
-                    ["LearningCount"] = b["LearningCount"].DeepClone(),
+                    ["LearningCount"] = LessonApi.Learned(r, Points(b)),
                     ["Free"] = b["Free"].DeepClone(),
                 });
             }

@@ -97,6 +97,13 @@ namespace StandIn.Server
             return Reply.Ok();
         });
 
+        /// <summary>How many of the points the token's user has started reading; 0 for a guest.</summary>
+        internal static int Learned(Request r, IEnumerable<JsonObject> points)
+        {
+            JsonObject user = AccountApi.User(r);
+            return user == null ? 0 : points.Count(p => State(r).Reading.Contains((Phone(user), "start", (int)p["Id"])));
+        }
+
         static Reply StartRecord(Request r) => AccountApi.WithUser(r, u =>
         {
             List<ViewRecord> records = State(r).Records;

@@ -90,7 +90,8 @@ public class BrowseTests
         Assert.Equal(new[] { "化学", "科学", "物理", "历史", "地理", "体育" }, BrowseSteps.Texts(subjects, "Text"));
         Assert.Equal(new[] { "化学（九年级上册）", "化学（九年级下册）" }, BrowseSteps.Texts(BrowseSteps.Books(), "Book"));
         Assert.Equal(new[] { "免费课程", "付费课程" }, BrowseSteps.Texts(BrowseSteps.Books(), "Free"));
-        Assert.Equal("学习进度：1/4", BrowseSteps.Texts(BrowseSteps.Books(), "Progress")[0]);
+        Assert.Equal("学习进度：0/4", BrowseSteps.Texts(BrowseSteps.Books(), "Progress")[0]);
+        Assert.False(World.Shown(Home + "/Top/SignIn"));
         Assert.True(World.Until(() => BrowseSteps.All(Home + "/Scroll/Content/AdGroup/Container", "Ad")
             .Count(ad => ad.GetComponent<Image>().sprite != null) == 3));
 
@@ -136,6 +137,23 @@ public class BrowseTests
         World.Wait(0.1f);
         Assert.False(World.Shown(Panel));
         Assert.Equal("已签到", World.Text(Home + "/Top/SignIn/Text"));
+    }
+
+    [Fact]
+    public void EnteringHomeSignsTheUserInOnceADay()
+    {
+        const string Panel = BrowseSteps.Mid + "SignInPanel";
+        BrowseSteps.HomeLoggedIn("13900000201");
+        Assert.True(World.Until(() => World.Shown(Panel + "/Widget/Days/Day1/Active")));
+        Assert.False(World.Shown(Panel + "/Widget/Days/Day2/Active"));
+
+        World.Input("click " + Panel + "/Widget/Return");
+        World.Input("click " + BrowseSteps.Tab + "/Tabs/My");
+        World.Input("click " + BrowseSteps.Tab + "/Tabs/Home");
+        World.Wait(0.5f);
+        Assert.Equal("HomePanel", BrowseSteps.Page());
+        Assert.False(World.Shown(Panel));
+        Assert.Equal((1, DateTime.Today), World.Server.GetState<SignState>("sign").Streaks["13900000201"]);
     }
 
     [Fact]
@@ -410,6 +428,22 @@ public class BrowseTests
         Assert.Equal(111, opened);
         Assert.Equal(111, CUserInfoManager.instance.m_CurrKID);
         Assert.Equal(eRecordEnterKnowledgeType.eClass, CUserInfoManager.instance.m_RecordEnterKnowledgeType);
+    }
+
+    [Fact]
+    public void AHomeBookCardOpensItsCatalogueAndItsProgressCountsThePointsTheUserRead()
+    {
+        BrowseSteps.HomeLoggedIn("13900000202");
+        Assert.Equal("学习进度：0/4", BrowseSteps.Texts(BrowseSteps.Books(), "Progress")[0]);
+        BrowseSteps.Click(BrowseSteps.Books()[0].transform.Find("GotoLearn").gameObject);
+        Assert.True(World.Until(() => World.Text(Catalog + "/All/Content/Head/BookName") == "化学（九年级上册）" && LessonRows().Count > 0));
+
+        BrowseSteps.Click(BrowseSteps.WithText(LessonRows(), "课题1 物质的变化和性质").transform.Find("Head").gameObject);
+        BrowseSteps.Click(BrowseSteps.WithText(PointRows(), "化学变化与物理变化"));
+        World.WaitLoaded();
+        World.Input("click GameManager/UIRoot/Bot/KnowleageWindow/Top/Quit");
+        World.Input("click " + Catalog + "/Back");
+        Assert.True(World.Until(() => BrowseSteps.Texts(BrowseSteps.Books(), "Progress").FirstOrDefault() == "学习进度：1/4"));
     }
 
     [Fact]
