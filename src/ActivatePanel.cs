@@ -177,7 +177,7 @@ public class ActivatePanel : MonoBehaviour {
             string tempTokenStr = jsonData["data"].ObjToString();
             targetInfo.m_Token = tempTokenStr;
             // GetUserInfo is asynchronous; the panels close and login success fires without
-            // waiting for the user info to arrive.
+            // waiting for the user info to arrive, and the home page opens once it has.
             Singleton<PostMgr>.GetInst().GetUserInfo(delegate (JsonData json)
             {
                 code = int.Parse(json.TryParse("code"));
@@ -190,7 +190,7 @@ public class ActivatePanel : MonoBehaviour {
                 JsonData jdata = json["data"];
                 targetInfo = jdata.GetUserInfo();
                 CUserInfoManager.instance.m_UserInfo = targetInfo;
-
+                Singleton<EventMgr>.GetInst().EventTrigger(EventTypes.EVENT_OPEN_PHONEPANEL, true);
             });
             CXMLInfoManager.instance.UpdateTokenXMLInfo(tempTokenStr);
             getPhone = "";
@@ -201,8 +201,6 @@ public class ActivatePanel : MonoBehaviour {
             MonoSingleton<UIMgr>.GetInst().CloseTopOrMidUI(PanelPlantformName.RegisterPanelStr, UILAYER.MID);
 
             Singleton<EventMgr>.GetInst().EventTrigger(EventTypes.EVNET_LOGIN_SUCCESS);
-
-            Singleton<EventMgr>.GetInst().EventTrigger(EventTypes.EVENT_OPEN_PHONEPANEL, true);
 
         }
 

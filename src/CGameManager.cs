@@ -118,7 +118,7 @@ public class CGameManager : MonoBehaviour {
 
         CUserInfoManager.instance.m_InitializeInfo.m_GradeId = gradeID;
         CUserInfoManager.instance.m_InitializeInfo.m_GradeName = gradeName;
-        MonoSingleton<UIMgr>.GetInst().PushPanel(PanelPlantformName.HomePanelStr);
+        CheckFreeDay();
     }
 
     private void CheckFreeDay()

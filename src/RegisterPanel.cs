@@ -324,14 +324,14 @@ public class RegisterPanel : BasePanel
                 LitJson.JsonData _json = json["data"];
                 targetInfo = _json.GetUserInfo();
                 CUserInfoManager.instance.m_UserInfo = targetInfo;
+                Singleton<EventMgr>.GetInst().EventTrigger<bool>((int)BaseEventID.UpdateLoginPanel, true);
+                Singleton<DataRecordPoint>.GetInst().StartRecord(eDataRecordPageType.登录界面, "登录", -1, false, false);
             });
-            // Runs right away, without waiting for the user info reply. That reply later replaces
+            // Runs right away; the home page waits for the user info reply, which replaces
             // m_UserInfo as a whole.
             CXMLInfoManager.instance.UpdateTokenXMLInfo(Token);
             Debug.Log("验证登录进来了");
             Singleton<EventMgr>.GetInst().EventTrigger((int)BaseEventID.OnHomePageOpen);
-            Singleton<EventMgr>.GetInst().EventTrigger<bool>((int)BaseEventID.UpdateLoginPanel, true);
-            Singleton<DataRecordPoint>.GetInst().StartRecord(eDataRecordPageType.登录界面, "登录", -1, false, false);
             MonoSingleton<UIMgr>.GetInst().CloseTopOrMidUI(PanelPlantformName.RegisterPanelStr, UILAYER.MID);
         }
     }

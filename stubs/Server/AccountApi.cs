@@ -1,9 +1,11 @@
 // Account endpoints of the stand-in server: SMS codes (printed, not sent), login by phone and
 // code, activation codes (some bound to a phone), the user's details and their chosen grade.
-// A token names its user and is signed, so a token saved by the app still holds after the server
-// restarts, as long as its user is in the data.
+// A token names its user's phone and trial end and is signed, so a token saved by the app still
+// holds after the server restarts: a user that a login made is made again from it. A user with a
+// trial end (FreeUntil) has the days left to it as FreeDay, negative once it has passed.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -39,6 +41,11 @@ namespace StandIn.Server
                 u["GradeName"] = r.Str("GradeName");
                 return Reply.Ok();
             }));
+            s.Route("User/SetUserFreeOut", r => WithUser(r, u =>
+            {
+                u["IsFree"] = false;
+                return Reply.Ok();
+            }));
         }
 
         internal static AccountState State(Request r) => r.Server.GetState<AccountState>("account");
@@ -53,13 +60,10 @@ namespace StandIn.Server
         {
             string token = r.Token ?? "";
             if (State(r).Tokens.TryGetValue(token, out JsonObject user)) return user;
-            // A token this server did not give out in this run: "<user id>.<nonce>.<signature>".
-            int dot = token.LastIndexOf('.');
-            if (dot < 0 || Sign(token.Substring(0, dot)) != token.Substring(dot + 1)) return null;
-            string id = token.Substring(0, token.IndexOf('.'));
-            user = Users(r).OfType<JsonObject>().FirstOrDefault(u => u["Id"]?.ToString() == id);
-            if (user != null) State(r).Tokens[token] = user;
-            return user;
+            // A token this server did not give out in this run: "<phone>.<trial end>.<signature>".
+            string[] parts = token.Split('.');
+            if (parts.Length != 3 || Sign(parts[0] + "." + parts[1]) != parts[2]) return null;
+            return State(r).Tokens[token] = FindOrAddUser(r, parts[0], parts[1]);
         }
 
         /// <summary>Runs an endpoint that needs a logged-in user; others get code -1.</summary>
@@ -73,6 +77,7 @@ namespace StandIn.Server
         {
             var json = (JsonObject)user.DeepClone();
             json["Token"] = token;
+            if (user["FreeUntil"] != null) json["FreeDay"] = (DateTime.Parse((string)user["FreeUntil"], CultureInfo.InvariantCulture) - DateTime.Now).TotalDays;
             return json;
         }
 
@@ -100,7 +105,7 @@ namespace StandIn.Server
             return true;
         }
 
-        static JsonObject FindOrAddUser(Request r, string phone)
+        static JsonObject FindOrAddUser(Request r, string phone, string freeUntil = null)
         {
             JsonArray users = Users(r);
             JsonObject user = users.OfType<JsonObject>().FirstOrDefault(u => (string)u["Phone"] == phone);
@@ -115,7 +120,7 @@ namespace StandIn.Server
                     ["NickName"] = "用户" + phone.Substring(Math.Max(0, phone.Length - 4)),
                     ["GradeId"] = "null",
                     ["GradeName"] = "",
-                    ["FreeDay"] = r.Server.Data["newUserFreeDays"]?.DeepClone(),
+                    ["FreeUntil"] = string.IsNullOrEmpty(freeUntil) ? DateTime.Now.AddDays((double)r.Server.Data["newUserFreeDays"]).ToString("s") : freeUntil,
                     ["IsFree"] = true,
                 };
                 users.Add(user);
@@ -125,7 +130,7 @@ namespace StandIn.Server
 
         static string NewToken(Request r, JsonObject user)
         {
-            string body = user["Id"] + "." + Guid.NewGuid().ToString("N").Substring(0, 12);
+            string body = user["Phone"] + "." + user["FreeUntil"];
             string token = body + "." + Sign(body);
             State(r).Tokens[token] = user;
             return token;

@@ -25,7 +25,7 @@ namespace StandIn.Server
             if (r.Str("Phone") != (string)user["Phone"]) return Reply.Fail("手机号与当前账号不符");
             AccountApi.Users(r).Remove(user);
             var tokens = AccountApi.State(r).Tokens;
-            foreach (string token in tokens.Where(t => t.Value == user).Select(t => t.Key).ToList()) tokens.Remove(token);
+            foreach (string token in tokens.Where(t => t.Value == user).Select(t => t.Key).ToList()) tokens[token] = null;
             return Reply.Ok(null, "注销成功");
         }
 

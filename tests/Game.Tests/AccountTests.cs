@@ -12,6 +12,8 @@ static class AccountSteps
     public const string Register = Mid + "RegisterPanel/View/";
     public const string Activate = Mid + "ActivatePanel/";
     public const string Home = "GameManager/UIRoot/Bot/HomePanel";
+    public const string Top = "GameManager/UIRoot/Top2/";
+    public const string Tab = "GameManager/UIRoot/DontDestroy/TabPanel/";
 
     public static AccountState Server => World.Server.GetState<AccountState>("account");
 
@@ -165,17 +167,45 @@ public class AccountTests
     }
 
     [Fact]
+    public void AFirstLoginShowsTheNewUsersTrialTip()
+    {
+        AccountSteps.LogIn("13900000203");
+        Assert.Equal("1.新用户注册以后默认为试用用户，期限为7天。", World.Text(AccountSteps.Top + "FreeDayTipPanel/Bg/First/Days"));
+        Assert.Equal("试用剩余7天", World.Text(AccountSteps.Tab + "FreeDayTip/Text"));
+    }
+
+    [Fact]
+    public void AnEndedTrialShowsTheEndedTipAndOneWithDaysLeftShowsNone()
+    {
+        AccountSteps.LogIn("13800000002");
+        Assert.True(World.Shown(AccountSteps.Top + "FreeDayTipPanel/Bg/FreeOut"));
+        Assert.False((bool)World.User("13800000002")["IsFree"]);
+        Assert.False(World.Shown(AccountSteps.Tab + "FreeDayTip"));
+
+        AccountSteps.LogIn("13800000001");
+        World.Wait(0.5f);
+        Assert.False(World.Shown(AccountSteps.Top + "FreeDayTipPanel"));
+        Assert.Equal("试用剩余3天", World.Text(AccountSteps.Tab + "FreeDayTip/Text"));
+    }
+
+    [Fact]
     public void ARestartWithASavedTokenLogsInAndARefusedTokenIsForgotten()
     {
-        AccountSteps.LogIn("13800000001");
+        AccountSteps.LogIn("13900000204");
+        string token = CXMLInfoManager.instance.GetSavedToken(), until = (string)World.User("13900000204")["FreeUntil"];
+        // The server restarts: it forgets the token and the user that the login made.
+        AccountSteps.Server.Tokens.Remove(token);
+        World.Server.Data["users"].AsArray().Remove(World.User("13900000204"));
 
         World.Boot(restart: true);
         Assert.True(World.Until(() => World.Shown(AccountSteps.Home)));
         Assert.True(CUserInfoManager.instance.m_LoginStatus);
         Assert.False(World.Shown(AccountSteps.Login));
-        Assert.Equal("小明", CUserInfoManager.instance.m_UserInfo.StrUserName);
+        Assert.Equal("13900000204", CUserInfoManager.instance.m_UserInfo.StrPhoneNumber);
+        Assert.Equal(until, (string)World.User("13900000204")["FreeUntil"]);
 
-        CXMLInfoManager.instance.UpdateTokenXMLInfo("1.0.forged");
+        // A token whose trial end was moved on is refused.
+        CXMLInfoManager.instance.UpdateTokenXMLInfo(token.Replace(until, "2099-01-01T00:00:00"));
         World.Boot(restart: true);
         Assert.True(World.Until(() => World.Shown(AccountSteps.Login)));
         World.Wait(0.5f);

@@ -144,8 +144,8 @@ public static class World
 
     /// <summary>
     /// Boots to the home page: as a guest through the login page's Skip, or, given a phone, as that
-    /// user of the server's data with the session a login leaves (a token the server knows, then
-    /// event 202 with true).
+    /// user of the server's data with the session a login leaves (a token the server knows, the
+    /// user's info, then event 202 with true).
     /// </summary>
     public static void BootToHome(string phone = null)
     {
@@ -159,6 +159,7 @@ public static class World
         else
         {
             CUserInfoManager.instance.m_UserInfo.m_Token = Token(phone);
+            CUserInfoManager.instance.m_UserInfo = Call(cb => Singleton<PostMgr>.GetInst().GetUserInfo(cb))["data"].GetUserInfo();
             Singleton<EventMgr>.GetInst().EventTrigger<bool>(EventCode.APP_PREPARE_FINISH, true);
         }
         Assert.True(Until(() => Shown("GameManager/UIRoot/Bot/HomePanel")));
@@ -175,7 +176,7 @@ public static class World
         if (user == null && create)
         {
             user = new JsonObject { ["Id"] = users.Count + 1, ["Phone"] = phone, ["NickName"] = "用户" + phone.Substring(7),
-                ["GradeId"] = "null", ["GradeName"] = "", ["FreeDay"] = 7, ["IsFree"] = true };
+                ["GradeId"] = "null", ["GradeName"] = "", ["FreeUntil"] = DateTime.Now.AddDays(7).ToString("s"), ["IsFree"] = true };
             users.Add(user);
         }
         return user;
