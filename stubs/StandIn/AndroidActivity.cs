@@ -1,5 +1,6 @@
 // The stand-in Android activity (what UnityPlayer.currentActivity gives). It records every call
-// made on it, in order, and answers a value-returning call from Answers: method name -> value,
+// made on it, in order, and prints it to the program's output ("android: Switch(token)");
+// it answers a value-returning call from Answers: method name -> value,
 // filled at first use from the setting ANDROID_ACTIVITY ("GetToken=abc;GetClient=dev1;...").
 // A method with no answer returns null (or the type's default).
 using System;
@@ -33,6 +34,7 @@ namespace StandIn
         internal static void Record(string name, object[] args)
         {
             lock (Calls) Calls.Add((name, args ?? new object[0]));
+            Device.Output.WriteLine("android: " + name + "(" + string.Join(", ", args ?? new object[0]) + ")");
         }
 
         internal static T Answer<T>(string name)

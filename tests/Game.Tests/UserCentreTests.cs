@@ -205,6 +205,7 @@ public class UserCentreTests
             World.Input("click " + User + "Menu/Message");
             Assert.Equal("Switch", AndroidActivity.Calls.Single().Name);
             Assert.Equal(new object[] { token }, AndroidActivity.Calls.Single().Args);
+            Assert.Contains("android: Switch(" + token + ")", World.Log.ToString());
 
             World.Input("android GameManager SetToken");
             World.Input("android GameManager GetCurrBookID 12");
