@@ -12,6 +12,7 @@ namespace StandIn.Server
             ShopApi.Register(server);
             QaApi.Register(server);
             GameApi.Register(server);
+            CardApi.Register(server);
         }
     }
 }
