@@ -151,6 +151,7 @@ public static class CStringExt
     public static LessonInfo GetLessonInfo(this JsonData data) { return ToInfo<LessonInfo>(data); }
     public static KnowledgePointInfo GetKnowledgePointInfo(this JsonData data) { return ToInfo<KnowledgePointInfo>(data); }
     public static QueryBookInfo GetQueryBookInfo(JsonData data) { return ToInfo<QueryBookInfo>(data); }
+    public static CardBookInfo GetCardBookInfo(this JsonData data) { return ToInfo<CardBookInfo>(data); }
 
     public static CSearchInfo GetSearchInfo(this JsonData data)
     {
