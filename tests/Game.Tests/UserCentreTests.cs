@@ -170,6 +170,26 @@ public class UserCentreTests
     }
 
     [Fact]
+    public void ACardFromMyCardsTakesTheChosenBook()
+    {
+        OpenUserCentre("13800000001");
+        World.Input("click " + User + "Menu/Card");
+        const string books = Bot + "CardPanel/CardDetialPanel/Books/";
+        Assert.True(World.Until(() => World.Text(Bot + "CardPanel/Cards/Card/Text") == "理科体验卡"));
+        World.Input("click " + Bot + "CardPanel/Cards/Card");
+        Assert.True(World.Until(() => World.Shown(books + "CardBookItem/Pick#3")));
+
+        // With no book chosen nothing is sent.
+        World.Input("click " + Bot + "CardPanel/CardDetialPanel/Use");
+        Assert.Equal("请选择课本！", World.Tip);
+        World.Input("click " + books + "CardBookItem/Pick#2");
+        World.Input("click " + Bot + "CardPanel/CardDetialPanel/Use");
+        Assert.True(World.Until(() => World.Shown(books + "CardBookItem/Owned")));
+        Assert.Equal("科学（三年级下册）", World.Find(books + "CardBookItem/Owned").transform.parent.Find("Name").GetComponent<Text>().text);
+        Assert.Equal(5, (int)World.Server.Data["cards"][0]["UsedBookId"]);
+    }
+
+    [Fact]
     public void LoggingOutFromTheUserCentreAsksFirst()
     {
         OpenUserCentre("13800000001");
