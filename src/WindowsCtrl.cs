@@ -39,12 +39,15 @@ public class WindowsCtrl
 	// 最小窗口
 	public static void AppMinSize()
     {
+        // Off Windows there is no user32: the host's window manager keeps the window.
+        if (!OperatingSystem.IsWindows()) return;
         // Acts on whichever window is in the foreground, which is only this app when it has focus.
         ShowWindow(GetForegroundWindow(), SW_SHOWMINIMIZED);
     }
     // 最大窗口
     public static void AppMaxSize()
     {
+        if (!OperatingSystem.IsWindows()) return;
         ShowWindow(GetForegroundWindow(), SW_SHOWMAXIMIZED);
     }
 	
@@ -65,6 +68,7 @@ public class WindowsCtrl
 	/// </summary>
 	public static void AppWindowText(string text)
 	{
+		if (!OperatingSystem.IsWindows()) return;
 		System.IntPtr hWnd = (System.IntPtr)(Process.GetCurrentProcess().Id);
 		EnumWindows(new EnumWindowsCallBack(EnumWindCallback), hWnd);
 		SetWindowTextW(myWindowHandle__, text);

@@ -197,14 +197,15 @@ public class PcTests
     }
 
     [Fact]
-    public void QuitAndMinimiseReachTheWindowCallsThisSystemLacks()
+    public void MinimisingLeavesThePortalAndQuittingEndsTheProgramTwoSecondsLater()
     {
         Start();
         World.Input("js Destop");
-        Assert.Contains("user32", World.Log.ToString());
+        Assert.True(World.Shown(Portal));
         World.Input("js QuitApp");
-        World.Wait(3);
-        Assert.Equal(2, World.LogCount("DllNotFoundException"));
+        World.Wait(1.5f);
         Assert.False(Engine.QuitRequested);
+        World.Wait(1);
+        Assert.True(Engine.QuitRequested);
     }
 }
