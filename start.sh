@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Builds, starts the stand-in API server on 127.0.0.1 and runs the program, which reads the
-# device's input lines from standard input (see README). Arguments go to the program (--pc).
+# device's input lines from standard input (see README). Arguments go to the program (--pc, --scene NAME).
 set -euo pipefail
 cd "$(dirname "$0")"
 port="${STANDIN_PORT:-5080}"

@@ -6,7 +6,10 @@ using UnityEngine;
 /// <summary>
 /// The program's start, standing in for the engine loading the first scene: it makes the scene's
 /// root objects from their prefabs under Resources/Scene (their scripts wake as in the scene) and
-/// runs the player loop with the device's input. `--pc` starts the PC teaching client's scene.
+/// runs the player loop with the device's input. `--pc` starts the PC teaching client's scene;
+/// `--scene NAME[,NAME]` adds the prefabs Resources/Scene/NAME as roots, as a developer plays a
+/// scene of their own in the editor (Tools: the editor tools and debug scripts; LocalTest: the
+/// local lesson test).
 /// </summary>
 public static class GameStart
 {
@@ -19,15 +22,16 @@ public static class GameStart
 
     public static void Main(string[] args)
     {
-        Boot(System.Array.IndexOf(args, "--pc") >= 0);
+        int scene = System.Array.IndexOf(args, "--scene");
+        Boot(System.Array.IndexOf(args, "--pc") >= 0, scene >= 0 ? args[scene + 1].Split(',') : new string[0]);
         Device.Run();
     }
 
-    public static void Boot(bool pc)
+    public static void Boot(bool pc, params string[] scenes)
     {
         Engine.Reset();
         var roots = new Dictionary<string, GameObject>();
-        foreach (string name in pc ? SceneRoots.Concat(PcSceneRoots) : SceneRoots)
+        foreach (string name in (pc ? SceneRoots.Concat(PcSceneRoots) : SceneRoots).Concat(scenes))
         {
             GameObject root = Object.Instantiate(Resources.Load<GameObject>("Scene/" + name));
             root.name = name;

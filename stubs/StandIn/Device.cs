@@ -6,6 +6,7 @@
 //                       by its full path, for a drop target that shows once the drag begins)
 //   key NAME            press a key (Escape, D, ...) for one frame
 //   android PATH METHOD [ARG]  the native Android host's UnitySendMessage to the object at PATH
+//                       (ARG goes over as the method's parameter type)
 //   net on|off          the device's network reachability
 //   wait SECONDS        let the given seconds of game time pass
 //   show                print the active objects with their texts
@@ -40,7 +41,7 @@ namespace StandIn
             Commands["type"] = a => Pointer.Type(Require(a, 1), a.Length > 2 ? string.Join(" ", a.Skip(2)) : "");
             Commands["drag"] = a => Pointer.Drag(Require(a, 1), Require(a, 2, true));
             Commands["key"] = a => Pointer.Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
-            Commands["android"] = a => Require(a, 1).SendMessage(a[2], a.Length > 3 ? string.Join(" ", a.Skip(3)) : null);
+            Commands["android"] = a => Android(Require(a, 1), a[2], a.Length > 3 ? string.Join(" ", a.Skip(3)) : null);
             Commands["net"] = a => Application.internetReachability = a.Length > 1 && a[1] == "off"
                 ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
             Commands["wait"] = a => s_WaitUntil = Time.time + float.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture);
@@ -65,6 +66,16 @@ namespace StandIn
         {
             string last = path.Split('/').Last();
             return Engine.ActiveSceneObjects().Where(g => PathOf(g).EndsWith("/" + path) || PathOf(g) == path || (path.IndexOf('/') < 0 && g.name == last)).ToList();
+        }
+
+        /// <summary>
+        /// The host's message carries text: the device hands it over as the type of the parameter
+        /// the receiving method takes (a bool, a number), e.g. `android Encry HandleAll true`.
+        /// </summary>
+        static void Android(GameObject go, string method, string arg)
+        {
+            Type type = go.GetComponents<MonoBehaviour>().Select(c => Engine.FindMethod(c.GetType(), method, 1)).FirstOrDefault(m => m != null)?.GetParameters()[0].ParameterType;
+            go.SendMessage(method, arg != null && type != null && type.IsPrimitive ? Convert.ChangeType(arg, type, System.Globalization.CultureInfo.InvariantCulture) : arg);
         }
 
         static GameObject Require(string[] args, int index, bool orHidden = false)

@@ -32,7 +32,7 @@ namespace UnityEngine
 
         public static Object Create(Type t, string name)
         {
-            if (t == typeof(Texture)) t = typeof(Texture2D);
+            if (t == typeof(Texture) || t == typeof(Texture2D)) return new Texture2D(2, 2) { name = name };
             if (t == typeof(Sprite)) return Sprite.Create(new Texture2D(2, 2) { name = name }, new Rect(0, 0, 2, 2), Vector2.one * 0.5f, name);
             if (t == typeof(Material)) return new Material((Shader)null) { name = name };
             if (t == typeof(AudioClip)) return AudioClip.Create(name, 44100, 1, 44100, false);

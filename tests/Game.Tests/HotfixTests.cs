@@ -218,12 +218,7 @@ public class HotfixTests
         conf["Base"]["others"][0]["initABAssets"] = J("[['k3/android/k3.unity3d',['K3'],'']]").ToJson();
         World.PutLocal("KnowledgePointConfs/k3.json", conf.ToJson());
 
-        var go = new GameObject("LocalTest");
-        go.AddComponent<LoadAB>();
-        Main main = go.AddComponent<Main>();
-        main.isLocalTest_ = true;
-        main.localPlatform_ = RuntimePlatform.Android;
-        main.localKPoint_ = "k3";
+        World.Boot(true, false, "LocalTest");
 
         Assert.True(World.Until(() => World.Text("LocalTest/K3(Clone)/Text") == "本地课件"));
         Assert.Equal(lua, File.ReadAllText(World.Persistent("LuaScripts/k3/Main.lua")));

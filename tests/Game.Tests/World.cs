@@ -55,9 +55,10 @@ public static class World
     }
 
     /// <summary>
-    /// Starts the program as the start command does. A restart keeps the device's data folder.
+    /// Starts the program as the start command does (with `--scene` for scenes). A restart keeps
+    /// the device's data folder.
     /// </summary>
-    public static void Boot(bool restart = false, bool pc = false)
+    public static void Boot(bool restart = false, bool pc = false, params string[] scenes)
     {
         if (!restart && Directory.Exists(s_DataDir))
         {
@@ -71,7 +72,7 @@ public static class World
         Singleton<EventMgr>.GetInst().Clear();
         Pointer.Reset();
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        GameStart.Boot(pc);
+        GameStart.Boot(pc, scenes);
         for (int i = 0; i < 3; i++) Engine.Step();
     }
 
