@@ -163,11 +163,12 @@ public class KnowleageWindow : BasePanel
     protected override void Start()
     {
         base.Start();
-        // Quitting also ends the record that was started for the current knowledge point.
+        // Quitting also ends the reading and the record that were started for the current knowledge point.
         btnQuit.onClick.AddListener(() =>
         {
             Utils.Quit();
             Singleton<DataRecordPoint>.GetInst().EndRecord(Singleton<DataRecordPoint>.GetInst().StartRecordId);
+            Singleton<PostMgr>.GetInst().EndReadBook(CUserInfoManager.instance.m_CurrKID);
         });
 
         // The voice toggle keeps its sprite and the stored user setting in step, then notifies

@@ -300,7 +300,7 @@ public class LessonTests
 
         search.Ended = false;
         World.Input("click " + Window + "/Top/Quit");
-        Assert.True(World.Until(() => search.Ended));
+        Assert.True(World.Until(() => search.Ended && Server.Reading.Last() == (Phone, "end", 201)));
     }
 
     [Fact]
