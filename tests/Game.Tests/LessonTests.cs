@@ -318,7 +318,8 @@ public class LessonTests
     public void ASilentCodeKeepsTheLoadingScreenUntilItTimesOut()
     {
         Start();
-        Open(203);
+        BrowseSteps.SearchFor("曾侯乙编钟");
+        World.Input("click " + BrowseSteps.Bot + "SearchPanel/Result/Scroll/Content/SearchResultItem");
         Assert.True(World.Until(() => Server.LessonRequests.Last() == 203));
         World.Wait(1);
         Assert.True(World.Shown(Loading));
