@@ -443,15 +443,22 @@ public class CKnowledgePointWindowSports : MonoBehaviour
 	}
 	void PauseAudioOnDrag()
 	{
-
+		BroadcastSprottAudioStop();
 	}
 
+	/// <summary>
+	/// Plays the routine's audio from the animation's time; it is paused first, so a source that is
+	/// still playing is moved, not restarted.
+	/// </summary>
 	void ResumeAudioOnDrag()
 	{
+		PauseAudioOnDrag();
+		BroadcastSprottAudioPlay(anim[allAnimData.allAnim].time);
 	}
 
 	void SetAudioTimeOnDrag()
 	{
+		CKnowledgeManager.instance.m_CKAudioManager.ChangeAudioTime_RealTime(anim[allAnimData.allAnim].time);
 	}
 
 	public void SliderClick()

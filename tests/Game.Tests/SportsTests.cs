@@ -78,6 +78,8 @@ public class SportsTests
         World.Input("drag " + Bottom + "/Slider " + Bottom + "/Reset");
         Assert.InRange(SliderValue, 0.75f, 0.77f);
         Assert.InRange(Clip("djt_all").time, 0.75f, 0.78f);
+        Assert.True(Sound(40).isPlaying);
+        Assert.InRange(Sound(40).time, Clip("djt_all").time - 0.01f, Clip("djt_all").time + 0.07f);
 
         Assert.True(World.Until(() => SliderValue == 1));
         World.Wait(0.2f);
