@@ -41,6 +41,7 @@ public class SearchResultItem : MonoBehaviour
             if (info.m_Free)
             {
                 CUserInfoManager.instance.m_CurrKID = info.m_KId;
+                CUserInfoManager.instance.m_CurrKnowledgeName = info.m_KName;
                 CUserInfoManager.instance.m_CurrBID = info.m_BookId;
                 CUserInfoManager.instance.m_RecordEnterKnowledgeType = eRecordEnterKnowledgeType.eSearch;
                 Singleton<EventMgr>.GetInst().EventTrigger<int>(3001, info.m_KId);

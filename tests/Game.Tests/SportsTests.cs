@@ -32,12 +32,11 @@ public class SportsTests
 
     static string Blackboard => World.Text(Sports + "/Blackboard/Text");
 
-    /// <summary>Opens a knowledge point as a catalogue point does and waits until it is loaded.</summary>
-    static void Open(int kid, string name)
+    /// <summary>Opens the knowledge point the search finds by its name and waits until it is loaded.</summary>
+    static void Open(string name)
     {
-        CUserInfoManager.instance.m_CurrKnowledgeName = name;
-        CUserInfoManager.instance.m_RecordEnterKnowledgeType = eRecordEnterKnowledgeType.eSearch;
-        World.OpenKnowledgePoint(kid);
+        BrowseSteps.SearchFor(name);
+        Click(BrowseSteps.Bot + "SearchPanel/Result/Scroll/Content/SearchResultItem");
         Assert.True(World.Until(() => World.Shown(Loading)));
         Assert.True(World.Until(() => !World.Shown(Loading)));
         World.Wait(0.2f);
@@ -49,7 +48,7 @@ public class SportsTests
     public void TheGymnasticsLessonPlaysPausesScrubsAndHoldsTheLastPose()
     {
         World.BootToHome();
-        Open(401, "第九套广播体操");
+        Open("第九套广播体操");
         Assert.True(World.Shown(Window) && World.Shown(Sports));
         Assert.Contains("共九节", Blackboard);
         Assert.True(World.Shown(Bottom + "/Play") && World.Shown(Bottom + "/DecoStart") && World.Shown(Bottom + "/Slider"));
@@ -93,7 +92,7 @@ public class SportsTests
 
         Click(Window + "/Top/Quit");
         World.Wait(0.1f);
-        Assert.True(World.Shown(Home));
+        Assert.True(World.Shown(BrowseSteps.Bot + "SearchPanel"));
         Assert.False(World.Shown(Sports));
         Assert.Equal(0, CKnowledgeManager.instance.m_KnowledgeModelManager.transform.childCount);
     }
@@ -102,7 +101,7 @@ public class SportsTests
     public void ADecomposedSegmentPlaysWithItsTextCamerasAndLabelsWhoseBulbOpensItsContent()
     {
         World.BootToHome();
-        Open(401, "第九套广播体操");
+        Open("第九套广播体操");
         Click(Bottom + "/DecoStart");
         Assert.True(World.Shown(Bottom + "/DecoEnd") && World.Shown(Bottom + "/Clock"));
         Assert.False(World.Shown(Bottom + "/Slider") || World.Shown(Bottom + "/Play"));
@@ -155,7 +154,7 @@ public class SportsTests
             {
                 lesson["WebGltfUrl"] = routine;
                 World.BootToHome();
-                Open(401, "广播体操");
+                Open("广播体操");
                 Click(Bottom + "/DecoStart");
                 World.Wait(1.5f);
                 Click(Bottom + "/DecoSlider/2");
@@ -175,7 +174,7 @@ public class SportsTests
             // start.
             lesson["WebGltfUrl"] = "xyz";
             World.BootToHome();
-            Open(401, "广播体操");
+            Open("广播体操");
             Click(Bottom + "/DecoStart");
             World.Wait(1.5f);
             Click(Bottom + "/DecoSlider/2");
@@ -193,7 +192,7 @@ public class SportsTests
     public void ASegmentsOnlyLessonStepsThroughItsSegmentsWithTheirNarration()
     {
         World.BootToHome();
-        Open(403, "前滚翻");
+        Open("前滚翻");
         Assert.True(World.Shown(Bottom + "/SpecialPre") && World.Shown(Bottom + "/SpecialNext") && World.Shown(Bottom + "/Play"));
         Assert.False(World.Shown(Bottom + "/DecoStart") || World.Shown(Bottom + "/HideLabel") || World.Shown(Bottom + "/ShowLabel"));
         Assert.Contains("蹲撑", Blackboard);
@@ -229,7 +228,7 @@ public class SportsTests
     public void TheSportExamLessonOpensInPortraitWithItsPagesModesAndTexts()
     {
         World.BootToHome();
-        Open(402, "立定跳远");
+        Open("立定跳远");
         Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
         Assert.False(World.Shown(Window) || World.Shown(Home));
         Assert.Equal("立定跳远", World.Text(MainPage + "/Top/Title"));
@@ -301,7 +300,7 @@ public class SportsTests
     public void AnExamLabelsBulbOpensItsContentOrRaisesItsEvent()
     {
         World.BootToHome();
-        Open(402, "立定跳远");
+        Open("立定跳远");
         Click(MainPage + "/Item1/Entry");
         Click(Controller + "/Bottom/Mode");
         Click(Controller + "/Bottom/Next");
