@@ -229,6 +229,7 @@ public class CKSportController : MonoBehaviour,IOcInterface
         // Hiding the panel puts it back into continuous mode with a rewound index, so it always
         // reopens in the same state.
         mode = false;
+        modeText.text = "连续动作";
         m_isfirst = true;
         OcUIObj(mode);
         Txt_play.text = "播放";

@@ -283,6 +283,7 @@ public class SportsTests
 
         Click(MainPage + "/Item2/Entry");
         Assert.True(Visible(90) && Visible(20));
+        Assert.Equal("连续动作", World.Text(Controller + "/Bottom/Mode/Text"));
         Assert.Contains("满分", World.Text(Ui + "/SportText90/Content"));
         Click(Ui + "/SportText90/Close");
         Assert.False(Visible(90));
