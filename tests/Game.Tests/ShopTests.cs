@@ -145,8 +145,7 @@ public class ShopTests
 
         World.Input("click " + Pay + "/Pay");
         Assert.Equal("请选择支付方式", World.Tip);
-        World.Input("click " + Pay + "/Mid/PayType/Alipay");
-        World.Input("click " + Pay + "/Pay");
+        PayByAlipay();
         Assert.True(World.Until(() => World.Shown(BrowseSteps.Top + "PayDefaetTipWindow")));
         JsonObject order = Shop.Sessions[token].Orders.Single();
         Assert.Equal(new[] { 2, 3, 5, 6 }, order["Books"].AsArray().Select(b => (int)b["BookId"]));
@@ -179,8 +178,7 @@ public class ShopTests
         Assert.Empty(CUserInfoManager.instance.m_OrderInfo.m_StrShopCarID);
 
         World.Input("net on");
-        World.Input("click " + Pay + "/Mid/PayType/Alipay");
-        World.Input("click " + Pay + "/Pay");
+        PayByAlipay();
         Assert.True(World.Until(() => World.Shown(BrowseSteps.Top + "PayDefaetTipWindow")));
         Assert.Equal(2, (int)Shop.Sessions[token].Orders.Single()["Books"][0]["BookId"]);
     }
