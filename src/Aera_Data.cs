@@ -54,7 +54,7 @@ public class Aera_Data : MonoBehaviour, IBeginDragHandler, IDragHandler
 		data = json["data"];
 		// Three blank entries pad each end so the first and last district can reach the centre
 		// row. With 5 districts there are 11 entries, and 0–2 and 8–10 are blank.
-		for (int i = 0; i < data.Count + 6; i++)
+		for (int i = 0; i < Mathf.Max(data.Count + 6, _itemNum); i++)
 		{
 			if (i < 3 || i > data.Count - 1 + 6 - 3)
 			{
