@@ -388,6 +388,12 @@ public class CABManager : MonoBehaviour
             DebugHelper.Log("AssetBundle从网络加载-->" + requester.url);
             //联网下载到的bundle存储到本地
             var datas = webRequest.downloadHandler.data;
+            if (!string.IsNullOrEmpty(webRequest.error) || webRequest.responseCode >= 400 || datas == null)
+            {
+                DebugHelper.LogError("AssetBundle下载失败-->" + requester.url + "," + webRequest.responseCode + "," + webRequest.error);
+                ABOnLoaded(null, requester.url);
+                yield break;
+            }
             var localABPath = HttpCode.writeableFilePath + "/knowledge/";
             if (!Directory.Exists(localABPath))
             {
