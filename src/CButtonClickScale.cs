@@ -23,8 +23,8 @@ public class CButtonClickScale : MonoBehaviour,
     protected bool isClickLock_;
 
     /// <summary>
-    /// Without a target, the component scales itself. Before Start runs, the target can still be
-    /// null.
+    /// Without a target, the component scales itself. OnEnable also sets this fallback, as it runs
+    /// before Start.
     /// </summary>
     private void Start()
     {
@@ -35,11 +35,15 @@ public class CButtonClickScale : MonoBehaviour,
     }
 
     /// <summary>
-    /// OnEnable runs before Start, so ResetDefault reads m_DoScaleTarget before its fallback is
-    /// set. With no target assigned, this throws.
+    /// OnEnable runs before Start, so the self-target fallback is set here before ResetDefault
+    /// reads m_DoScaleTarget.
     /// </summary>
     private void OnEnable()
     {
+        if (m_DoScaleTarget == null)
+        {
+            m_DoScaleTarget = this.gameObject;
+        }
         ResetDefault();
     }
 
