@@ -68,6 +68,7 @@ public class CKButton : MonoBehaviour
             {
                 m_highlightedSprite = sprite;
                 spriteState.highlightedSprite = m_highlightedSprite;
+                m_Button.spriteState = spriteState;
             });
         }
         else
@@ -80,6 +81,7 @@ public class CKButton : MonoBehaviour
             {
                 m_pressedSprite = sprite;
                 spriteState.pressedSprite = m_pressedSprite;
+                m_Button.spriteState = spriteState;
             });
         }
         else
