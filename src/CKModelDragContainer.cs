@@ -68,7 +68,7 @@ public class CKModelDragContainer : MonoBehaviour, IOcInterface
                     m_z = 0;
                     // The offset keeps the grab point under the cursor, so the object does not
                     // jump to the mouse position.
-                    offset = hideLook.transform.position - m_Camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x,
+                    offset = m_target.transform.position - m_Camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x,
                         Input.mousePosition.y, m_z));
                     // Only the matching target square keeps its collider, so the dragged model can
                     // trigger only its own square.
