@@ -306,8 +306,9 @@ public class CKModelLabel : MonoBehaviour,IOcInterface
                 Debug.LogError("没有查找到目标对象：" +m_currModelLabelInfo.m_TargetID + "////" +m_currModelLabelInfo.m_TargetPath);
             }
         }
-        // Target is only replaced when it is null, so a target from an earlier label stays in use.
-        if (Target == null)
+        // Without a child path the target object itself is used; a failed child lookup only fills
+        // an empty Target.
+        if (m_currModelLabelInfo.m_TargetPath.Length == 0 || Target == null)
         {
             Target = CKnowledgeManager.instance.GetKnowledgeTargrt(m_currModelLabelInfo.m_TargetID);
         }
