@@ -190,6 +190,7 @@ public class CKPlayerProgress : MonoBehaviour,IOcInterface
         {
             //播放考虑上来播放进度条为0的情况下
             CKEventManager.instance.NotifyKListener(m_PlayerProgressInfo.m_SliderEventInfo[0].m_EventID); ;
+            savaID = m_PlayerProgressInfo.m_SliderEventInfo[0].m_EventID;
 
             isFirstOpen = !isFirstOpen;
         }
