@@ -147,7 +147,8 @@ public class CKSlider : MonoBehaviour, IDragHandler, IPointerDownHandler, IPoint
         }
         else if (value >= 1)
         {
-			CKEventManager.instance.NotifyKListener(Points[0].m_EndEventID);
+			if (Points.Count > 0)
+				CKEventManager.instance.NotifyKListener(Points[0].m_EndEventID);
             OnEndButtonCallback?.Invoke();
         }
 
