@@ -257,17 +257,18 @@ public class CKSpecialChemistryInteractivePanel : MonoBehaviour
         if (isPlayingAnim && !m_ExperiAnim.isPlaying)
         {
             isPlayingAnim = false;
+            bool advanceState = isActiveNextState;
+            // Reset so a later non-advancing animation does not move the stage.
+            isActiveNextState = false;
             if (playFinishAction != null)
             {
                 playFinishAction();
             }
-            if (isActiveNextState)
+            if (advanceState)
             {
                 currentStateIdx++;
                 ActiveState(currentStateIdx);
             }
-            // Reset so a later non-advancing animation does not move the stage.
-            isActiveNextState = false;
         }
     }
 
