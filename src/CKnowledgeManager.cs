@@ -1552,14 +1552,14 @@ public class CKnowledgeManager:MonoBehaviour
 			int allTextId ;
 			int allAudioId;
 			int allCameraId;
-			// The speed stays 1 only until TryParse runs. A missing or bad value then sets it to
-			// 0.
+			// The speed stays 1 when the value is missing or bad.
 			float allAnimSpeed = 1;
 
 			int.TryParse( ModelCurr["alltextid"].ToString(), out allTextId);
 			int.TryParse ( ModelCurr["allaudioid"].ToString(),out allAudioId);
 			int.TryParse(ModelCurr["allcameraid"].ToString(),out allCameraId);
-			float.TryParse(ModelCurr["allanimspeed"].ToString(),out allAnimSpeed);
+			if(!float.TryParse(ModelCurr["allanimspeed"].ToString(),out allAnimSpeed))
+				allAnimSpeed = 1;
 
 
 			string text = "";
@@ -1992,9 +1992,10 @@ public class CKnowledgeManager:MonoBehaviour
 
 				if(m_KnowledgeTargrts[ci.m_id].GetComponent<CameraControl>()!= null)
 				{
-					// This needs a rig found above. The world placement is then replaced by the
-					// configured local pose two lines below.
-					m_KnowledgeTargrts[ci.m_id].transform.position = modelAction.transform.position + followBia_ - m_KnowledgeTargrts[ci.m_id].transform.forward*1;
+					// This placement is used only when a rig was found above. The world placement
+					// is then replaced by the configured local pose two lines below.
+					if(null != modelAction)
+						m_KnowledgeTargrts[ci.m_id].transform.position = modelAction.transform.position + followBia_ - m_KnowledgeTargrts[ci.m_id].transform.forward*1;
 					m_KnowledgeTargrts[ci.m_id].GetComponent<CameraControl>().ResetControl();
 					m_KnowledgeTargrts[ci.m_id].transform.localRotation = Quaternion.Euler(ci.m_DefaultRotation);
 					m_KnowledgeTargrts[ci.m_id].transform.localPosition = ci.m_DefaultPosition;
