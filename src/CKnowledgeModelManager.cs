@@ -252,6 +252,13 @@ public class CKnowledgeModelManager : MonoBehaviour
                 return;
             }
 
+            if (ab == null)
+            {
+                DebugHelper.LogError("GetAssetBundle Error : ab == null-->" + info.m_ModelUrl);
+                Singleton<EventMgr>.GetInst().EventTrigger(3007);
+                return;
+            }
+
             Vector3 vector3 = go.transform.localScale;
 
             // The bundle is kept here for a later unload and also stored under its URL, and only
