@@ -295,6 +295,8 @@ public class CKnowledgePointWindowSports : MonoBehaviour
 			{
 				SetDecoAnim(0);
 				specialIndex = 0;
+				maxAnimCount = decomposeAnimDataList[0].loopNum;
+				isCrossFade = decomposeAnimDataList[0].isFade;
 				CKnowledgeManager.instance.SetDecoAnimState(decomposeAnimDataList[curAnimIndex], 0, false);
 				anim.clip = anim.GetClip(decomposeAnimDataList[curAnimIndex].animName);
 				anim[decomposeAnimDataList[curAnimIndex].animName].speed = 0;
@@ -938,9 +940,11 @@ public class CKnowledgePointWindowSports : MonoBehaviour
 	{
 		curAnimIndex = index;
 		curCamIndex = 0;
+		isPauseDeco = false;
 		if (decomposeAnimDataList.Count > index)
 		{
 			maxAnimCount = decomposeAnimDataList[index].loopNum;
+			isCrossFade = decomposeAnimDataList[index].isFade;
 			if (CKnowledgeManager.instance.GetIsAutoPlay(decomposeAnimDataList[curAnimIndex].audioId))
 			{
 				CKnowledgeManager.instance.SetAudioForSports(decomposeAnimDataList[curAnimIndex].audioId);
