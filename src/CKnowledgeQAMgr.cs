@@ -146,6 +146,11 @@ public class CKnowledgeQAMgr : MonoBehaviour
             if (lsData.Count > 0 && !string.IsNullOrEmpty(path))
             {
                 pageObject = Resources.Load(path) as GameObject;
+                if (pageObject == null)
+                {
+                    DebugHelper.LogError($"根据路径无法构建面板：id={panelID},path={path}");
+                    return null;
+                }
                 pageObject = Instantiate(pageObject, m_UIParent.transform);
                 pageObject.SetActive(true);
                 pageObject.name = Path.GetFileNameWithoutExtension(path) + "_" + panelID;
@@ -293,8 +298,13 @@ public class CKnowledgeQAMgr : MonoBehaviour
             {
                 // The explain page takes its prefab path from its own entry, so different explain
                 // pages can use different prefabs.
-                string path = (string)jsonData1["path"];
-                pageObject = Resources.Load(path) as GameObject;
+                string path = jsonData1.Contains("path") ? (string)jsonData1["path"] : string.Empty;
+                pageObject = string.IsNullOrEmpty(path) ? null : Resources.Load(path) as GameObject;
+                if (pageObject == null)
+                {
+                    DebugHelper.LogError($"根据路径无法构建面板：id={panelID},path={path}");
+                    return null;
+                }
                 pageObject = Instantiate(pageObject, m_UIParent.transform);
                 pageObject.SetActive(true);
                 pageObject.name = Path.GetFileNameWithoutExtension(path) + "_" + panelID;
