@@ -183,7 +183,7 @@ public class CUserInfo
     private bool isTeacher = false;
 	public bool IsTeacher { get { return isTeacher; } set
         {
-            isTeacher = false;
+            isTeacher = value;
         }
     }
 
