@@ -203,8 +203,9 @@ public class CatalogPanel : BasePanel
         {
             if (value)
             {
-                // Intro pictures are allocated every time this toggle turns on, and they are only
-                // freed by ClearAllRes in OnEnter.
+                // Intro pictures are rebuilt every time this toggle turns on; the previous set is
+                // returned to the pool first, and ClearAllRes in OnEnter frees them as well.
+                Free(m_IntroItems, m_IntroItemPool);
                 SetImages(bookImages);
                 SetIntroSize();
             }

@@ -459,6 +459,10 @@ public class BrowseTests
         Assert.False(World.Shown(Catalog + "/All/Content/Catalog"));
         Assert.True(World.Until(() => BrowseSteps.All(Catalog + "/All/Content/Intro/Descr", "IntroItem")
             .Count(i => i.GetComponent<Image>().sprite != null) == 1));
+        World.Input("click " + Catalog + "/All/Content/Tabs/Catalog");
+        World.Input("click " + Catalog + "/All/Content/Tabs/Intro");
+        World.Wait(0.5f);
+        Assert.Single(BrowseSteps.All(Catalog + "/All/Content/Intro/Descr", "IntroItem"));
 
         World.Input("click " + Catalog + "/Back");
         Assert.True(World.Until(() => BrowseSteps.Page() == "HomePanel"));
