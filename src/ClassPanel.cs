@@ -95,7 +95,7 @@ public class ClassPanel : BasePanel
         m_Btn_GoTop.onClick.AddListener(() =>
         {
             m_SRect_Book.verticalNormalizedPosition = 1f;
-            RefreshData();
+            RefreshData(mCurrSizerItems);
             m_Btn_GoTop.gameObject.SetActive(false);
         });
     }
@@ -165,9 +165,11 @@ public class ClassPanel : BasePanel
     }
 
     [SerializeField] private List<QueryBookInfo> mCurrBookList;
+    private List<SizerItem> mCurrSizerItems;
 
     private void RefreshData(List<SizerItem> items = null, bool value = true)
     {
+        mCurrSizerItems = items;
         // All live items go back to the pool before the list is replaced, so no item keeps showing
         // a stale book.
         foreach (var i in mNowShowItems.Keys)
