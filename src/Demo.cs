@@ -19,7 +19,8 @@ public class Demo : MonoBehaviour, ITargetMove
             m_BoxCollider.isTrigger = true;
         }
 
-        if (gameObject.GetComponent<Rigidbody>() == null)
+        m_Rig = gameObject.GetComponent<Rigidbody>();
+        if (m_Rig == null)
         {
             m_Rig = gameObject.AddComponent<Rigidbody>();
             m_Rig.useGravity = false;
