@@ -23,6 +23,7 @@ public class Drop : MonoBehaviour,IBeginDragHandler, IDragHandler, IEndDragHandl
     void Awake() {
         rectTransfrom = GetComponent<RectTransform>();
         imgRect = GetComponent<Image>();
+        img = imgRect;
         // The scale factor comes from the CKUIManager canvas. Awake throws if that object is not
         // in the scene.
         canvas = FindObjectOfType<CKUIManager>().GetComponent<Canvas>();
@@ -31,10 +32,10 @@ public class Drop : MonoBehaviour,IBeginDragHandler, IDragHandler, IEndDragHandl
 
     public void Init(GridDropInfo info)
     {
-        // The sprite callback ignores the success flag and writes to img, which is never assigned
-        // here.
+        // The sprite callback writes to img, the chip's own Image, only when the download succeeds.
         Singleton<NetworkMgr>.GetInst().GetSprite(info.img, (isSuccees, msg, sprite) =>
         {
+                if (!isSuccees) return;
            
                 img.sprite = sprite;
                 img.SetNativeSize();
