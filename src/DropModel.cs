@@ -199,7 +199,10 @@ public class DropModel : CommonModelDrag
         //设置旋转90
         this.gameObject.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, -90));
                     
-        m_Next.gameObject.SetActive(true);
+        if (m_Next != null)
+        {
+            m_Next.gameObject.SetActive(true);
+        }
         img_Table.SetActive(true);
     }
     public void AScienceModelMethod()
@@ -240,8 +243,11 @@ public class DropModel : CommonModelDrag
            if (scienceModelManager.IsAttainLenght())
            {
                //物体全部生成显示按钮，让物体可以再进行
-               AutoButton.interactable =true;
-               AutoButton.gameObject.SetActive(false);
+               if (AutoButton != null)
+               {
+                   AutoButton.interactable =true;
+                   AutoButton.gameObject.SetActive(false);
+               }
                //停止协程
                StopCoroutine(AutoGeneratrObject());
                CompletionStatus();
