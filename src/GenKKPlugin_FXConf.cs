@@ -66,7 +66,7 @@ public class GenKKPlugin_FXConf : MonoBehaviour
         // Only click has its speed scaled; correct and error use 1, so their stored speeds equal
         // the current ones.
         List<float> speeds = new List<float>() { 
-             clickSpeedScale_, 1, 1
+             0.1f, 1, 1
         };
         List<ParticleSystem> pss = new List<ParticleSystem>() { 
             click_, correct_, error_ 
