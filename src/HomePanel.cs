@@ -332,12 +332,13 @@ public class HomePanel : BasePanel
             datas.Add(tempInfo);
         }
 
-        // Find returns null for a name that is absent, so subjectInfoList can then hold null
-        // entries.
+        // Find returns null for a name that is absent; such names are skipped, and subjects with
+        // other names are not shown.
         string[] tempNames = {"化学", "科学", "物理", "历史", "地理", "体育"};
         for(int i = 0; i < tempNames.Length; i++)
         {
             CSubjectInfo tempInfo = datas.Find(info=>info.m_strSubjectName == tempNames[i]);
+            if (tempInfo == null) continue;
             datas.Remove(tempInfo);
             subjectInfoList.Add(tempInfo);
         }
