@@ -22,7 +22,7 @@ public class HotAbLoader : IAbLoader
             yield break;
         }
         //加载指定的ab包中name路径 resouses 
-        AssetBundleRequest abRequest = bundle.LoadAllAssetsAsync<GameObject>();
+        AssetBundleRequest abRequest = bundle.LoadAllAssetsAsync<T>();
         while (!abRequest.isDone)
         {
             if (abRequest.progress != 1)
@@ -78,6 +78,7 @@ public class HotAbLoader : IAbLoader
         if (bundle == null)
         {
             Debug.LogError("IAbLoader: 下载的ab包为空, " + uri);
+            callback(result);
             yield break;
         }
         result.obj = bundle;
