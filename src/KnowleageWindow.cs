@@ -249,10 +249,10 @@ public class KnowleageWindow : BasePanel
         VLog.LogError("veldalix-knowleagelist[Index].FREE---" + knowleagelist[Index].FREE);
         // In H5 builds, items flagged FREE cannot be opened. Index is moved back by one against
         // knowIndex (Pre adds 1, Next subtracts 1). After a Next that wrapped from the last item
-        // to 0, this gives -1, not the last index.
+        // to 0, this goes back to the last index.
         if (knowleagelist[Index].FREE && CGameManager.instance.isH5)
         {
-            Index = (int) knowIndex == 0 ? Index + 1 : Index - 1;
+            Index = (int) knowIndex == 0 ? Index + 1 : (Index == 0 ? knowleagelist.Count - 1 : Index - 1);
             MonoSingleton<CommonTips>.GetInst().TipKnowleage("您想查看的知识点\n需要购买才能查看!");
             return;
         }
