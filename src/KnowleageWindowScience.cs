@@ -306,9 +306,8 @@ public class KnowleageWindowScience : BasePanel
         //上一个
         btnPre.onClick.AddListener(() =>
         {
-            // Only index 0 is guarded. With Index still -1 because the current ID was not in the
-            // list, this decrements to -2 and NewPoint indexes out of range.
-            if (Index == 0)
+            // Index 0, or -1 when the current ID was not in the list, stops here with the tip.
+            if (Index <= 0)
             {
                 MonoSingleton<CommonTips>.GetInst().ShowTips("当前知识点为第一个知识点！");
                 return;
@@ -320,8 +319,12 @@ public class KnowleageWindowScience : BasePanel
         btnNext.onClick.AddListener(() =>
         {
             // Next wraps from the last entry to the first, while previous stops at the first with
-            // a tip, so stepping is asymmetric. If the book list was empty or the current ID was
-            // never found, Index stays -1 and Count - 1 is also -1, so the wrap sets Index to 0.
+            // a tip, so stepping is asymmetric. An empty book list does nothing; if the current ID
+            // was never found, Index stays -1 and the next press moves to the first entry.
+            if (knowleagelist.Count == 0)
+            {
+                return;
+            }
             if (Index == knowleagelist.Count - 1)
             {
                 Index = 0;
