@@ -17,7 +17,7 @@ public class ListenEventManager
         int nTemp = 0;
         // A value of -1 drains the queue until it is empty; any other value caps the loop by a
         // counter.
-        while (nMaxAction == -1 || (nTemp = nTemp + 1) < nMaxAction)
+        while (nMaxAction == -1 || (nTemp++) < nMaxAction)
         {
             if (!UpdateAction())
             {
@@ -233,6 +233,10 @@ public class ListenEventManager
                 else
                 {
                     callbackFun.Invoke();
+                    if (i >= calllbackList.Count || calllbackList[i] != callbackFun)
+                    {
+                        --i;
+                    }
                 }
             }
         }
@@ -255,6 +259,10 @@ public class ListenEventManager
                 else
                 {
                     callbackFun.Invoke(arg1);
+                    if (i >= calllbackList.Count || calllbackList[i] != callbackFun)
+                    {
+                        --i;
+                    }
                 }
             }
         }
