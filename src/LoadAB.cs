@@ -96,7 +96,10 @@ public class LoadAB : MonoBehaviour
 				// Example: book "b1" with bundle "ui" reads
 				// persistentDataPath/Books/b1/AssetBundles/ui.
 				var bundle = LoadBundle(string.Format("{0}/{1}", ABRootPath_Persistent(book), ab_key));
-				bundles_.Add(ab_key, bundle);
+				if (null != bundle)
+				{
+					bundles_.Add(ab_key, bundle);
+				}
 			}
 
 			foreach (var info in loadABInfos_)
@@ -128,9 +131,13 @@ public class LoadAB : MonoBehaviour
 
 	private AssetBundle LoadBundle(string url)
 	{
-		// ReadBytes_Stream returns null when the file does not exist, and that null is handed to
-		// LoadFromMemory.
-		return AssetBundle.LoadFromMemory(LocalDBMgr.ReadBytes_Stream(url));
+		// ReadBytes_Stream returns null when the file does not exist; no bundle is loaded then.
+		var bytes = LocalDBMgr.ReadBytes_Stream(url);
+		if (null == bytes)
+		{
+			return null;
+		}
+		return AssetBundle.LoadFromMemory(bytes);
 	}
 
 	/// <summary>
