@@ -22,6 +22,7 @@ public class LoadingPanel : BasePanel
     private bool isEnterKnowledge = false;
     private bool isLoadingFinish = false;
     private bool isKCameraOpen = false;
+    private bool isKnowledgeTriggered = false;
 
     protected override void Awake()
     {
@@ -60,6 +61,7 @@ public class LoadingPanel : BasePanel
         InvokeRepeating("PlayImgAnimation", 0f, animSpeed);
 
         isKCameraOpen = false;
+        isKnowledgeTriggered = false;
         // Event 112 is registered only while the panel is shown and is removed again in OnExit.
         Singleton<EventMgr>.GetInst().AddEventListener(112, KCameraOpen);
     }
@@ -168,13 +170,14 @@ public class LoadingPanel : BasePanel
         {
             m_currValue += 0.01f;
             // The panel closes only once the slider is full and event 112 has arrived; event 3002
-            // fires as well when the knowledge flag is set and the type is not "0".
+            // fires once as well when the knowledge flag is set and the type is not "0".
             if (m_currValue >= 1)
             {
                 m_currValue = 1;
                 //尝试进入知识库
-                if (isEnterKnowledge&& CUserInfoManager.instance.m_nCurrKnowledgeType != "0")
+                if (isEnterKnowledge&& !isKnowledgeTriggered && CUserInfoManager.instance.m_nCurrKnowledgeType != "0")
                 {
+                    isKnowledgeTriggered = true;
                     Singleton<EventMgr>.GetInst().EventTrigger(3002, 1);
                 }
                 if (isKCameraOpen)

@@ -304,6 +304,17 @@ public class LessonTests
     }
 
     [Fact]
+    public void ALessonTheLoadingScreenEntersStartsItsReadingOnce()
+    {
+        Start(loggedIn: true);
+        int reading = Server.Reading.Count;
+        World.OpenKnowledgePoint(301);
+        World.WaitLoaded("GameManager/UIRoot/Mid/CKnowledgePointWindowPhysics");
+        World.Wait(1);
+        Assert.Equal(new[] { (Phone, "start", 301) }, Server.Reading.Skip(reading));
+    }
+
+    [Fact]
     public void LoggingInAndOutStartsAndEndsTheOnlineTime()
     {
         Start(loggedIn: true);
