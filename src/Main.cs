@@ -289,6 +289,7 @@ public class Main : MonoBehaviour
             }
         }
         int doneCnt = 0;
+        bool failed = false;
 
         Dictionary<string, Dictionary<string, byte[]>> modDatass = new Dictionary<string, Dictionary<string, byte[]>>();
 
@@ -307,6 +308,15 @@ public class Main : MonoBehaviour
                 if (doneCnt == allCnt)
                 {
                     onDone(true, modDatass, allCnt);
+                }
+            }
+            else
+            {
+                onEachFileDone(got, modName, file, data);
+                if (!failed)
+                {
+                    failed = true;
+                    onDone(false, modDatass, allCnt);
                 }
             }
         };
