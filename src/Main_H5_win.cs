@@ -386,13 +386,20 @@ public class Main_H5_win : VUnityInstance<Main_H5_win>
                                         InstallProgram();
                                     }, false);
                                 }
+                                else
+                                    onDone();
                             }, null));
                         }
                     }
                     else
+                    {
                         Debug.LogError("获取通用热更配置失败");
+                        onDone();
+                    }
                 }, null));
             }
+            else
+                onDone();
         }, null);
     }
 
