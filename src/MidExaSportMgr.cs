@@ -179,8 +179,8 @@ public class MidExaSportMgr : MonoBehaviour
             GameObject mPanel = UIHelper.AddUIChild(ModelLabrl, CKnowledgeManager.instance.m_KUIManager.m_UIParent);
             mPanel.GetComponent<CKModelLabel>().InitModelLabel(mCKModelLabel);
             mPanel.ReName(mCKModelLabel.m_ModelLabelID.ToString()).SetScal(Vector3.zero);
-            // This callback is called without a null check, unlike in the other parsers.
-            objectcallback(mCKModelLabel.m_ModelLabelID, mPanel);
+            if (objectcallback != null)
+                objectcallback(mCKModelLabel.m_ModelLabelID, mPanel);
             CKnowledgeManager.instance.m_KnowledgeModelManager.m_ModelTarget.Add(mPanel);
         }
 
