@@ -275,9 +275,8 @@ public class OrderDetailPanel : BasePanel
         string stringDate = "00:15:00"; //15 minute
         TimeSpan bas = TimeSpan.Parse(stringDate);
         string timeString = (bas - (now - payDate)).ToString();
-        // The bound is also 15 minutes, so this condition holds whenever payDate is not in the
-        // future.
-        while ((bas - (now - payDate)) <= TimeSpan.Parse(stringDate))
+        // The loop runs while some of the 15 minutes remain.
+        while ((bas - (now - payDate)) > TimeSpan.Zero)
         {
             yield return new WaitForFixedUpdate();
             m_Txt_RemainTime.text = timeString;
