@@ -120,7 +120,7 @@ public class OrderItem : MonoBehaviour
         if (distanceY_ > distanceX_)
         {
             scrollOther = true;
-            OtherScrollRect.enabled = false;
+            _myScrollRect.enabled = false;
             OtherScrollRect.OnBeginDrag(d);
         }
     }
@@ -138,6 +138,7 @@ public class OrderItem : MonoBehaviour
         if (scrollOther)
         {
             scrollOther = false;
+            OtherScrollRect.OnEndDrag(eventData as PointerEventData);
             _myScrollRect.enabled = true;
             return;
         }
