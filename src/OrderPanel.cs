@@ -255,9 +255,8 @@ public class OrderScrollRect : MonoBehaviour
     private bool scrollOtherHorizontally;
     void Awake()
 	{
-		// GetComponentsInParent includes this object, so the first match may be this object's own
-		// ScrollRect.
-		OtherScrollRect = GetComponentsInParent<ScrollRect>()[0];
+		// The search starts at the parent, so this object's own ScrollRect is skipped.
+		OtherScrollRect = transform.parent.GetComponentInParent<ScrollRect>();
 		_myScrollRect = gameObject.GetComponent<ScrollRect>();
 		scrollOtherHorizontally = _myScrollRect.horizontal;
         UIEventListener.Bind(gameObject).onBeginDrag += OnBeginDrag;
@@ -283,7 +282,7 @@ public class OrderScrollRect : MonoBehaviour
 		else if (distanceY_ > distanceX_)
 		{
             scrollOther = true;
-            OtherScrollRect.enabled = false;
+            _myScrollRect.enabled = false;
             OtherScrollRect.OnBeginDrag(d);
 		}
     }
@@ -295,6 +294,7 @@ public class OrderScrollRect : MonoBehaviour
         {
             scrollOther = false;
             _myScrollRect.enabled = true;
+            OtherScrollRect.OnEndDrag(d);
             return;
         }
 
