@@ -335,7 +335,7 @@ public class PayBatchPanel : BasePanel
     /// <param name="json"></param>
     void ResolverOrderStateJson(JsonData json)
     {
-        Debug.Log("支付返回的data结果：" + ((object) json["data"]).ToString());
+        Debug.Log("支付返回的data结果：" + json.TryParse("data"));
         int code = int.Parse(json.TryParse("code"));
         if (code != 0)
         {
