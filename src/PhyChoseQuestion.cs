@@ -19,7 +19,7 @@ public class PhyChoseQuestion : MonoBehaviour
             toggle.onValueChanged.AddListener(delegate (bool isOn)
             {
                 // Any other change, including the correct toggle turning off, shows the error
-                // mark; isTrue is never reset to false.
+                // mark and resets isTrue to false.
                 if (isOn && toggle.name.Equals(m_trueAnswer))
                 {
                     Debug.LogError("123");
@@ -29,6 +29,7 @@ public class PhyChoseQuestion : MonoBehaviour
                 }
                 else
                 {
+                    isTrue = false;
                     m_Error.SetActive(true);
                     m_Correct.SetActive(false);
                 }
