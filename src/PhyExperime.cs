@@ -51,6 +51,8 @@ public class PhyExperime : MonoBehaviour
         m_TxtExpend.text = ExpendText;
         m_TxtKnowPoint.text = KnowPointText;
         m_TxtExperime.text = ExperimeText;
+        Canvas.ForceUpdateCanvases();
+        RestartLayout();
         m_sliderRightValue = int.Parse(jsonData["PhySicsSlider"][0]["Right"].ToString());
         m_sliderLeftValue = int.Parse(jsonData["PhySicsSlider"][0]["Left"].ToString());
     }
