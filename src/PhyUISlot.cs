@@ -55,6 +55,7 @@ public class PhyUISlot : MonoBehaviour, IDropHandler
                 // ResetPos, which rebuilds the supply again.
                 go.GetComponent<PhyUIDrag>().gameObjectsDrag[i].GetComponent<PhyUIDrag>().ResetPos(transform);
             }
+            m_LeverValue.leverNum = transform.childCount;
             m_LeverValue.leverValue = GetChildAllValue();
 
             // Each drop grows the slot by 60 units, whatever the stack size. GetHeight shrinks it
