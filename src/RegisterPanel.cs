@@ -248,6 +248,7 @@ public class RegisterPanel : BasePanel
             if (m_iCurTime <= 0)
             {
                 codeTimeText.GetComponent<Button>().interactable = true;
+                codeTimeText.GetComponent<Button>().onClick.RemoveAllListeners();
                 codeTimeText.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     codeTimeText.GetComponent<Button>().interactable = false;
@@ -255,6 +256,7 @@ public class RegisterPanel : BasePanel
                 });
                 authCode = string.Empty;
                 codeTimeText.text = "重新发送验证码";
+                yield break;
             }
         }
     }

@@ -101,6 +101,22 @@ public class AccountTests
     }
 
     [Fact]
+    public void AfterTheCountdownResendAsksForOneCodeAndCountsDownOnce()
+    {
+        const string Resend = AccountSteps.Register + "CodeView/Resend";
+        AccountSteps.OpenSmsLogin();
+        AccountSteps.RequestCode("13900000205");
+        Assert.True(World.Until(() => World.Text(Resend) == "重新发送验证码"));
+        World.Wait(2);
+        Assert.Equal("重新发送验证码", World.Text(Resend));
+
+        World.Input("click " + Resend);
+        Assert.True(World.Until(() => World.Text(Resend) == "重新发送验证码(60s)"));
+        World.Wait(10.5f);
+        Assert.InRange(int.Parse(World.Text(Resend).Split('(', 's')[1]), 49, 50);
+    }
+
+    [Fact]
     public void AnActivationCodeBoundToAPhoneFillsAndLocksThePhoneAndLogsIn()
     {
         AccountSteps.OpenSmsLogin();
