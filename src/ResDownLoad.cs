@@ -73,7 +73,7 @@ public class ResDownLoad : MonoBehaviour
     }
     public DownLoader PrepareStrType(string type, string url)
     {
-        if (type.Equals("sting"))
+        if (type.Equals("string") || type.Equals("sting"))
         {
             return Prepare<string>(url);
         }
@@ -441,6 +441,12 @@ public class ResDownLoad : MonoBehaviour
                 await Task.Delay(300);
                 callback?.Invoke(request.downloadProgress - 0.00001f, null);
             }
+            if (!string.IsNullOrEmpty(request.error))
+            {
+                string err = request.error;
+                request.Dispose();
+                throw new Exception(err);
+            }
             callback?.Invoke(request.downloadProgress, request.downloadHandler.data);
             request.Dispose();
         }
@@ -453,6 +459,12 @@ public class ResDownLoad : MonoBehaviour
             {
                 await Task.Delay(300);
                 callback?.Invoke(request.downloadProgress - 0.00001f, null, null);
+            }
+            if (!string.IsNullOrEmpty(request.error))
+            {
+                string err = request.error;
+                request.Dispose();
+                throw new Exception(err);
             }
             string text = request.downloadHandler.text;
             callback?.Invoke(request.downloadProgress, text, request.downloadHandler.data);
