@@ -16,7 +16,7 @@ public class SearchItem : MonoBehaviour
     void Awake()
     {
         // An unassigned button in the Inspector falls back to the first Button among the children.
-        m_Button = m_Button ?? GetComponentInChildren<Button>();
+        m_Button = m_Button != null ? m_Button : GetComponentInChildren<Button>();
 
         m_Button.onClick.AddListener(() =>
         {
