@@ -55,6 +55,8 @@ public class SearchPanel : BasePanel
     private List<CSearchInfo> searchInfoList = new List<CSearchInfo>();
     private float searchItemHeight;
     private float noFindHeight;
+    private bool isEventsRegistered = false;
+    private int m_searchRequestId = 0;
     /// <summary>
     /// When true, OnEnter reopens the last result list and OnExit keeps the input text and pooled
     /// result items; only the return button and OnRelease reset it.
@@ -85,7 +87,11 @@ public class SearchPanel : BasePanel
     {
         GetBindComponents(this.gameObject);
 
-        RegisterUIEvents();
+        bool firstInit = !isEventsRegistered;
+        if (firstInit)
+        {
+            RegisterUIEvents();
+        }
         
         // Init can run more than once; the guard keeps the suggestion rows from being instantiated
         // twice.
@@ -109,8 +115,12 @@ public class SearchPanel : BasePanel
 
         // Listeners are removed in OnDestroy; the ids must match those used there or the handlers
         // stay registered on a destroyed panel.
-        Singleton<EventMgr>.GetInst().AddEventListener<CSearchInfo>(109, RecomSearchClick);
-        Singleton<EventMgr>.GetInst().AddEventListener<CSearchInfo>(110, SearchListClick);
+        if (firstInit)
+        {
+            Singleton<EventMgr>.GetInst().AddEventListener<CSearchInfo>(109, RecomSearchClick);
+            Singleton<EventMgr>.GetInst().AddEventListener<CSearchInfo>(110, SearchListClick);
+            isEventsRegistered = true;
+        }
     }
 
     private void RegisterUIEvents()
@@ -328,6 +338,7 @@ public class SearchPanel : BasePanel
         strKey = strKey.Trim();
         if (strKey.Length <= 0)
         {
+            m_searchRequestId++;
             SearchListGo.SetActive(false);
             SearchResultPanel.gameObject.SetActive(false);
             RecomGo.SetActive(true);
@@ -336,9 +347,16 @@ public class SearchPanel : BasePanel
         }
         else
         {
-            // Every keystroke sends a request and restarts the record timer; responses are applied
-            // in arrival order, each clearing the grid first.
-            PostMgr.GetInst().GetSearchList(strKey, SearchItemCount, 1, ResolverSearchList);
+            // Every keystroke sends a request and restarts the record timer; only the reply to the
+            // latest request is applied, clearing the grid first.
+            int requestId = ++m_searchRequestId;
+            PostMgr.GetInst().GetSearchList(strKey, SearchItemCount, 1, json =>
+            {
+                if (requestId == m_searchRequestId)
+                {
+                    ResolverSearchList(json);
+                }
+            });
 
             m_isTimer = true;
             m_timer = 0;
@@ -474,6 +492,7 @@ public class SearchPanel : BasePanel
     {
         string strKey = m_Input_Search.text;
         strKey = strKey.Trim();
+        m_searchRequestId++;
         if(strKey.Length <= 0)
         {
             SearchListGo.SetActive(false);
