@@ -26,7 +26,7 @@ public class DropImageInfo
 /// List item that either scrolls its ScrollRect or is dragged out onto a target slot, depending on
 /// which way the drag starts.
 /// </summary>
-public class UIDropAndScience : MonoBehaviour,IDragHandler,IBeginDragHandler, IEndDragHandler,IPointerDownHandler,IOcInterface
+public class UIDropAndScience : MonoBehaviour,IDragHandler,IBeginDragHandler, IEndDragHandler,IPointerDownHandler,IPointerUpHandler,IOcInterface
 {
     [HideInInspector]
     public int targetId = -1;//在界面上的位置查找 根据targetId可以触发相关的事件
@@ -117,10 +117,18 @@ public class UIDropAndScience : MonoBehaviour,IDragHandler,IBeginDragHandler, IE
     public void OnPointerDown(PointerEventData eventData)
     {
         // Saves the camera action mode and sets it to 0 so the 3D camera stays still while this
-        // item is handled; OnEndDrag restores it.
+        // item is handled; OnPointerUp and OnEndDrag restore it.
         cameraType = CKnowledgeManager.instance.ckCameraActionType;
         CKnowledgeManager.instance.ckCameraActionType = 0;
 
+    }
+    /// <summary>
+    /// 抬起
+    /// </summary>
+    /// <param name="eventData"></param>
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        CKnowledgeManager.instance.ckCameraActionType = cameraType;
     }
     /// <summary>
     /// 开始拖动
