@@ -69,12 +69,12 @@ public class UserPanel_AccountSecurityPlanel_Logout : BasePanel
         int idstatus = int.Parse(json.TryParse("code"));
 
         Debug.Log("说说吧data是什么：" + idstatus);
-        // A non-zero code only logs the message; Confirm_fail is not shown here, so the panel
-        // stays as it was.
+        // A non-zero code logs the message and shows Confirm_fail.
         if (idstatus != 0)
         {
             string message = json.TryParse("message");
             Debug.Log("ResolverVersionInfoData Error!" + message);
+            Confirm_fail.SetActive(true);
             return;
 
         }

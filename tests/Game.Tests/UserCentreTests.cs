@@ -52,6 +52,11 @@ public class UserCentreTests
         Assert.Null(World.User("13700000001"));
         World.Input("click " + logout + "ConfirmSuccess/OK");
         Assert.True(World.Shown(Security + "Logout"));
+
+        // Asked again, the server no longer knows the account: the failure dialog shows.
+        World.Input("click " + Security + "Logout");
+        World.Input("click " + logout + "SendInfo");
+        Assert.True(World.Until(() => World.Shown(logout + "ConfirmFail")));
     }
 
     [Fact]
