@@ -31,6 +31,11 @@ public class UserPanel_camera : BasePanel
     private void OnDestroy()
     {
         Singleton<EventMgr>.GetInst().RemoveEventListener<bool>(OpenIDCardTypeEventId, OpenIDCardType);
+        if (webCamTexture != null)
+        {
+            webCamTexture.Stop();
+            Destroy(webCamTexture);
+        }
     }
 
     protected override void Start()
