@@ -262,9 +262,10 @@ public static class VExtend
         System.Collections.IDictionary dic = jo as System.Collections.IDictionary;
         if (dic.Contains(key))
         {
-            // The value is read as a long, then widened to float, so 3 becomes 3f.
-            long val = (long)jo[key];
-            newValue = (float)val;
+            // A double is read as a double; any other number is read as a long, then widened to
+            // float, so 3 becomes 3f.
+            JsonData val = jo[key];
+            newValue = val.IsDouble ? (float)(double)val : (float)(long)val;
             return newValue;
         }
 
@@ -291,8 +292,8 @@ public static class VExtend
         int count = jo.Count;
         if (index >= 0 && index < count)
         {
-            long val = (long)jo[index];
-            newValue = (float)val;
+            JsonData val = jo[index];
+            newValue = val.IsDouble ? (float)(double)val : (float)(long)val;
             return newValue;
         }
 
