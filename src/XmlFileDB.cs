@@ -97,10 +97,16 @@ public class XmlFileDB : MonoBehaviour
                 FileStream file;
                 StreamReader reader;
                 file = new FileStream(xmlPath, FileMode.Open);
-                reader = new StreamReader(file, Encoding.UTF8);
-                xmlDoc.XmlResolver = null;
-                xmlDoc.Load(reader);
-                file.Dispose();
+                try
+                {
+                    reader = new StreamReader(file, Encoding.UTF8);
+                    xmlDoc.XmlResolver = null;
+                    xmlDoc.Load(reader);
+                }
+                finally
+                {
+                    file.Dispose();
+                }
             }
         }
         catch
