@@ -38,9 +38,10 @@ namespace obterix
             if (instance__ != null)
             {
                 (instance__ as VUnityInstance<T>)._OnDestroy();
-                DestroyImmediate(instance__.gameObject);
-                GCMgr.SetFieldsNull_WithoutStatic<T>(instance__);
+                var inst = instance__;
                 instance__ = null;
+                DestroyImmediate(inst.gameObject);
+                GCMgr.SetFieldsNull_WithoutStatic<T>(inst);
             }
         }
 
