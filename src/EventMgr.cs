@@ -20,7 +20,7 @@ public class EventMgr : Singleton<EventMgr>
     public void UpdateAction(int nMaxAction = -1)
     {
         int actionCount = 0;
-        while (nMaxAction == -1 || (++actionCount) < nMaxAction)
+        while (nMaxAction == -1 || (actionCount++) < nMaxAction)
         {
             if (!UpdateAction())
             {
