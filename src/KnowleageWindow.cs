@@ -210,7 +210,8 @@ public class KnowleageWindow : BasePanel
         // Pre stops at the first item, while Next wraps from the last item back to 0.
         btnPre.onClick.AddListener(() =>
         {
-            if (Index == 0)
+            // Index 0, or -1 when the current ID was not in the list, stops here with the tip.
+            if (Index <= 0)
             {
                 MonoSingleton<CommonTips>.GetInst().ShowTips("当前知识点为第一个知识点！", true);
                 return;
@@ -223,8 +224,12 @@ public class KnowleageWindow : BasePanel
 
         btnNext.onClick.AddListener(() =>
         {
-            // With an empty list, Count - 1 is -1. When Index is also -1, this sets Index to 0 and
-            // NewPoint then indexes an empty list.
+            // An empty list does nothing; if the current ID was never found, Index stays -1 and
+            // the next press moves to the first item.
+            if (knowleagelist.Count == 0)
+            {
+                return;
+            }
             if (Index == knowleagelist.Count - 1)
             {
                 Index = 0;
