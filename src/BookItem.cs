@@ -19,7 +19,7 @@ public class BookItem : MonoBehaviour
 	void Awake()
 	{
 		// Falls back to the button on the child named "Image".
-		btnBook = btnBook ?? transform.Find("Image").GetComponent<Button>();
+		btnBook = btnBook != null ? btnBook : transform.Find("Image").GetComponent<Button>();
 	}
 	public void InitBookItem(QueryBookInfo info)
 	{

@@ -30,9 +30,7 @@ public class CKModelDragContainer : MonoBehaviour, IOcInterface
 
     void Awake()
     {
-        // The ?? operator bypasses Unity's overloaded null check, so a destroyed-but-assigned
-        // camera will not fall back here.
-        m_Camera = m_Camera ?? GetComponentInChildren<Camera>();
+        m_Camera = m_Camera != null ? m_Camera : GetComponentInChildren<Camera>();
         m_TargetSquarePrefab.gameObject.SetActive(false);
     }
 

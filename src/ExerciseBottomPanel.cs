@@ -16,8 +16,8 @@ public class SizerItem : MonoBehaviour
 
     void Awake()
     {
-        btnSizer = btnSizer ?? GetComponent<Toggle>();
-        txt_Descr = txt_Descr ?? GetComponentInChildren<Text>();
+        btnSizer = btnSizer != null ? btnSizer : GetComponent<Toggle>();
+        txt_Descr = txt_Descr != null ? txt_Descr : GetComponentInChildren<Text>();
     }
 
     /// <summary>

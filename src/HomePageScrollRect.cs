@@ -15,9 +15,7 @@ public class HomePageScrollRect : MonoBehaviour
 
     void Awake()
     {
-        // ?? skips Unity's overloaded null check, so an unassigned serialized field may not fall
-        // back to GetComponent.
-        thiSR = thiSR ?? GetComponent<ScrollRect>();
+        thiSR = thiSR != null ? thiSR : GetComponent<ScrollRect>();
         // Axis is read once in Awake; changing thiSR.horizontal later has no effect here.
         scrollOtherHorizontally = thiSR.horizontal;
         UIEventListener.Bind(thiSR.gameObject).onBeginDrag += OnBeginDrag;

@@ -23,8 +23,8 @@ public class HomePageSubjectItem : MonoBehaviour
     void Awake()
     {
         cachedTransform = transform;
-        SubjectText = SubjectText ?? GetComponentInChildren<Text>();
-        m_Btn = m_Btn ?? GetComponent<Button>();
+        SubjectText = SubjectText != null ? SubjectText : GetComponentInChildren<Text>();
+        m_Btn = m_Btn != null ? m_Btn : GetComponent<Button>();
         if (m_Btn != null)
         {
             m_Btn.onClick.AddListener(OnButtonClick);

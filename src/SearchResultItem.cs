@@ -33,7 +33,7 @@ public class SearchResultItem : MonoBehaviour
     private void Awake()
     {
         cachedTrasnform = transform;
-        m_Button = m_Button ?? GetComponentInChildren<Button>();
+        m_Button = m_Button != null ? m_Button : GetComponentInChildren<Button>();
         m_Button.onClick.AddListener(delegate ()
         {
             // Free lessons set the current lesson and book, mark the entry as from search and
