@@ -256,8 +256,8 @@ public class ActivatePanel : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Counts down once per second. The send button comes back when the count reaches 0, and the
-    /// loop ends after one more wait drops it below 0.
+    /// Counts down once per second. The send button comes back and the loop ends when the count
+    /// reaches 0.
     /// </summary>
     IEnumerator GetCodeTimeDown()
     {
@@ -273,6 +273,7 @@ public class ActivatePanel : MonoBehaviour {
             {
                 sendCode.interactable = true;
                 codeTimeText.text = "重新发送验证码";
+                yield break;
 
             }
         }

@@ -75,6 +75,7 @@ public class UserPanel_AccountSecurityPlanel_SecurityCertification : BasePanel
             {
                 Btn_SendSMS_verification.interactable = true;
                 codeTimeText.text = "发送验证码";
+                yield break;
             }
         }
     }
