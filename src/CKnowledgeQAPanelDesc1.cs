@@ -80,9 +80,14 @@ public class CKnowledgeQAPanelDesc1 : CKnowledgeQAPanelDescBase
         {
             subjectPanelParent = this.transform.parent;
         }
-        // Resources.Load returns null for a path with no prefab, so Instantiate then throws; the
-        // path must name a prefab under a Resources folder.
-        GameObject prefab = Instantiate(Resources.Load(panelPath) as GameObject, subjectPanelParent.transform);
+        // Resources.Load returns null for a path with no prefab; no panel is opened then.
+        GameObject prefab = Resources.Load(panelPath) as GameObject;
+        if (prefab == null)
+        {
+            DebugHelper.LogError("打开答题面板失败，根据路无法构建面板：subjectId=" + subjectId + ",path=" + panelPath);
+            return;
+        }
+        prefab = Instantiate(prefab, subjectPanelParent.transform);
         prefab.SetActive(true);
         // The name joins the prefab file name and the subject id, e.g. "Gap" and "12" give
         // "Gap_12", so panels for different subjects can be told apart in the hierarchy.
