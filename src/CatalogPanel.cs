@@ -91,8 +91,8 @@ public class CatalogPanel : BasePanel
         m_Rect_All = goBindTool.GetBindComponent<RectTransform>(1);
         m_Txt_BookName = goBindTool.GetBindComponent<Text>(2);
         m_Txt_Descr = goBindTool.GetBindComponent<Text>(3);
-        m_Tog_Intro = goBindTool.GetBindComponent<Toggle>(4);
-        m_Tog_Catalog = goBindTool.GetBindComponent<Toggle>(5);
+        m_Tog_Catalog = goBindTool.GetBindComponent<Toggle>(4);
+        m_Tog_Intro = goBindTool.GetBindComponent<Toggle>(5);
         m_Rect_Intro = goBindTool.GetBindComponent<RectTransform>(6);
         m_Txt_Book1 = goBindTool.GetBindComponent<Text>(7);
         m_Txt_Book2 = goBindTool.GetBindComponent<Text>(8);
@@ -145,7 +145,7 @@ public class CatalogPanel : BasePanel
     async void TogIn(bool value)
     {
         await Task.Delay(10);
-        m_Tog_Intro.isOn = value;
+        m_Tog_Catalog.isOn = value;
     }
     /// <summary>
     /// 初始化预设池
@@ -176,9 +176,7 @@ public class CatalogPanel : BasePanel
             pageSize = 0;
             Singleton<DataRecordPoint>.GetInst().StartRecord(eDataRecordPageType.课本详情界面, "退出课本详情");
         });
-        // With the intro toggle on, the catalog is shown and the intro hidden; the names are the
-        // reverse of what each toggle reveals.
-        m_Tog_Intro.onValueChanged.AddListener((bool value) =>
+        m_Tog_Catalog.onValueChanged.AddListener((bool value) =>
         {
             if (value)
             {
@@ -199,7 +197,7 @@ public class CatalogPanel : BasePanel
 
             }
         });
-        m_Tog_Catalog.onValueChanged.AddListener((bool value) =>
+        m_Tog_Intro.onValueChanged.AddListener((bool value) =>
         {
             if (value)
             {
@@ -273,8 +271,8 @@ public class CatalogPanel : BasePanel
         });
 
 
-        AddTogAnimation(m_Tog_Intro.gameObject);
         AddTogAnimation(m_Tog_Catalog.gameObject);
+        AddTogAnimation(m_Tog_Intro.gameObject);
     }
 
     public void AddTogAnimation(GameObject go)
@@ -299,7 +297,7 @@ public class CatalogPanel : BasePanel
         m_Img_Banner.sprite = null;
 
         //内容初始化
-        m_Tog_Intro.isOn = true;
+        m_Tog_Catalog.isOn = true;
         SetGoActive(m_Rect_Catalog, true);
         SetGoActive(m_Rect_Intro, false);
         SetAllText(null);
