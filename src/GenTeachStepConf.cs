@@ -88,17 +88,17 @@ public class GenTeachStepConf : MonoBehaviour
     public JsonData ToColor255(Color color)
     {
         JsonData jdata = new JsonData();
-        jdata.Add(ToDouble_2precision(color.r * 255f));
-        jdata.Add(ToDouble_2precision(color.g * 255f));
-        jdata.Add(ToDouble_2precision(color.b * 255f));
-        jdata.Add(ToDouble_2precision(color.a * 255f));
+        jdata.Add(ToDouble_3precision(color.r * 255f));
+        jdata.Add(ToDouble_3precision(color.g * 255f));
+        jdata.Add(ToDouble_3precision(color.b * 255f));
+        jdata.Add(ToDouble_3precision(color.a * 255f));
         return jdata;
     }
 
     /// <summary>
-    /// Despite the name, this rounds to three decimals.
+    /// Rounds to three decimals.
     /// </summary>
-    public double ToDouble_2precision(float num) 
+    public double ToDouble_3precision(float num) 
     {
         return double.Parse(num.ToString("F3"));
     }
@@ -113,18 +113,18 @@ public class GenTeachStepConf : MonoBehaviour
     public JsonData ToPosSize(RectTransform rtrans)
     {
         JsonData jdata = new JsonData();
-        jdata.Add(ToDouble_2precision(rtrans.localPosition.x));
-        jdata.Add(ToDouble_2precision(rtrans.localPosition.y));
-        jdata.Add(ToDouble_2precision(rtrans.localPosition.z));
-        jdata.Add(ToDouble_2precision(rtrans.sizeDelta.x));
-        jdata.Add(ToDouble_2precision(rtrans.sizeDelta.y));
+        jdata.Add(ToDouble_3precision(rtrans.localPosition.x));
+        jdata.Add(ToDouble_3precision(rtrans.localPosition.y));
+        jdata.Add(ToDouble_3precision(rtrans.localPosition.z));
+        jdata.Add(ToDouble_3precision(rtrans.sizeDelta.x));
+        jdata.Add(ToDouble_3precision(rtrans.sizeDelta.y));
         return jdata;
     }
 
     public JsonData ToPosSizeDir(RectTransform rtrans)
     {
         JsonData jdata = ToPosSize(rtrans);
-        jdata.Add(ToDouble_2precision(rtrans.localScale.x));
+        jdata.Add(ToDouble_3precision(rtrans.localScale.x));
         return jdata;
     }
 }
