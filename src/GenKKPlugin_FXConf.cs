@@ -52,17 +52,6 @@ public class GenKKPlugin_FXConf : MonoBehaviour
         List<float> sizes = new List<float>() { 
              0.3f, 0.2f, 0.2f
         };
-        // ss1 and ss2 are filled but never read in this method.
-        List<float> ss1 = new List<float>();
-        ss1.Add(0.1f);
-        ss1.Add(1f);
-        ss1.Add(1f);
-
-        List<float> ss2 = new List<float>();
-        ss2.Add(clickSizeScale_);
-        ss2.Add(correctSizeScale_);
-        ss2.Add(errorSizeScale_);
-
         // Only click has its speed scaled; correct and error use 1, so their stored speeds equal
         // the current ones.
         List<float> speeds = new List<float>() { 

@@ -86,9 +86,7 @@ public class PhyUISlot : MonoBehaviour, IDropHandler
     /// </summary>
     public void LockNotOnTopGameObject()
     {
-        // The new CanvasGroup is never used; every weight needs its own CanvasGroup, or
-        // GetComponent returns null and this throws.
-        CanvasGroup m_CanvasGroup = new CanvasGroup();
+        // Every weight needs its own CanvasGroup, or GetComponent returns null and this throws.
         int m_ChildCount = transform.childCount;
         // With three or more weights only the bottom and top take pointer input. With one weight
         // nothing changes here.
