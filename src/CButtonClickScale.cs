@@ -23,10 +23,10 @@ public class CButtonClickScale : MonoBehaviour,
     protected bool isClickLock_;
 
     /// <summary>
-    /// Without a target, the component scales itself. OnEnable also sets this fallback, as it runs
-    /// before Start.
+    /// Without a target, the component scales itself. Awake sets this fallback, so it holds before
+    /// OnEnable's ResetDefault reads m_DoScaleTarget.
     /// </summary>
-    private void Start()
+    private void Awake()
     {
         if (m_DoScaleTarget == null)
         {
@@ -34,16 +34,8 @@ public class CButtonClickScale : MonoBehaviour,
         }
     }
 
-    /// <summary>
-    /// OnEnable runs before Start, so the self-target fallback is set here before ResetDefault
-    /// reads m_DoScaleTarget.
-    /// </summary>
     private void OnEnable()
     {
-        if (m_DoScaleTarget == null)
-        {
-            m_DoScaleTarget = this.gameObject;
-        }
         ResetDefault();
     }
 
