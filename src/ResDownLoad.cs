@@ -431,6 +431,19 @@ public class ResDownLoad : MonoBehaviour
             callback?.Invoke(request.downloadProgress, DownloadHandlerAssetBundle.GetContent(request));
             request.Dispose();
         }
+        /// <summary>
+        /// A failed request (network or HTTP error) is released and thrown, so DownLoad's catch
+        /// reports it instead of keeping the error body.
+        /// </summary>
+        static void ThrowIfFailed(UnityWebRequest request)
+        {
+            if (!string.IsNullOrEmpty(request.error))
+            {
+                string err = request.error;
+                request.Dispose();
+                throw new Exception(err);
+            }
+        }
         async Task DownLoad_HttpFile(string url, Action<float, byte[]> callback)
         {
             Debug.Log($"DownLoader: 下载服务器文件(version: {version} weburl: {webUrl})\n" + url);
@@ -441,12 +454,7 @@ public class ResDownLoad : MonoBehaviour
                 await Task.Delay(300);
                 callback?.Invoke(request.downloadProgress - 0.00001f, null);
             }
-            if (!string.IsNullOrEmpty(request.error))
-            {
-                string err = request.error;
-                request.Dispose();
-                throw new Exception(err);
-            }
+            ThrowIfFailed(request);
             callback?.Invoke(request.downloadProgress, request.downloadHandler.data);
             request.Dispose();
         }
@@ -460,12 +468,7 @@ public class ResDownLoad : MonoBehaviour
                 await Task.Delay(300);
                 callback?.Invoke(request.downloadProgress - 0.00001f, null, null);
             }
-            if (!string.IsNullOrEmpty(request.error))
-            {
-                string err = request.error;
-                request.Dispose();
-                throw new Exception(err);
-            }
+            ThrowIfFailed(request);
             string text = request.downloadHandler.text;
             callback?.Invoke(request.downloadProgress, text, request.downloadHandler.data);
             request.Dispose();
