@@ -37,8 +37,6 @@ public class City_Data : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
 
     public void Init(JsonData json)
     {
-        _nowList = 0;
-        _districts.Clear();
         _updateLength = _itemObj.GetComponent<RectTransform>().sizeDelta.y;
         // A non-zero code aborts before anything is touched, so the wheel keeps the previous list
         // on the screen.
@@ -56,6 +54,8 @@ public class City_Data : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
             return;
             
         }
+        _nowList = 0;
+        _districts.Clear();
         JsonData data = json["data"];
         // Three blank entries are padded on each side so the first and last real names can still
         // reach the centre row; 5 cities give 11 entries, indexes 3..7 real.
@@ -196,9 +196,9 @@ public class City_Data : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
             // The district request is sent only after a drag that actually moved the wheel.
             PostMgr.GetInst().GetDistrict(_districts[_nowList + 3].Id, _areaView.GetComponent<Aera_Data>().Init);
 
-            _onClick = true;
             isMove = false;
         }
+        _onClick = true;
 
 
 

@@ -181,11 +181,11 @@ public class Province_Data : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
             {
                 _areaView.GetComponent<Aera_Data>()._itemParent.GetChild(i).GetComponent<Text>().text = "";
             }
-            // The click is enabled again only here, so a tap that ends a drag does not fire a
-            // second request.
-            _onClick = true;
             isMove = false;
         }
+        // The click is enabled again only here, after the release's click, so a tap that ends a
+        // drag does not fire a second request.
+        _onClick = true;
 
 
     }

@@ -20,6 +20,16 @@ public class UserCentreTests
         World.Input("click " + Tab + "/Tabs/My");
     }
 
+    /// <summary>Opens the region picker of 13800000001's personal information, at 北京市 市辖区 东城区.</summary>
+    static void OpenRegionPicker()
+    {
+        OpenUserCentre("13800000001");
+        World.Input("click " + User + "Menu/AccountSecurity");
+        World.Input("click " + Security + "PersonalInformation");
+        World.Input("click " + Personal + "Address/Choose");
+        Assert.True(World.Until(() => Centre("Aera") == "东城区"));
+    }
+
     /// <summary>The centre row of a region wheel.</summary>
     static string Centre(string wheel) => World.Find(Picker + wheel + "/Items").transform.GetChild(3).GetComponent<Text>().text;
 
@@ -129,11 +139,7 @@ public class UserCentreTests
     [Fact]
     public void PickingAProvinceCityAndDistrictFillsTheAddress()
     {
-        OpenUserCentre("13800000001");
-        World.Input("click " + User + "Menu/AccountSecurity");
-        World.Input("click " + Security + "PersonalInformation");
-        World.Input("click " + Personal + "Address/Choose");
-        Assert.True(World.Until(() => Centre("Aera") == "东城区"));
+        OpenRegionPicker();
         Assert.Equal(3, World.Find(Picker + "ProvinceList/Content").transform.childCount);
 
         World.Input("drag " + Picker + "Province " + Picker + "Province/Up");
@@ -152,11 +158,7 @@ public class UserCentreTests
     [Fact]
     public void TheRegionWheelsStopAtTheEndsOfTheirLists()
     {
-        OpenUserCentre("13800000001");
-        World.Input("click " + User + "Menu/AccountSecurity");
-        World.Input("click " + Security + "PersonalInformation");
-        World.Input("click " + Personal + "Address/Choose");
-        Assert.True(World.Until(() => Centre("Aera") == "东城区"));
+        OpenRegionPicker();
 
         World.Input("drag " + Picker + "Province " + Picker + "Province/Down");
         Assert.Equal("北京市", Centre("Province"));
@@ -172,6 +174,35 @@ public class UserCentreTests
         World.Input("drag " + Picker + "Aera " + Picker + "Aera/Down");
         World.Input("drag " + Picker + "Aera " + Picker + "Aera/Down");
         Assert.Equal("越秀区", Centre("Aera"));
+    }
+
+    [Fact]
+    public void AWheelTappedAfterAShortDragOrAFailedCityListStillLoadsTheLevelBelow()
+    {
+        OpenRegionPicker();
+        World.Input("drag " + Picker + "Province " + Picker + "Province/Up");
+        Assert.True(World.Until(() => Centre("Aera") == "上城区"));
+        World.Input("drag " + Picker + "Aera " + Picker + "Aera/Up");
+        Assert.Equal("西湖区", Centre("Aera"));
+
+        // A drag shorter than a row moves no wheel, and the tap after it asks for the level below.
+        World.Input("drag " + Picker + "City " + Picker + "City/Items");
+        World.Input("click " + Picker + "City");
+        Assert.True(World.Until(() => Centre("Aera") == "上城区"));
+        World.Input("drag " + Picker + "City " + Picker + "City/Up");
+        Assert.True(World.Until(() => Centre("Aera") == "海曙区"));
+        World.Input("drag " + Picker + "Province " + Picker + "Province/Items");
+        World.Input("click " + Picker + "Province");
+        Assert.True(World.Until(() => Centre("City") == "杭州市" && Centre("Aera") == "上城区"));
+
+        // A city list that does not come keeps the wheel's last list, and a tap loads from it.
+        World.Input("net off");
+        World.Input("drag " + Picker + "Province " + Picker + "Province/Up");
+        Assert.True(World.Until(() => World.Log.ToString().Contains("Common/GetDistrict: ")));
+        World.Input("net on");
+        Assert.Equal("", Centre("Aera"));
+        World.Input("click " + Picker + "City");
+        Assert.True(World.Until(() => Centre("Aera") == "上城区"));
     }
 
     [Fact]
