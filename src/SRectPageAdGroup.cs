@@ -52,9 +52,12 @@ public class SRectPageAdGroup : SRectPage
             {
                 item.Init(urlList[i], m_AdPrefabSize.rect.size);
             }
+            AdClickItem clickItem = UIHelper.AddUIChild(m_AdClickPrefab, m_AdClickContainer.gameObject).GetComponent<AdClickItem>();
+            clickItem.Init(i, i == 0);
+            m_clickItemList.Add(clickItem);
         }
 
-        Init();
+        Init(ChangeClickItem);
     }
     //更改广告位 图标
     public void ChangeClickItem(int index)

@@ -94,6 +94,12 @@ public class BrowseTests
         Assert.False(World.Shown(Home + "/Top/SignIn"));
         Assert.True(World.Until(() => BrowseSteps.All(Home + "/Scroll/Content/AdGroup/Container", "Ad")
             .Count(ad => ad.GetComponent<Image>().sprite != null) == 3));
+        // A dot per banner page marks the page shown; a dot's click turns to its page.
+        var dots = BrowseSteps.All(Home + "/Scroll/Content/AdGroup/Dots", "Dot");
+        Assert.Equal(new[] { "DotOn", "DotOff", "DotOff" }, dots.Select(dot => dot.GetComponent<Image>().sprite.name));
+        BrowseSteps.Click(dots[1]);
+        Assert.Equal(new[] { "DotOff", "DotOn", "DotOff" }, dots.Select(dot => dot.GetComponent<Image>().sprite.name));
+        Assert.Equal(1, World.Find(Home + "/Scroll/Content/AdGroup").GetComponent<SRectPageAdGroup>().currentPage);
 
         BrowseSteps.Click(BrowseSteps.WithText(subjects, "科学"));
         Assert.True(World.Until(() => BrowseSteps.Texts(BrowseSteps.Books(), "Book").SequenceEqual(new[] { "科学（三年级上册）", "科学（三年级下册）" })));
