@@ -177,9 +177,8 @@ public class OrderItem : MonoBehaviour
             while (LOrR == 1) {
                 yield return new WaitForFixedUpdate();
                 Debug.Log("left");
-                // At 5 units per second times the frame delta, each step is a small fraction of a
-                // unit.
-                m_DeleteFill.transform.Translate(Vector3.left * 5 * Time.deltaTime);
+                // 5 units a step, so the 460 units take under two seconds of physics steps.
+                m_DeleteFill.transform.Translate(Vector3.left * 5);
                 Debug.Log("删除按钮位置:" + m_DeleteFill.transform.localPosition.x);
                 if (m_DeleteFill.transform.localPosition.x <= -458)
                 {
@@ -193,7 +192,7 @@ public class OrderItem : MonoBehaviour
             {
                 yield return new WaitForFixedUpdate();
                 Debug.Log("right");
-                m_DeleteFill.transform.Translate(Vector3.right * 5 * Time.deltaTime);
+                m_DeleteFill.transform.Translate(Vector3.right * 5);
                 Debug.Log("删除按钮位置:" + m_DeleteFill.transform.localPosition.x);
                 if (m_DeleteFill.transform.localPosition.x >= 0)
                 {

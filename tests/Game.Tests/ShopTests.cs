@@ -228,10 +228,11 @@ public class ShopTests
         Assert.True(World.Until(() => Cards().Count == 1 && CardBooks(Cards()[0]).SequenceEqual(new[] { "历史（七年级上册）" })));
 
         string card = Orders + "/Scroll/Content/OrderItem";
+        // Without the scroll view's glide, the strip goes as far as the drag (300 units) and the
+        // card itself slides it on until the delete button is uncovered.
+        World.Find(card + "/Scroll").GetComponent<ScrollRect>().inertia = false;
         World.Input("drag " + card + "/Scroll " + card + "/SwipeLeft");
-        // The card's scroll view and then the card itself (5 units a second) slide the strip until
-        // the delete button is uncovered.
-        World.Wait(40);
+        World.Wait(2);
         Assert.Equal(-460, World.Find(card + "/Scroll/DeleteFill").transform.localPosition.x);
         World.Input("click " + card + "/Scroll/DeleteFill/OrderDelete");
         Assert.True(World.Until(() => Cards().Count == 0));
